@@ -1,0 +1,325 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+
+namespace OBTATRA
+{
+	public partial class UhradaFa : Window
+	{
+		public UhradaFa()
+		{
+			this.InitializeComponent();
+		}
+
+		private void Window_Loaded(object sender, RoutedEventArgs e)
+		{
+			// Fields start at "0.00". SUMA_PreviewTextInput lets only digits and one dot be typed.
+			this.SUMA.Text = "0.00";
+			this.HOT.Text = "0.00";
+			this.KAR.Text = "0.00";
+		}
+
+		private void PBOK_Click(object sender, RoutedEventArgs e)
+		{
+			int nRetVal = 0;
+			int nRetVal2 = 0;
+			string text = "";
+			int num = 0;
+			string text2 = Environment.NewLine;
+			string xDel = Convert.ToString(Convert.ToChar("\t"));
+			string text3 = "";
+			string cFiscalTxt = "0";
+			bool flag2 = false;
+			// An existing handle (1 or above) is reused; otherwise the port is opened.
+			if (Functions._nHan < 1)
+			{
+				nRetVal = Functions.GalteDorInitPort();
+			}
+			else
+			{
+				nRetVal = Functions._nHan;
+			}
+			// 0 means no tax level is set for invoice payments. The id is also stored as the
+			// item's DAKO.
+			num = Functions.GalteDorGetInvoiceID();
+			if (num == 0)
+			{
+				MessageBox.Show("Nie je nastavená daňová hladina pre úhrady faktúr.");
+				Close();
+				return;
+			}
+			List<string> list = Functions.GalteDorGetProperty(nRetVal, 34);
+			// When property 34 reports "1", cash is sent as payment code "1" instead of its name.
+			if (list[1].ToString() == "1")
+			{
+				cFiscalTxt = "1";
+			}
+			try
+			{
+				if (Convert.ToDecimal(this.SUMA.Text.Replace(".", ",")) <= decimal.Zero)
+				{
+					MessageBox.Show("Nespráven zadaná suma");
+					return;
+				}
+			}
+			catch
+			{
+				this.SUMA.Text = "0.00";
+				MessageBox.Show("Nespráven zadaná suma");
+				return;
+			}
+			if (this.VS.Text.Trim() == string.Empty)
+			{
+				MessageBox.Show("Nie je zadaný variabilný symbol.");
+				return;
+			}
+			try
+			{
+				if (Convert.ToDecimal(this.HOT.Text.Replace(".", ",")) <= decimal.Zero && Convert.ToDecimal(this.KAR.Text.Replace(".", ",")) <= decimal.Zero)
+				{
+					MessageBox.Show("Nie je zadaná suma na úhradu, alebo nie je zadaná správne.");
+					return;
+				}
+			}
+			catch
+			{
+				this.HOT.Text = "0.00";
+				this.KAR.Text = "0.00";
+				MessageBox.Show("Nie je zadaná suma na úhradu, alebo nie je zadaná správne.");
+				return;
+			}
+			try
+			{
+				// Cash plus card must equal the sum exactly, e.g. 12.50 + 7.50 = 20.00. Any
+				// difference is rejected.
+				if (Convert.ToDecimal(this.HOT.Text.Replace(".", ",")) + Convert.ToDecimal(this.KAR.Text.Replace(".", ",")) != Convert.ToDecimal(this.SUMA.Text.Replace(".", ",")))
+				{
+					MessageBox.Show("Nie je zadaná suma na úhradu, alebo nie je zadaná správne.");
+					return;
+				}
+			}
+			catch
+			{
+				this.HOT.Text = "0.00";
+				this.KAR.Text = "0.00";
+				MessageBox.Show("Nie je zadaná suma na úhradu, alebo nie je zadaná správne.");
+				return;
+			}
+			Functions.gEKInfo = new GalteDorLRInfo();
+			Functions.gTID = Functions.GetCTID();
+			// If the receipt cannot be opened, the log is written, the device is repaired, aborted
+			// and disconnected, and nothing goes to the monthly files.
+			nRetVal2 = GalteDor.BeginReceipt(nRetVal, 5, 1, Functions.gTID);
+			if (nRetVal2 != 0)
+			{
+				Functions.GalteDorErrorBox(nRetVal2, "");
+				text += "beginFiskalReceipt\t" + nRetVal2 + text2;
+				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", text);
+				Functions.GalteDorRepair(nRetVal);
+				GalteDor.Abort(nRetVal);
+				Functions.GalteDorDisconnect(nRetVal);
+				return;
+			}
+			text = text + "BeginReceipt " + Functions.gTID + xDel + "OK" + text2;
+			string cText = "Uhrada fakt. " + this.VS.Text.Trim();
+			string text4 = this.SUMA.Text.Replace(",", ".");
+			string text5 = "1";
+			string pcDepNmb = num.ToString().Trim();
+			// Item, subtotal and payment errors are only logged. The receipt still proceeds, and
+			// REGSTATUS decides the outcome.
+			nRetVal2 = GalteDor.SaleItemTxt(nRetVal, 1, cText, text4, text5, num, -1, "", "", "", "", "");
+			if (nRetVal2 != 0)
+			{
+				text = text + "printRecItem\tERROR " + nRetVal2 + " " + cText + "," + text4 + "," + text5 + "," + pcDepNmb + ",, " + text2;
+				Functions.GalteDorErrorBox(nRetVal2, "printRecItem");
+			}
+			else
+			{
+				text += "printRecItem\tOK" + text2;
+			}
+			nRetVal2 = GalteDor.PrintSubtotalTxt(nRetVal, text4, "");
+			if (nRetVal2 != 0)
+			{
+				Functions.GalteDorErrorBox(nRetVal2, "printSubtotal");
+				text = text + "printSubtotal\tERROR " + nRetVal2 + "\t" + text4 + text2;
+			}
+			else
+			{
+				text = text + "pritSubtotasl\tOK\t1\t" + text3 + text2;
+			}
+			// A payment line is sent only for a positive amount. Card is always code "3".
+			if (Convert.ToDecimal(this.HOT.Text.Replace(".", ",")) > decimal.Zero)
+			{
+				text3 = this.HOT.Text.Replace(",", ".");
+				if (cFiscalTxt == "1")
+				{
+					nRetVal2 = Functions.SendCommand(nRetVal, "pRT", text4 + xDel + text3 + xDel + "1" + xDel + xDel);
+				}
+				else
+				{
+					nRetVal2 = Functions.SendCommand(nRetVal, "pRT", text4 + xDel + text3 + xDel + "Hotovosť" + xDel + xDel);
+				}
+				if (nRetVal2 != 0)
+				{
+					text = text + "pritRecTotal\tERROR " + nRetVal2 + " 1" + text2;
+					Functions.GalteDorErrorBox(nRetVal2, "PrintRecTotal");
+				}
+				else
+				{
+					text = text + "pritRecTotal\tOK\t1\t" + text3 + text2;
+				}
+			}
+			if (Convert.ToDecimal(this.KAR.Text.Replace(".", ",")) > decimal.Zero)
+			{
+				text3 = this.KAR.Text.Replace(",", ".");
+				nRetVal2 = Functions.SendCommand(nRetVal, "pRT", text4 + xDel + text3 + xDel + "3" + xDel + xDel);
+				if (nRetVal2 != 0)
+				{
+					text = text + "pritRecTotal\tERROR " + nRetVal2 + " 1" + text2;
+					Functions.GalteDorErrorBox(nRetVal2, "PrintRecTotal");
+				}
+				else
+				{
+					text = text + "pritRecTotal\tOK\t1\t" + text3 + text2;
+				}
+			}
+			nRetVal2 = GalteDor.EndFiscalReceipt(nRetVal, true);
+			if (nRetVal2 != 0)
+			{
+				text = text + "endFiscalReceipt\tERROR " + nRetVal2 + text2;
+				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", text);
+			}
+			else
+			{
+				text += "endFiscalReceipt\tOK" + text2;
+			}
+			// RESPONSE.TXT is rewritten with this run's whole log.
+			File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", text);
+			string cPay = this.HOT.Text.Trim() + xDel + this.KAR.Text.Trim();
+			Functions.GalteDorLastTStatus(nRetVal);
+			Functions.gEKInfo = Functions.GalteDorLastRecInfo(nRetVal);
+			// The sum and transaction ID stored in the monthly files come from this form, not from
+			// the device.
+			Functions.gEKInfo.SUMA = Convert.ToDecimal(text4.Replace(".", ","));
+			Functions.gEKInfo.IDTRANSAC = Functions.gTID;
+			// Status 1 is accepted directly. Any other status is judged by eKasaStatusInfo.
+			if (Functions.gEKInfo.REGSTATUS == 1)
+			{
+				Functions.gSaleOK = true;
+			}
+			else
+			{
+				Functions.gSaleOK = Functions.eKasaStatusInfo(Functions.gEKInfo.REGSTATUS);
+			}
+			if (Functions.gSaleOK)
+			{
+				// The files are written only for an accepted sale. Otherwise the window stays
+				// open.
+				this.Save2RENVIREL(cPay, num, this.VS.Text.Trim());
+				flag2 = true;
+			}
+			GalteDor.Disconnect(nRetVal);
+			if (flag2)
+			{
+				this.Close();
+			}
+		}
+
+		private void SUMA_PreviewTextInput(object sender, TextCompositionEventArgs e)
+		{
+			bool flag = false;
+			if (e.Text == "." && !((TextBox)sender).Text.Contains("."))
+			{
+				flag = true;
+			}
+			// Only the last typed character is checked. A comma is rejected, so amounts are
+			// entered with a dot.
+			if (!(char.IsDigit(e.Text, e.Text.Length - 1) | flag))
+			{
+				e.Handled = true;
+			}
+		}
+
+		private void Save2RENVIREL(string cPay, int xTaxID, string xVS)
+		{
+			string iDTRANSAC = Functions.gEKInfo.IDTRANSAC;
+			string text = Functions.gEKInfo.DOKLAD.ToString();
+			string text2 = Functions.gEKInfo.RECUID.ToString().Trim();
+			string text3 = Functions.gEKInfo.PKP.ToString().Trim();
+			string text4 = Functions.gEKInfo.OKP.ToString().Trim();
+			string text5 = Functions.gEKInfo.DATUM.ToString().Trim();
+			string text6 = Functions.gEKInfo.REGSTATUS.ToString();
+			string text7 = Functions.DTOCW(DateTime.Today);
+			string text8 = Functions.Time();
+			string text9 = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
+			string text10 = "";
+			string xDel = Convert.ToString(Convert.ToChar("\t"));
+			string text11 = "0";
+			string text12 = "0";
+			string text13 = "0";
+			// The literal "R" records the whole sum as negative cash. Any other value is read as
+			// cash, tab, card.
+			if (cPay != "R")
+			{
+				string[] array = cPay.Split(Convert.ToChar("\t"));
+				text11 = array[ArrayHelper.FirstIndex(array) - 1];
+				checked
+				{
+					if (array.Length > 1)
+					{
+						text12 = array[ArrayHelper.FirstIndex(array) + 1 - 1];
+					}
+				}
+			}
+			else
+			{
+				text11 = "-" + text9;
+			}
+			// The field order must match ShowRENVIREL.NacitajMDUREC. The seventh amount is always "0".
+			text10 = text7 + xDel + text8 + xDel + iDTRANSAC + xDel + text9 + xDel + text11 + xDel + text12 + xDel + text13 + xDel + text2 + xDel + text3 + xDel + text4 + xDel + text5 + xDel + text6 + xDel + text + Environment.NewLine;
+			this.Write2RENVIREL("REC", text10);
+			text10 = "";
+			string cText = "Uhrada fak. " + xVS;
+			string text14 = text9;
+			string text15 = "1";
+			string text16 = xTaxID.ToString();
+			string text17 = "";
+			// The payment is one item with quantity 1 and price equal to the full sum. The tax id
+			// goes in the DAKO field, and the unit is empty.
+			text10 = text10 + iDTRANSAC + xDel + cText + xDel + text14 + xDel + text15 + xDel + text16 + xDel + text17 + xDel + text2 + xDel + text4 + xDel + text5 + xDel + text6 + Environment.NewLine;
+			this.Write2RENVIREL("ITEMS", text10);
+		}
+
+		private void Write2RENVIREL(string xTyp, string xStm)
+		{
+			string path = "";
+			string value = DateTime.Today.Year.ToString().Trim();
+			string text = DateTime.Today.Month.ToString().Trim();
+			// The month is zero-padded so the name matches ShowRENVIREL, e.g. MDUITEMS202403.RENVIREL. The
+			// file is chosen by today's date.
+			if (text.Length == 1)
+			{
+				text = "0" + text;
+			}
+			if (xTyp == "REC")
+			{
+				path = "MDUREC" + value + text + ".RENVIREL";
+			}
+			if (xTyp == "ITEMS")
+			{
+				path = "MDUITEMS" + value + text + ".RENVIREL";
+			}
+			string path2;
+			path2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
+			// AppendAllText creates a missing file. Each line ends in NewLine so the reader's
+			// ReadLine separates records.
+			File.AppendAllText(path2, xStm);
+		}
+	}
+}

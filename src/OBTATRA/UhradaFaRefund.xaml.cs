@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Shapes;
+
+namespace OBTATRA
+{
+    /// <summary>
+    /// Interaction logic for UhradaFaRefund.xaml
+    /// </summary>
+    public partial class UhradaFaRefund : Window
+    {
+        public UhradaFaRefund()
+        {
+            InitializeComponent();
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            
+        }
+
+        private void PBNA_Click(object sender, RoutedEventArgs e)
+        {
+            // Cleared first so a dialog closed without a pick leaves nothing to parse, rather than
+            // a value left over from earlier.
+            Functions.gMessage = "";
+            new OBTATRA.ShowRENVIREL().ShowDialog();
+            // Only a trimmed result longer than 10 characters is read as a picked payment record.
+            if (Functions.gMessage.Trim().Length > 10)
+            {
+                string[] xarr = Functions.gMessage.Split(Convert.ToChar("\t"));
+                int nFirst = ArrayHelper.FirstIndex(xarr);
+                  // The amount, UID and description are taken in that order from consecutive
+                  // fields. The comma becomes a dot so the amount fits the input filter.
+                  SUMA.Text = xarr[nFirst - 1].ToString().Replace(",", ".");
+
+                    XUID.Text = xarr[nFirst + 1 - 1];
+                    POPIS.Text = "STORNO - " + xarr[nFirst + 2 - 1];
+                    Functions.DoEvents();
+                
+            }
+        }
+
+        private void PBST_Click(object sender, RoutedEventArgs e)
+        {
+            var xTaxID = Functions.GalteDorGetInvoiceID();
+            // The dot is turned back into a comma before conversion. Empty amount text makes
+            // Convert.ToDecimal throw.
+            var ret = Functions.GalteDorRefundIndoice(POPIS.Text.Trim(), Convert.ToDecimal(SUMA.Text.Replace(".", ",")), XUID.Text.Trim());
+            // A negative result stops here, before any log line is written.
+            if (ret < 0)
+                return;
+
+            if (Functions.gEKInfo.REGSTATUS == 1)
+                Functions.gSaleOK = true;
+            else
+                Functions.gSaleOK = Functions.eKasaStatusInfo(Functions.gEKInfo.REGSTATUS);
+
+            // Both log lines are written only when the register accepted the refund.
+            if (Functions.gSaleOK == true)
+            {
+                // The amount is negated, and the two trailing zeros fill the ZAL and HHMO columns
+                // read in Save2RENVIREL.
+                string cPay = "-" + SUMA.Text + Convert.ToString('\t') + "0" + Convert.ToString('\t') + "0";
+                Save2RENVIREL(cPay, xTaxID, "");
+                Close();
+            }
+        }
+
+
+
+        private void Save2RENVIREL(string cPay, int xTaxID, string xVS)
+        {
+            var xIDTRANSAC = Functions.gEKInfo.IDTRANSAC;
+            var xDOKLAD = Functions.gEKInfo.DOKLAD.ToString();
+
+            var xRECUID = Functions.gEKInfo.RECUID.ToString().Trim();
+            var xICID = Functions.gEKInfo.PKP.ToString().Trim();
+            var xDIC = Functions.gEKInfo.OKP.ToString().Trim();
+            var xDICDATUM = Functions.gEKInfo.DATUM.ToString().Trim();
+            var xRegStatus = Functions.gEKInfo.REGSTATUS.ToString();
+
+
+            var xDTOS = Functions.DTOCW(DateTime.Today);
+            var xCas = Functions.Time();
+            // Two decimals with a dot, e.g. 12.5 gives "12.50".
+            var xSUMAVat = Convert.ToString(Functions.gEKInfo.SUMA.ToString("F2").Replace(",", "."));
+
+
+            var xCHEQU = "";
+
+            string xEND = System.Convert.ToString('\t');
+            string ZAL = "0";
+            string HHMO = "0";
+            string xOTHER = "0";
+            string[] arr = cPay.Split(Convert.ToChar("\t"));
+            ZAL = arr[ArrayHelper.FirstIndex(arr) - 1];
+            if (arr.Length > 1)
+                HHMO = arr[ArrayHelper.FirstIndex(arr) + 1 - 1];
+
+            if (cPay == "R")
+                ZAL = "-" + xSUMAVat;
+
+                // This is 13 tab-separated columns. Adding or removing one shifts every later
+                // column.
+                xCHEQU = xDTOS + xEND + xCas + xEND + xIDTRANSAC + xEND + xSUMAVat + xEND + ZAL + xEND + HHMO + xEND + xOTHER 
+                    + xEND + xRECUID
+                    + xEND + xICID+ xEND + xDIC + xEND + xDICDATUM + xEND + xRegStatus + xEND + xDOKLAD + Environment.NewLine;  
+
+
+            
+            Write2RENVIREL("REC", xCHEQU);
+            xCHEQU = "";
+
+            var NAZ = "Uhrada fak. " + xVS;
+            var SUMA = xSUMAVat;
+            var POC = "1"; 
+            var vPR = xTaxID.ToString();
+            var BAR = "";
+            
+            // This is 10 tab-separated columns. Quantity is always 1, and vPR carries the invoice
+            // ID fetched before the refund.
+            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + SUMA + xEND + POC + xEND + vPR + xEND + BAR + xEND + xRECUID + xEND + xDIC + xEND + xDICDATUM + xEND + xRegStatus
+                                                                                                                                              + Environment.NewLine;
+            
+            Write2RENVIREL("ITEMS", xCHEQU);
+
+        }
+
+        private void Write2RENVIREL(string xTyp, string xStm)
+        {
+            string cRENVIREL = "";
+            string xYYYY = DateTime.Today.Year.ToString().Trim();
+            string xMM = DateTime.Today.Month.ToString().Trim();
+            // Month 3 becomes "03", so each month gets its own pair of files.
+            if (xMM.Length == 1)
+                xMM = "0" + xMM;
+
+            if (xTyp == "REC")
+                cRENVIREL = "MDUREC" + xYYYY + xMM + ".RENVIREL";
+            if (xTyp == "ITEMS")
+                cRENVIREL = "MDUITEMS" + xYYYY + xMM + ".RENVIREL";
+
+            string lPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cRENVIREL);
+            System.IO.File.AppendAllText(lPath, xStm);
+      
+        
+        }
+
+        private void SUMA_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            bool isDecInput = false;
+            bool IsAlreadyDec = false;
+            if (e.Text == ".")
+            {
+                isDecInput = true;
+                if (((TextBox)sender).Text.Contains("."))
+                    IsAlreadyDec = true;
+            }
+
+
+            // Only a digit or a first dot is accepted.
+            if (!(Char.IsDigit(e.Text, e.Text.Length - 1) | isDecInput) | IsAlreadyDec)
+            {
+                e.Handled = true;
+            }  
+
+
+        }
+
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Data;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace eKasaRestV20
+{
+    public partial class KODPORUKAZ:Window
+    {
+        protected string xTsk;
+        public KODPORUKAZ(string _Tsk)
+        {
+            InitializeComponent();
+            // Window height comes from the PREDAJ/HEIGHT ini entry; 0 or a missing entry keeps the
+            // XAML height. A non-numeric value throws.
+            var theigh=Convert.ToInt16(Functions.oIni.GetString("PREDAJ","HEIGHT","0"));
+            if (theigh>0) {
+                Height=theigh;
+            }
+            xTsk=_Tsk;
+        }
+        private void Window_Loaded(object sender,RoutedEventArgs e) { InitTov(xTsk); }
+        private void InitTov(string cTsk)
+        {
+            var cButton=new Button();
+            // Unordered products are stored as "99" first so they follow the numbered ones in the
+            // sort below.
+            Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='99' WHERE POZ2='00' AND TOSK='"+cTsk+"'");
+            var table=Functions.gSQL.MSD("SELECT KOD,NAZOV,PREDAJ,DAKO,POZ2 FROM TOVAR WHERE TOSK='"+cTsk+"' ORDER BY LEFT(POZ2,2),KOD");
+            TOV.Children.Clear();
+            TextBlock textBlock;
+            foreach (DataRow row in table.Rows) {
+                // Only products with a name and a price above zero get a button; PREDAJ must parse
+                // as a decimal.
+                if (row["NAZOV"].ToString().Trim().Length>0&&Convert.ToDecimal(row["PREDAJ"].ToString())>0) {
+                    cButton=new Button();
+                    cButton.Height=60;
+                    cButton.Width=380;
+                    // Colour names must match those offered in KODPOR. Original, an unknown colour
+                    // or no colour gives LightSeaGreen with default text; the other colours use
+                    // white text.
+                    if (row["POZ2"].ToString().Trim().Length>3) {
+                        var ccol=row["POZ2"].ToString().Substring(3).Trim();
+                        switch (ccol) {
+                        case "Original": {
+                            cButton.Background=Brushes.LightSeaGreen;
+                            break;
+                        }
+                        case "Cervena": {
+                            cButton.Background=Brushes.Red;
+                            cButton.Foreground=Brushes.White;
+                            break;
+                        }
+                        case "Modra": {
+                            cButton.Background=Brushes.Blue;
+                            cButton.Foreground=Brushes.White;
+                            break;
+                        }
+                        case "Zelena": {
+                            cButton.Background=Brushes.Green;
+                            cButton.Foreground=Brushes.White;
+                            break;
+                        }
+                        case "Hneda": {
+                            cButton.Background=Brushes.Brown;
+                            cButton.Foreground=Brushes.White;
+                            break;
+                        }
+                        default: {
+                            cButton.Background=Brushes.LightSeaGreen;
+                            break;
+                        }
+                        }
+                    }
+                    else {
+                        cButton.Background=Brushes.LightSeaGreen;
+                    }
+                    cButton.BorderThickness=new Thickness(2);
+                    textBlock=new TextBlock();
+                    textBlock.TextWrapping=TextWrapping.Wrap;
+                    textBlock.TextAlignment=TextAlignment.Left;
+                    textBlock.Width=375;
+                    textBlock.FontSize=14;
+                    textBlock.FontWeight=FontWeights.Bold;
+                    textBlock.Inlines.Add(row["KOD"].ToString().Trim()+"  "+row["NAZOV"].ToString().Trim()+Environment.NewLine);
+                    // Padding the price part to 65 characters moves DaKo toward the right of the
+                    // button.
+                    textBlock.Inlines.Add(("Cena: "+Convert.ToDecimal(row["PREDAJ"].ToString()).ToString("N2")).PadRight(65)+"DaKo:  "+row["DAKO"].ToString().Trim());
+                    cButton.Content=textBlock;
+                    TOV.Children.Add(cButton);
+                }
+            }
+        }
+    }
+}
