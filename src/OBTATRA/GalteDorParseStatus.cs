@@ -83,3 +83,23 @@ namespace OBTATRA
 
   }
 }
+
+namespace OBTATRA
+{
+  /// <summary>
+  /// One line of the printer's VAT table: its id, its flag letter and its rate as text.
+  /// </summary>
+  public class GalteDorVR
+  {
+    public int ID { get; set; }
+    public string FLAG { get; set; }
+    public string VATRATE { get; set; }
+
+    public GalteDorVR(int xID, string xFlag, string xRate)
+    {
+      this.ID = xID;
+      this.FLAG = xFlag;
+      this.VATRATE = xRate;
+    }
+  }
+}

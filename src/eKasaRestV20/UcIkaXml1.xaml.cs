@@ -199,7 +199,8 @@ namespace eKasaRestV20
             string sDATD;       // DatDokladu
             string sFTRAN;      // IDTRANSAC
 
-            string sSTRUC,strSQL;
+            DataTable sSTRUC;
+            string strSQL;
 
             sRok = System.DateTime.Today.Year.ToString();
             sWDAT = "'" + Functions.DTOC(System.DateTime.Today) + "'";

@@ -10,7 +10,6 @@ using System.IO;
 using System.IO.Ports;
 using System.Reflection;
 using eKasaRestV20.Properties;
-using TabletDisconnectSample1;
 using OBTATRA;
 using System.Xml.Serialization;
 using System.Data.SqlClient;

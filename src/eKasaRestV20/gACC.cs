@@ -115,6 +115,58 @@ public class ACCK
     }
 
 
+    // Prikaz s parametrami: hodnoty za znaky ? v poradi aParams
+    public int ExecuteP(string cSQLCommand, params object[] aParams)
+    {
+        int nRetVal = -1;
+        _cErrorMessage = "";
+        _Statement = cSQLCommand;
+        try
+        {
+            if (this.Connected)
+            {
+                nRetVal = _CommandP(cSQLCommand, aParams).ExecuteNonQuery();
+            }
+        }
+        catch (Exception ex)
+        {
+            nRetVal = -1;
+            _cErrorMessage = ex.Message;
+            _LogError(_cErrorMessage + "  " + _Statement);
+        }
+        return (nRetVal);
+    }
+
+    public DataTable MSDP(string cSelect, params object[] aParams)
+    {
+        DataTable oDataTable = null;
+        try
+        {
+            if (this.Connected)
+            {
+                DataSet oData = new DataSet();
+                new OleDbDataAdapter(_CommandP(cSelect, aParams)).Fill(oData);
+                oDataTable = oData.Tables[0];
+            }
+        }
+        catch (Exception ex)
+        {
+            _cErrorMessage = ex.Message;
+            _LogError(_cErrorMessage);
+        }
+        return oDataTable;
+    }
+
+    protected OleDbCommand _CommandP(string cSQLCommand, object[] aParams)
+    {
+        OleDbCommand oCmd = new OleDbCommand(cSQLCommand, _oConnection);
+        foreach (object oPar in aParams)
+        {
+            oCmd.Parameters.AddWithValue("?", oPar ?? DBNull.Value);
+        }
+        return oCmd;
+    }
+
     public int MSQ(string xStm)
     {
         return this.Execute(xStm);
@@ -430,6 +482,14 @@ public class ACCK
         }
     }
     #endregion
+}
+// ACCK otvoreny na inom .MDB subore (import osobnych uctov)
+public class MDBServer : ACCK
+{
+    public MDBServer(string cFilePath)
+    {
+        this.Connect(cFilePath);
+    }
 }
 public class acDataTable
 {
