@@ -404,7 +404,8 @@ namespace eKasaRestV20
 
         private void DoImpXML(object sender, RoutedEventArgs e)
         {
-
+            ImportStoly frmImpXML = new ImportStoly();
+            frmImpXML.ShowDialog();
         }
         private void DoImpStoly(object sender, RoutedEventArgs e)
         {
