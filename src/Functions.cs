@@ -135,10 +135,6 @@ namespace eKasaRestV20
             {
                 gSQL.MSQ("CREATE TABLE ZLAVKAR (KODK CHAR(30), ZLAVA FLOAT)");
             }
-            if (!gSQL.IsTable("ZOZGS"))
-            {
-                gSQL.ZalTab("ZOZGS", StructZozGS(), true);
-            }
             if (!gSQL.IsTable("UCTY" + gRok))
             {
                 gSQL.ZalTab("UCTY" + gRok, StructUcty(), true);
@@ -149,28 +145,6 @@ namespace eKasaRestV20
                 {
                     gSQL.ZalTab(cTab + gRok, StructPredaj(), true);
                 }
-            }
-            if (!gSQL.IsTable("STORNO"))
-            {
-                gSQL.ZalTab("STORNO", StructPredaj(), true);
-            }
-            if (!gSQL.IsTable("UPATAB" + gRok))
-            {
-                gSQL.ZalTab("UPATAB" + gRok, StructUPA(), true);
-            }
-            if (!gSQL.IsTable("OSUCTYZ"))
-            {
-                DataTable oTab = GetStructTable();
-                Faadd(oTab, "ID", "N", 6, 0);
-                Faadd(oTab, "NAZOV", "C", 25, 0);
-                Faadd(oTab, "DATOTV", "D", 8, 0);
-                Faadd(oTab, "SUMA", "N", 12, 2);
-                Faadd(oTab, "DATUCT", "D", 8, 0);
-                Faadd(oTab, "SUMAUCT", "N", 12, 2);
-                Faadd(oTab, "NAZTAB", "C", 25, 0);
-                Faadd(oTab, "MAXSUMA", "N", 12, 2);
-                Faadd(oTab, "POZ", "C", 80, 0);
-                gSQL.ZalTab("OSUCTYZ", oTab, true);
             }
         }
 
