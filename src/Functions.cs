@@ -104,6 +104,7 @@ namespace eKasaRestV20
             gTlObj = oIni.GetString("MAIN", "TLACOBJ", "N");
             gDPHRoz = Convert.ToDecimal(oIni.GetString("MAIN", "DPHROZ", "0").Replace(",", "."), CultureInfo.InvariantCulture);
             gCPC = oIni.GetString("MAIN", "CPC", "01");
+            gLicencia = oIni.GetString("MAIN", "LICENCIA", "");
             gRok = DateTime.Today.Year.ToString();
             gMDBFullNaz = gWD + "EKASAREST.MDB";
             if (!File.Exists(gMDBFullNaz))

@@ -54,7 +54,7 @@ namespace eKasaRestV20
                 if (Functions.gZlavy == "A" && Functions.gZlavKar == "N")
                 {
                     DataTable vDT = Functions.gSQL.MSD("SELECT * FROM PWDS WHERE USNAME='ZLAVY'");
-                    Functions.gPWDZlava = vDT.Rows[0]["PWD"].ToString().Trim();
+                    Functions.gPWDZlava = Functions.MyDecrypt(vDT.Rows[0]["PWD"].ToString().Trim());
                 }
 
                 eKasaInit();

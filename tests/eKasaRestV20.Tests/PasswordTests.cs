@@ -1,0 +1,20 @@
+using System;
+using System.Security.Cryptography;
+using eKasaRestV20;
+using Xunit;
+
+public class PasswordTests
+{
+    [Theory]
+    [InlineData("", "14122026", "A1")]              // ziadna licencia
+    [InlineData("B2;31122099;{sig}", "14122026", "A1")] // licencia inej eKasy
+    [InlineData("A1;31122099;{sig}", "14122026", "A1")] // nahodny podpis
+    [InlineData("A1;31122099;{sig}", "32132026", "A1")] // zly datum eKasy
+    public void LicenceRefused(string cLic, string cDate, string cSerial)
+    {
+        Functions.gLicencia = cLic.Replace("{sig}", Convert.ToBase64String(RandomNumberGenerator.GetBytes(64)));
+        Functions.gMessage = "";
+        Assert.False(Functions.CheckLicence(cDate, cSerial));
+        Assert.True(Functions.gMessage.Length > 10);
+    }
+}
