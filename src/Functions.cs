@@ -310,7 +310,7 @@ namespace eKasaRestV20
             DataTable oTab = GetStructTable();
             Faadd(oTab, "ID", "N", 8, 0);
             Faadd(oTab, "NAZOV", "C", 50, 0);
-            Faadd(oTab, "POZ", "C", 2, 0);
+            Faadd(oTab, "POZ", "M", 0, 0);
             return oTab;
         }
 

@@ -75,7 +75,7 @@ namespace eKasaRestV20
                 {
                     deSuma = 0;
                 };
-                Functions.gSQL.MSQ("UPDATE OSUCTYZ SET SUMA=" + deSuma.ToString("N2").Replace(",", ".") + " WHERE NAZTAB='" + sNAZTAB + "'");
+                Functions.gSQL.MSQ("UPDATE OSUCTYZ SET SUMA=" + Functions.N2S(deSuma) + " WHERE NAZTAB='" + sNAZTAB + "'");
             }
             B1.ItemsSource = Functions.gSQL.MSD("SELECT ID,NAZOV,SUMA,NAZTAB,DATOTV,MAXSUMA FROM OSUCTYZ WHERE SUMAUCT=0 ORDER BY ID").DefaultView;
             B1.Columns[0].Header = "ID";
