@@ -126,10 +126,10 @@ namespace OBTATRA
             int nHan = ConnectGalteDor();
             if (nHan > 0)
             {
-                // Stored so that GalteDorSetupNW reads and writes the device over this same
+                // Stored so that GaltedorSetupEn reads and writes the device over this same
                 // connection.
                 Functions._nHan = nHan;
-                var consoleWindow = new GalteDorSetupNW();
+                var consoleWindow = new GaltedorSetupEn();
                 consoleWindow.ShowDialog();
             }
             else MessageBox.Show("Chyba pripojenia. Bez pripojenia sa nedaju nastavit rozsirene nastavenia.");
