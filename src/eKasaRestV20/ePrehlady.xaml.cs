@@ -34,7 +34,7 @@ namespace eKasaRestV20
             // Marec" gives "03".
             string cMes = CBMES.SelectedValue.ToString().Substring(0,2);
 
-            if (!File.Exists(Directory.GetCurrentDirectory() + "\\"+"MDUREC"+cRok+cMes+".RENVIREL"))
+            if (!File.Exists(Directory.GetCurrentDirectory() + "\\" + "eKasaLRI" + cRok + cMes + ".LOG"))
             {
                 MessageBox.Show("Mesiac "+cMes+" v roku "+cRok+" neobsahuje záznamy.");
                 return;
