@@ -211,6 +211,8 @@ namespace eKasaRestV20
             }
             sb.Append(cLin + cCRLF + "SPOLU EUR".PadRight(30) + Math.Round(nSuma, 2, MidpointRounding.AwayFromZero).ToString("F2").PadLeft(12) + cCRLF + cLin + cCRLF);
             string cText = UniTo852(sb.ToString());
+            // volajuci posielaju za textom aj riadiace subory
+            InitESCPOS();
             File.WriteAllText(gWD + "PDBUCET.TXT", cText, Encoding.Latin1);
             return cText;
         }

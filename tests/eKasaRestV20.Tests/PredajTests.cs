@@ -28,6 +28,26 @@ public class PredajTests
     }
 
     [Fact]
+    public void TableBillPaidByCardIsArchivedWithTheReceipt()
+    {
+        Stol();
+        Functions._nHan = OBTATRA.GalteDor.ConnectUSB("COM1");
+        Functions.galteDorTLInit(true);
+        Functions.PripravUcet(Functions.GetNazST("A05"));
+        Assert.True(Functions.GalteDorReceipt(Sql("SELECT NAZOV,MNOZ,PREDAJ,DAKO,MJ FROM PUCET"), "K") > 0);
+        OBTATRA.GalteDorLRInfo o = Functions.gEKInfo;
+        Functions.UlozPredajArchiv("A05", 0, "K", o.IDTRANSAC, "");
+        Assert.True(Functions.gLastRecOK);
+        Assert.Equal(new object[] { 8.6, "K", o.DOKLAD.ToString(), o.RECUID, o.OKP, o.IDTRANSAC }, Sql("SELECT SUMA,SPUHR,FISDOK,FISUID,FISOKP,IDTRANSAC FROM UCTY<R>").Rows[0].ItemArray);
+        foreach (string cTab in new[] { "ZOPR", "ZUCT" })
+        {
+            DataTable dt = Functions.gSQL.MSDP("SELECT MNOZ,PREDAJ,STOL,DATUCT FROM " + cTab + Functions.gRok + " WHERE FISUID=? AND SPUHR='K' AND IDTRANSAC=?", o.RECUID, o.IDTRANSAC);
+            Assert.Equal(8.6m, dt.Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["MNOZ"]) * Convert.ToDecimal(r["PREDAJ"])));
+            Assert.Equal(new object[] { 2, "A05", DateTime.Today }, new[] { dt.Rows.Count, dt.Rows[1]["STOL"], dt.Rows[1]["DATUCT"] });
+        }
+    }
+
+    [Fact]
     public void FullDiscountBillIsArchivedAsXWithoutReceiptData()
     {
         Stol();
