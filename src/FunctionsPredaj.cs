@@ -61,7 +61,7 @@ namespace eKasaRestV20
             Archivuj(cStol, cTyp, cIdTransac, cBarCode, new GalteDorLRInfo(DTOC(ToDay()), 0, 0, "", "", "", 0, "", 0, cIdTransac));
         }
 
-        // Ucet v PUCET do ZOPR, ZUCT a UCTY; potom uvolni stol alebo uzavrie osobny ucet
+        // Ucet v PUCET do ZOPR, ZUCT a UCTY; zaplateny osobny ucet sa uzavrie
         private static void Archivuj(string cStol, string cTyp, string cIdTransac, string cBarCode, GalteDorLRInfo oInfo)
         {
             DateTime dDnes = ToDay();
@@ -91,10 +91,6 @@ namespace eKasaRestV20
             {
                 gSQL.ExecuteP("UPDATE OSUCTYZ SET SUMAUCT=?, DATUCT=? WHERE NAZTAB=?", nSuma, dDnes, cStol.Trim());
             }
-            else
-            {
-                UvolniStol(cStol);
-            }
             gLastRecOK = true;
             gSaleOK = true;
         }
@@ -104,25 +100,6 @@ namespace eKasaRestV20
         {
             DataTable oTab = gSQL.IsTable("OSUCTYZ") ? gSQL.MSDP("SELECT NAZOV FROM OSUCTYZ WHERE NAZTAB=?", cNazTab.Trim()) : null;
             return oTab != null && oTab.Rows.Count > 0 ? oTab.Rows[0][0].ToString().Trim() : "";
-        }
-
-        // Zaplateny stol: zrusi jeho tabulku a nuluje sumu v ZOZGS ("A05" = NAZCHAR A, NAZNUM 5)
-        private static void UvolniStol(string cStol)
-        {
-            int nNum;
-            cStol = cStol.Trim();
-            if (cStol.Length != 3 || !int.TryParse(cStol.Substring(1), out nNum))
-            {
-                return;
-            }
-            if (gSQL.IsTable(GetNazST(cStol)))
-            {
-                gSQL.MSQ("DROP TABLE " + GetNazST(cStol));
-            }
-            if (gSQL.IsTable("ZOZGS"))
-            {
-                gSQL.ExecuteP("UPDATE ZOZGS SET SUMA=0 WHERE NAZCHAR=? AND NAZNUM=?", cStol.Substring(0, 1), nNum);
-            }
         }
 
         // 100 % zlava: vsetky ceny na 0, PPREDAJ drzi cenu pred zlavou
@@ -167,14 +144,6 @@ namespace eKasaRestV20
                 return;
             }
             string cNazTab = aVyber[1].Trim();
-            decimal nSuma = SumaStolu(cNazTab) + SumaStolu("PUCET");
-            DataTable oOU = gSQL.MSDP("SELECT MAXSUMA FROM OSUCTYZ WHERE NAZTAB=?", cNazTab);
-            decimal nMax = oOU != null && oOU.Rows.Count > 0 && oOU.Rows[0][0] != DBNull.Value ? Convert.ToDecimal(oOU.Rows[0][0]) : 0;
-            if (nMax > 0 && nSuma > nMax)
-            {
-                InfoBox("Osobný účet", "Suma " + nSuma.ToString("F2") + " prekročí maximálnu sumu účtu " + nMax.ToString("F2") + ".");
-                return;
-            }
             if (!gSQL.IsTable(cNazTab))
             {
                 ZalPRedaj(cNazTab);
@@ -187,7 +156,6 @@ namespace eKasaRestV20
             gSQL.ExecuteP("UPDATE PUCET SET DATUCT=?, CASUCT=?, PSTOL='OU', OSUCET=?, SPUHR=''", dDnes, cCas, aVyber[0].Trim());
             gSQL.MSQ("INSERT INTO ZOPR" + gRok + " (" + cStlpArch + ") SELECT " + cStlpArch + " FROM PUCET ORDER BY ID");
             gSQL.ExecuteP("UPDATE OSUCTYZ SET SUMA=? WHERE NAZTAB=?", SumaStolu(cNazTab), cNazTab);
-            UvolniStol(cStol);
             gLastRecOK = true;
             gSaleOK = true;
         }

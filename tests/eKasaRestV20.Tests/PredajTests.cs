@@ -60,9 +60,6 @@ public class PredajTests
         DataTable dt = Sql("SELECT PREDAJ,PPREDAJ,KODKL,STOL,SPUHR FROM ZUCT<R> ORDER BY ID");
         Assert.Equal(new object[] { 0.0, 2.5, "KARTA1", "A05", "X" }, dt.Rows[0].ItemArray);
         Assert.Equal(2, Sql("SELECT ID FROM ZOPR<R> WHERE IDTRANSAC='T1'").Rows.Count);
-        // the paid table is released
-        Assert.False(Functions.gSQL.IsTable("STOL_A05"));
-        Assert.Equal(0.0, Sql("SELECT SUMA FROM ZOZGS").Rows[0][0]);
     }
 
     [Fact]
