@@ -9,6 +9,8 @@ using eKasaRestV20;
 // A new empty database in its own temporary working folder, connected as gSQL.
 public static class TestDb
 {
+    private static string cLast;
+
     public static string Nova()
     {
         string cDir = Path.Combine(Path.GetTempPath(), "ekasatest_" + Guid.NewGuid().ToString("N"));
@@ -19,6 +21,11 @@ public static class TestDb
         Functions.gCPC = "01";
         new ADOX.Catalog().Create("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + Functions.gMDBFullNaz + ";");
         Functions.InitAccgSQL();
+        if (cLast != null)
+        {
+            Directory.Delete(cLast, true);    // the previous test's folder, its database now closed
+        }
+        cLast = cDir;
         return cDir;
     }
 }
