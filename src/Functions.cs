@@ -149,6 +149,11 @@ namespace eKasaRestV20
                     gSQL.ZalTab(cTab + gRok, StructPredaj(), true);
                 }
             }
+            if (!gSQL.IsTable("UPATAB" + gRok))
+            {
+                gSQL.ZalTab("UPATAB" + gRok, StructUPA(), true);
+            }
+            InitTLOBJ();
         }
 
         public static DataTable GetStructTable()
@@ -222,7 +227,7 @@ namespace eKasaRestV20
             Faadd(oTab, "DATUM", "D", 8, 0);
             Faadd(oTab, "CAS", "C", 8, 0);
             Faadd(oTab, "IDTRANSAC", "C", 40, 0);
-            Faadd(oTab, "STOL", "C", 10, 0);
+            Faadd(oTab, "STOL", "C", 25, 0);
             Faadd(oTab, "TOSK", "C", 4, 0);
             Faadd(oTab, "KOD", "C", 15, 0);
             Faadd(oTab, "NAZOV", "C", 50, 0);
@@ -389,6 +394,17 @@ namespace eKasaRestV20
             if (dt == null)
             {
                 return;
+            }
+            // prazdne cisla a datum by ImportStoly nevedel vlozit
+            foreach (DataRow dr in dt.Rows)
+            {
+                foreach (DataColumn dc in dt.Columns)
+                {
+                    if (dr[dc] == DBNull.Value && dc.DataType != typeof(string))
+                    {
+                        dr[dc] = dc.DataType == typeof(DateTime) ? (object)ToDay() : Convert.ChangeType(0, dc.DataType);
+                    }
+                }
             }
             dt.TableName = "XMLFILE";
             dt.WriteXml(gWD + "ZOZGS.XML");
@@ -652,7 +668,7 @@ namespace eKasaRestV20
         public static GalteDorLRInfo GalteDorLastRecInfo(int nHan)
         {
             int nStat;
-            if (!int.TryParse(GalteDorGetData(nHan, "10"), out nStat))
+            if (GalteDorGetProperty(nHan, 3)[1] == "1" || !int.TryParse(GalteDorGetData(nHan, "10"), out nStat))
             {
                 return new GalteDorLRInfo();
             }
@@ -953,7 +969,7 @@ namespace eKasaRestV20
         public static DataTable gListTl;
 
         // Stlpce predajnej tabulky, ktore ma kazdy stol, osobny ucet aj PREDAJ<gCPC>
-        private const string cStlpPU = "DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,MJ,STOL,GCPC,MENO";
+        private const string cStlpPU = "DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,MJ,STOL,MENO";
         // Stlpce archivu ZOPR/ZUCT (StructPredaj bez ID)
         private const string cStlpArch = "DATUM,CAS,DATUCT,CASUCT,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,MJ,STOL,PSTOL,CPRESUN,KODKL,MENO,EAN,PPREDAJ,OSUCET,SPUHR,FISDOK,FISUID,IDTRANSAC";
 
@@ -1089,7 +1105,10 @@ namespace eKasaRestV20
             }
             DateTime dDnes = ToDay();
             string cCas = Time();
-            gSQL.ExecuteP("INSERT INTO " + cNazTab + " (DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,MJ,STOL,MENO,PPREDAJ) SELECT ?,?,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,MJ,STOL,MENO,PPREDAJ FROM PUCET ORDER BY ID", dDnes, cCas);
+            if (gSQL.ExecuteP("INSERT INTO " + cNazTab + " (DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,MJ,STOL,MENO,PPREDAJ) SELECT ?,?,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,MJ,STOL,MENO,PPREDAJ FROM PUCET ORDER BY ID", dDnes, cCas) < 0)
+            {
+                return;
+            }
             // do archivu ako riadky osobneho uctu (PSTOL 'OU', bez platby)
             gSQL.ExecuteP("UPDATE PUCET SET DATUM=?, CAS=? WHERE DATUM IS NULL", dDnes, cCas);
             gSQL.ExecuteP("UPDATE PUCET SET DATUCT=?, CASUCT=?, PSTOL='OU', OSUCET=?, SPUHR=''", dDnes, cCas, aVyber[0].Trim());

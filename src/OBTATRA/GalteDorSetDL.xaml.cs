@@ -321,6 +321,7 @@ namespace OBTATRA
                      }
                      else
                      {
+                         Functions.galteDorTLInit(true);
                          GalteDor.Abort(nHan);
                          Functions.GalteDorDisconnect(nHan);
                          this.Close();

@@ -107,9 +107,9 @@ namespace eKasaRestV20
                 Functions.gSQL.MSQ("DROP TABLE " + ts);
             }
             Functions.ZalPRedaj(ts);
-            // The INSERT has no column list, so this SELECT order must match the column order of
-            // the table's own table.
-            string aQuery = "INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,STOL FROM " +
+            // The INSERT has no column list: Access matches the selected columns to the table's
+            // own columns by name.
+            string aQuery = "INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM " +
                 "UPATAB" + r + " WHERE IDTRANSAC='" + d.Replace("'", "''") + "'";
             Functions.gSQL.MSQ(aQuery);
             MessageBox.Show("Obnovenie ukoncene.");

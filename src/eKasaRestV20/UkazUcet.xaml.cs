@@ -31,6 +31,8 @@ namespace eKasaRestV20
         //********************************************************************
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            // no sale yet: a flag left from an earlier bill must not clear this order
+            Functions.gSaleOK = false;
             Int32 i = 0;
             Int32 maxdisc = 30;
             xSPUHR = Title.Trim();
@@ -819,8 +821,12 @@ namespace eKasaRestV20
                     VstZlavaMan oZV = new VstZlavaMan();
                     oZV.ShowDialog();
                 }
+                else
+                {
+                    Functions.gMessage = "0";
+                }
             }
-            if (Convert.ToInt16(Functions.gMessage) > 0)
+            if (Functions.gMessage != "" && Convert.ToInt16(Functions.gMessage) > 0)
             {
                 ZLAVA.Text = Functions.gMessage;
             }

@@ -69,10 +69,13 @@ public class DatabaseTests
         TestDb.Nova();
         Functions.gSQL.ZalTab("ZOZGS", Functions.StructZozGS(), true);
         Functions.gSQL.MSQ("INSERT INTO ZOZGS (DATUM,NAZITEM,DRUH,NAZCHAR,NAZNUM,SUMA) VALUES ('2026-12-14','PBST001','ST','A',5,12.5)");
+        // NoveStoly writes no DATUM, POZX, POZY: ImportStoly needs values there
+        Functions.gSQL.MSQ("INSERT INTO ZOZGS (NAZITEM,DRUH,NAZCHAR,NAZNUM,SIRKA,VYSKA) VALUES ('PBST002','ST','A',6,60,60)");
         Functions.Export2XML();
         DataTable oDT = new DataTable("XMLFILE");
         oDT.ReadXmlSchema(Functions.gWD + "ZOZGSSTR.XML");
         oDT.ReadXml(Functions.gWD + "ZOZGS.XML");
         Assert.Equal(new object[] { new DateTime(2026, 12, 14), "PBST001", 5, 12.5 }, new[] { oDT.Rows[0]["DATUM"], oDT.Rows[0]["NAZITEM"], oDT.Rows[0]["NAZNUM"], oDT.Rows[0]["SUMA"] });
+        Assert.Equal(new object[] { DateTime.Today, 0, 0 }, new[] { oDT.Rows[1]["DATUM"], oDT.Rows[1]["POZX"], oDT.Rows[1]["POZY"] });
     }
 }

@@ -89,6 +89,19 @@ public class GalteDorTests
         Assert.Equal(Zasuvka(oPred) + 50m - 20.5m, Zasuvka(oPo));
     }
 
+    // GalteDorCashIn: a deposit whose receipt did not end is not reported as registered
+    [Fact]
+    public void UnfinishedDepositIsNotRegistered()
+    {
+        int nHan = Pripoj();
+        Functions.GalteDorReceipt(Polozky("Kava", 1m, 1.50m, 1.2m), "H");
+        Assert.Equal(0, GalteDor.BeginReceipt(nHan, 3, 1, Functions.GetCTID()));
+        Assert.NotEqual(0, GalteDor.EndFiscalReceipt(nHan, true));
+        int nStat = Functions.GalteDorLastRecInfo(nHan).REGSTATUS;
+        GalteDor.Abort(nHan);
+        Assert.Equal(-1, nStat);
+    }
+
     [Fact]
     public void ZReportClearsDailyTotals()
     {

@@ -62,6 +62,17 @@ public class PredajTests
         Assert.Equal(2, Sql("SELECT ID FROM ZOPR<R> WHERE IDTRANSAC='T1'").Rows.Count);
     }
 
+    // PresunPol and OSUCImport make a table from StructPredaj alone (no GCPC column)
+    [Fact]
+    public void BillIsPreparedFromTableWithoutGCPC()
+    {
+        Stol();
+        Functions.gSQL.ZalTab("STOL_B01", Functions.StructPredaj(), true);
+        Functions.gSQL.MSQ("INSERT INTO STOL_B01 (NAZOV,MNOZ,PREDAJ,DAKO) VALUES ('Pivo',3,1.8,1.2)");
+        Functions.PripravUcet("STOL_B01");
+        Assert.Equal(5.4m, Functions.SumaStolu("PUCET"));
+    }
+
     [Fact]
     public void DiscountKeepsPriceOfItemsMarkedN()
     {
@@ -87,9 +98,10 @@ public class PredajTests
         DataRow dr = Sql("SELECT * FROM UPATAB<R> WHERE DATUM=DateValue('" + Functions.DTOCW(DateTime.Today) + "') ORDER BY DATUM,IDTRANSAC").Rows[0];
         string ts = Functions.GetNazST(dr["STOL"].ToString().Trim());
         Functions.ZalPRedaj(ts);
-        Functions.gSQL.MSQ("INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,STOL FROM UPATAB" + Functions.gRok + " WHERE IDTRANSAC='" + dr["IDTRANSAC"] + "'");
+        Functions.gSQL.MSQ("INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM UPATAB" + Functions.gRok + " WHERE IDTRANSAC='" + dr["IDTRANSAC"] + "'");
         Assert.Equal("STOL_A05", ts);
         Assert.Equal(8.6m, Functions.SumaStolu(ts));
+        Assert.Equal(0, Functions.gSQL.MSD("SELECT ID FROM " + ts + " WHERE DAKO IS NULL").Rows.Count);
     }
 
     [Fact]
