@@ -948,8 +948,7 @@ namespace eKasaRestV20
         // texty paticky dokladu (9 riadkov) do eKasy
         public static void SetTl(List<string> aTl)
         {
-            int nHan = GalteDorInitPort();
-            if (nHan < 1 || aTl.Count == 0)
+            if (aTl.Count == 0)
             {
                 return;
             }
@@ -958,11 +957,7 @@ namespace eKasaRestV20
             {
                 aR[i] = i < aTl.Count ? aTl[i].Trim() : "";
             }
-            int nRC = SendCommand(nHan, "setTrailerLines", string.Join("\t", aR));
-            if (nRC != 0)
-            {
-                GalteDorErrorBox(nRC, "setTrailerLines");
-            }
+            GalteDorPrikaz(0, "setTrailerLines", string.Join("\t", aR));
         }
 
         // 5. Objednavky, ucty a tlac
