@@ -705,6 +705,11 @@ namespace eKasaRestV20
         private static int GalteDorDoklad(int nTyp, DataTable oItems, string cPay, string cOrigUID, int nVatFa)
         {
             gEKInfo = new GalteDorLRInfo();
+            if (!glLicOK)
+            {
+                InfoBox("eKasa", "Nepripojená eKasa alebo neplatná licencia. Tlač bločkov nie je možná.");
+                return -1;
+            }
             int nHan = GalteDorInitPort();
             if (nHan < 1)
             {
@@ -716,6 +721,7 @@ namespace eKasaRestV20
             }
             gTID = GetCTID();
             decimal nSuma = 0;
+            StringBuilder sbPRI = new StringBuilder();
             int nRC = GalteDor.BeginReceipt(nHan, nTyp, 1, gTID);
             foreach (DataRow oRow in oItems.Rows)
             {
@@ -729,6 +735,9 @@ namespace eKasaRestV20
                     nRC = GalteDor.SaleItemTxt(nHan, nTyp == 2 ? 3 : 1, oRow["NAZOV"].ToString().Trim(), GalteDorTxt(nCena),
                         GalteDorTxt(nMnoz), nVat, 0, GalteDorTxt(nCena), cMJ, cOrigUID, "", "");
                 }
+                // polozka pre log eKasy (ePrehlady): IDTRANSAC, prikaz, NAZOV, PREDAJ, MNOZ, hladina DPH, DAKO
+                sbPRI.Append(string.Join("\t", gTID, nTyp == 2 ? "3" : "1", oRow["NAZOV"].ToString().Trim(), GalteDorTxt(nCena), GalteDorTxt(nMnoz),
+                    nVat.ToString(), Convert.ToDecimal(oRow["DAKO"]).ToString(CultureInfo.InvariantCulture)) + Environment.NewLine);
             }
             if (nRC == 0)
             {
@@ -750,6 +759,7 @@ namespace eKasaRestV20
                 GalteDorErrorBox(nRC, "Doklad " + gTID);
                 return -1;
             }
+            File.AppendAllText(gWD + "eKasaPRI" + DateTime.Today.ToString("yyyyMM") + ".RENVIREL", sbPRI.ToString());
             GalteDorLastTStatus(nHan);
             gEKInfo = GalteDorLastRecInfo(nHan);
             gEKInfo.IDTRANSAC = gTID;
@@ -1041,8 +1051,20 @@ namespace eKasaRestV20
             {
                 gSQL.ExecuteP("UPDATE OSUCTYZ SET SUMAUCT=?, DATUCT=? WHERE NAZTAB=?", nSuma, dDnes, cStol.Trim());
             }
+            NulujStol(cStol);
             gLastRecOK = true;
             gSaleOK = true;
+        }
+
+        // Stol s kodom ako "A05" (pismeno a dve cislice) po uhrade alebo presune uctu uz nie je otvoreny; PP a osobne ucty nie su v ZOZGS
+        private static void NulujStol(string cStol)
+        {
+            string cKod = cStol.Trim();
+            int nNum;
+            if (cKod.Length == 3 && int.TryParse(cKod.Substring(1, 2), out nNum) && NazovOU(cKod).Length == 0 && gSQL.IsTable("ZOZGS"))
+            {
+                gSQL.ExecuteP("UPDATE ZOZGS SET SUMA=0 WHERE DRUH='ST' AND NAZCHAR=? AND NAZNUM=?", cKod.Substring(0, 1), nNum);
+            }
         }
 
         // Nazov osobneho uctu s tabulkou cNazTab, "" ak nejde o osobny ucet
@@ -1109,6 +1131,7 @@ namespace eKasaRestV20
             gSQL.ExecuteP("UPDATE PUCET SET DATUCT=?, CASUCT=?, PSTOL='OU', OSUCET=?, SPUHR=''", dDnes, cCas, aVyber[0].Trim());
             gSQL.MSQ("INSERT INTO ZOPR" + gRok + " (" + cStlpArch + ") SELECT " + cStlpArch + " FROM PUCET ORDER BY ID");
             gSQL.ExecuteP("UPDATE OSUCTYZ SET SUMA=? WHERE NAZTAB=?", SumaStolu(cNazTab), cNazTab);
+            NulujStol(cStol);
             gLastRecOK = true;
             gSaleOK = true;
         }
@@ -1452,7 +1475,7 @@ namespace eKasaRestV20
             {
                 return "";
             }
-            return drv[cStlpec].ToString();
+            return drv[cStlpec].ToString().Trim();
         }
 
         public static void SetHeader(DataGrid oGrid)

@@ -28,7 +28,7 @@ namespace OBTATRA
       // each screen opened from here starts from a fresh connection.
       if (Functions._nHan > 0)
       {
-        GalteDor.Abort(Functions._nHan); GalteDor.Disconnect(Functions._nHan);  // predsa len pre istotu..
+        GalteDor.Abort(Functions._nHan); Functions.GalteDorDisconnect(Functions._nHan);  // predsa len pre istotu..
       }
       else
       {

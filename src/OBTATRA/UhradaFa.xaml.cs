@@ -224,7 +224,7 @@ namespace OBTATRA
 				this.Save2RENVIREL(cPay, num, this.VS.Text.Trim());
 				flag2 = true;
 			}
-			GalteDor.Disconnect(nRetVal);
+			Functions.GalteDorDisconnect(nRetVal);
 			if (flag2)
 			{
 				this.Close();

@@ -12,6 +12,7 @@ public class GalteDorTests
     private static int Pripoj()
     {
         TestDb.Nova();
+        Functions.glLicOK = true;
         Functions._nHan = GalteDor.ConnectUSB("COM1");
         return Functions._nHan;
     }
@@ -153,5 +154,18 @@ public class GalteDorTests
         Assert.Equal(new object[] { 5.40m, 0m, 5.40m }, new[] { oRow["SUMA"], oRow["HOTOVOST"], oRow["KREDIT"] });
         Assert.Equal(new[] { Functions.gEKInfo.RECUID, Functions.gEKInfo.PKP, Functions.gEKInfo.OKP, "1" },
             new[] { aPole[7], aPole[8], aPole[9], aPole[11] });
+    }
+
+    [Fact]
+    public void ReceiptItemsAreLoggedInEPrehladyItemLayout()
+    {
+        Pripoj();
+        Functions.GalteDorReceipt(Polozky("Pivo", 2m, 1.80m, 1.2m, "Polievka", 1.5m, 2.10m, 1.1m), "H");
+        string[] aRiadky = File.ReadAllLines(Functions.gWD + "eKasaPRI" + DateTime.Today.ToString("yyyyMM") + ".RENVIREL");
+        Assert.Equal(2, aRiadky.Length);
+        string[] aPole = aRiadky[1].Split('\t');
+        // ako ePrehlady.NacitajItems: IDTRANSAC, prikaz, NAZOV, PREDAJ, MNOZ, (preskoceny), DAKO
+        Assert.Equal(new[] { Functions.gTID, "Polievka", "2.1", "1.5", "1.1" }, new[] { aPole[0], aPole[2], aPole[3], aPole[4], aPole[6] });
+        Assert.Equal(Functions.gEKInfo.IDTRANSAC, aPole[0]);
     }
 }

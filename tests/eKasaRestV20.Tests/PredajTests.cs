@@ -31,6 +31,7 @@ public class PredajTests
     public void TableBillPaidByCardIsArchivedWithTheReceipt()
     {
         Stol();
+        Functions.glLicOK = true;
         Functions._nHan = OBTATRA.GalteDor.ConnectUSB("COM1");
         Functions.galteDorTLInit(true);
         Functions.PripravUcet(Functions.GetNazST("A05"));
@@ -45,6 +46,20 @@ public class PredajTests
             Assert.Equal(8.6m, dt.Rows.Cast<DataRow>().Sum(r => Convert.ToDecimal(r["MNOZ"]) * Convert.ToDecimal(r["PREDAJ"])));
             Assert.Equal(new object[] { 2, "A05", DateTime.Today }, new[] { dt.Rows.Count, dt.Rows[1]["STOL"], dt.Rows[1]["DATUCT"] });
         }
+    }
+
+    // OStoly and the table pickers list ZOZGS rows with SUMA>0
+    [Fact]
+    public void PaidTableIsNoLongerOpen()
+    {
+        Stol();
+        Functions.gEKInfo = new OBTATRA.GalteDorLRInfo();
+        Functions.PripravUcet(Functions.GetNazST("A05"));
+        Functions.UlozPredajArchiv("A05", 0, "H", "T1", "");
+        Assert.Equal(0.0, Sql("SELECT SUMA FROM ZOZGS").Rows[0][0]);
+        Functions.gSQL.MSQ("DROP TABLE STOL_A05");
+        Functions.SumST();
+        Assert.Equal(0.0, Sql("SELECT SUMA FROM ZOZGS").Rows[0][0]);
     }
 
     [Fact]
