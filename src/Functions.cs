@@ -388,6 +388,21 @@ namespace eKasaRestV20
             }
         }
 
+        // Skupiny stolov pre NVybStol z importovaneho ZOZGS, ako ich zaklada NoveStoly: POPIS a pocet stolov
+        public static void ZalZozGSPop()
+        {
+            if (gSQL.IsTable("ZOZGSPOP"))
+            {
+                gSQL.MSQ("DROP TABLE ZOZGSPOP");
+            }
+            DataTable DS = GetStructTable();
+            Faadd(DS, "ID", "N", 6, 0);
+            Faadd(DS, "POPIS", "C", 30, 0);
+            Faadd(DS, "POCET", "N", 2, 0);
+            gSQL.ZalTab("ZOZGSPOP", DS, true);
+            gSQL.MSQ("INSERT INTO ZOZGSPOP (POPIS,POCET) SELECT POPIS,COUNT(*) FROM ZOZGS WHERE DRUH='ST' GROUP BY POPIS ORDER BY MIN(ID)");
+        }
+
         public static void Export2XML()
         {
             DataTable dt = gSQL.MSD("SELECT * FROM ZOZGS ORDER BY ID");

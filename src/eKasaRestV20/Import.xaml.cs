@@ -60,7 +60,7 @@ namespace eKasaRestV20
                 MessageBox.Show("Subor sa nenasiel");
                 return;
             }
-            if (Functions.AT("TOSK", gc_file.ToUpper()) == 0)
+            if (Functions.AT("TSK", gc_file.ToUpper()) == 0)
             {
                 MessageBox.Show("Nespravny subor.");
                 return;
@@ -118,16 +118,16 @@ namespace eKasaRestV20
                 Functions.DoEvents();
                 return;
             }
+            if (Functions.AT("TOV", gc_file.ToUpper()) == 0)
+            {
+                MessageBox.Show("Nespravny subor.");
+                return;
+            }
             if (Functions.gSQL.IsTable("TOVAR"))
             {
                 if (Functions.TextBoxAN("Tovary....", "Položky tovarov budú vymazané a nahradené importovanými položkami. Pokračovať ?") == "Nie") return;
                 Functions.gSQL.MSQ("DROP TABLE TOVAR");
                 Functions.gSQL.ZalTab("TOVAR",Functions.StructTovar(), true);
-            }
-            if (Functions.AT("TOV", gc_file.ToUpper()) == 0)
-            {
-                MessageBox.Show("Nespravny subor.");
-                return;
             }
             char sep = Convert.ToChar("\t");
             if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = Convert.ToChar(";");
@@ -177,7 +177,7 @@ namespace eKasaRestV20
             return;
         }
         /// <summary>
-        /// Returns every line with five or fewer fields, separated by newlines. An empty string
+        /// Returns every line with three or fewer fields, separated by newlines. An empty string
         /// means all lines passed. The file is read twice, the first time only to size the progress
         /// bar.
         /// </summary>
@@ -200,7 +200,7 @@ namespace eKasaRestV20
                 if (ls_riadok != null)
                 {
                     string[] la_line = ls_riadok.Split(sep);
-                    if (la_line.Length <= 5) lcret = lcret + ls_riadok + Environment.NewLine;      
+                    if (la_line.Length <= 3) lcret = lcret + ls_riadok + Environment.NewLine;      
                 }
                 PB1.Value++;
                 Functions.DoEvents(); 

@@ -47,7 +47,8 @@ namespace eKasaRestV20
         /// <summary>
         /// Replaces the table list in ZOZGS with the loaded rows, and continues only on an exact
         /// "Ano" answer. Text columns are quoted with doubled single quotes. NAZNUM, POZX, POZY,
-        /// SIRKA and VYSKA go in unquoted as numbers, and SUMA always starts at 0.
+        /// SIRKA and VYSKA go in unquoted as numbers, and SUMA always starts at 0. The table groups
+        /// (ZOZGSPOP) are rebuilt from the imported rows.
         /// </summary>
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
@@ -60,17 +61,18 @@ namespace eKasaRestV20
             PB1.Value = 0;
 	        foreach (DataRow row in oDT.Rows)
 	        {
-                 lc_Sql = "INSERT INTO ZOZGS (DATUM,CAS,NAZITEM,DRUH,NAZCHAR,NAZNUM,POZX,POZY,SIRKA,VYSKA,SUMA) VALUES ('" 
+                 lc_Sql = "INSERT INTO ZOZGS (DATUM,CAS,NAZITEM,DRUH,NAZCHAR,NAZNUM,POZX,POZY,SIRKA,VYSKA,SUMA,POPIS) VALUES ('" 
                  +  row["DATUM"].ToString().Trim().Replace("'", "''") + "','" + row["CAS"].ToString().Trim().Replace("'", "''") + "','" + row["NAZITEM"].ToString().Trim().Replace("'", "''") + "','"
                  +  row["DRUH"].ToString().Trim().Replace("'", "''") + "','" + row["NAZCHAR"].ToString().Trim().Replace("'", "''") + "',"
                  +  row["NAZNUM"].ToString() +"," 
                  +  row["POZX"].ToString()+"," 
                  +  row["POZY"].ToString()+"," 
-                 +  row["SIRKA"].ToString()+"," + row["VYSKA"].ToString() + ",0)";
+                 +  row["SIRKA"].ToString()+"," + row["VYSKA"].ToString() + ",0,'" + row["POPIS"].ToString().Trim().Replace("'", "''") + "')";
                  Functions.gSQL.MSQ(lc_Sql);
                 PB1.Value++;
                 Functions.DoEvents();
             }
+            Functions.ZalZozGSPop();
         }
 
         /// <summary>

@@ -105,6 +105,7 @@ namespace eKasaRestV20
                 // Lets the window repaint the progress bar during the loop.
                 Functions.DoEvents();
             }
+            Functions.ZalZozGSPop();
             MessageBox.Show("Import stolov ukonceny.");
             Close();
         }

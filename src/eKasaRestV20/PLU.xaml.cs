@@ -417,12 +417,9 @@ namespace eKasaRestV20
                 string strDOK;
                 strDOK = (System.IO.Directory.GetCurrentDirectory() + "\\");
 
-                if (oDt.Rows.Count > 0)
-                {
-                    strPUCET = Functions.oIni.GetString("MAIN", "PUCET", "");
-                    if (strPUCET.Trim() == String.Empty)
-                        strPUCET = oDt.Rows[0]["PORT"].ToString().Trim();
-                }
+                strPUCET = Functions.oIni.GetString("MAIN", "PUCET", "");
+                if (strPUCET.Trim() == String.Empty && oDt.Rows.Count > 0)
+                    strPUCET = oDt.Rows[0]["PORT"].ToString().Trim();
                 // A port name of two characters or fewer sends nothing.
                 if (strPUCET.Length > 2)
                 {

@@ -117,8 +117,8 @@ namespace System.Data.OleDb
         {
             SqliteConnection oConn = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = cSubor, Mode = nMode, Pooling = false }.ToString());
             oConn.Open();
-            // Text sa porovnava bez ohladu na velke pismena, funkcie Accesu
-            oConn.CreateCollation("NOCASE", (a, b) => string.Compare(a, b, CultureInfo.CurrentCulture, CompareOptions.IgnoreCase));
+            // Text sa porovnava bez ohladu na velke pismena a medzery na konci ('1 ' = '1'), funkcie Accesu
+            oConn.CreateCollation("NOCASE", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), CultureInfo.CurrentCulture, CompareOptions.IgnoreCase));
             oConn.CreateFunction("DateValue", (object o) => o == null ? null : Text(Datum(o).Date));
             oConn.CreateFunction("AccDatum", (object o) => o == null ? null : Text(Datum(o)));
             oConn.CreateFunction("cStr", (object o) => o == null ? null : Convert.ToString(o, CultureInfo.CurrentCulture));
