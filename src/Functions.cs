@@ -388,6 +388,16 @@ namespace eKasaRestV20
             }
         }
 
+        // Skupiny stolov (tlacidla NVybStol)
+        public static DataTable StructZozGSPop()
+        {
+            DataTable oTab = GetStructTable();
+            Faadd(oTab, "ID", "N", 6, 0);
+            Faadd(oTab, "POPIS", "C", 30, 0);
+            Faadd(oTab, "POCET", "N", 2, 0);
+            return oTab;
+        }
+
         // Skupiny stolov pre NVybStol z importovaneho ZOZGS, ako ich zaklada NoveStoly: POPIS a pocet stolov
         public static void ZalZozGSPop()
         {
@@ -395,11 +405,7 @@ namespace eKasaRestV20
             {
                 gSQL.MSQ("DROP TABLE ZOZGSPOP");
             }
-            DataTable DS = GetStructTable();
-            Faadd(DS, "ID", "N", 6, 0);
-            Faadd(DS, "POPIS", "C", 30, 0);
-            Faadd(DS, "POCET", "N", 2, 0);
-            gSQL.ZalTab("ZOZGSPOP", DS, true);
+            gSQL.ZalTab("ZOZGSPOP", StructZozGSPop(), true);
             gSQL.MSQ("INSERT INTO ZOZGSPOP (POPIS,POCET) SELECT POPIS,COUNT(*) FROM ZOZGS WHERE DRUH='ST' GROUP BY POPIS ORDER BY MIN(ID)");
         }
 

@@ -189,13 +189,7 @@ namespace eKasaRestV20
 
         private void InitPOP()
         {
-            DataTable DS = Functions.GetStructTable();
-
-            Functions.Faadd(DS, "ID", "N", 6, 0);
-            Functions.Faadd(DS, "POPIS", "C", 30, 0);
-            Functions.Faadd(DS, "POCET", "N", 2, 0);
-
-            Functions.gSQL.ZalTab("ZOZGSPOP", DS, true);
+            Functions.gSQL.ZalTab("ZOZGSPOP", Functions.StructZozGSPop(), true);
         }
 
         private static string SqlText(string xText)
