@@ -4,6 +4,7 @@ namespace eKasaRestV20
     using System.Windows;
     using System.IO;
     using System.Data;
+    using System.Globalization;
     using System.Windows.Controls;
     using Microsoft.Win32;
     using System.Windows.Threading;
@@ -92,6 +93,7 @@ namespace eKasaRestV20
                     }
                 }
             }
+            sr.Close();
             MessageBox.Show("Import skupin ukonceny.");
         }
 
@@ -150,12 +152,11 @@ namespace eKasaRestV20
                         string ls_TOSK = "'" + la_line[1 - 1].Trim().Replace("'", "''") + "'";
                         string ls_KOD = "'" + la_line[2 - 1].Trim().Replace("'", "''") + "'";
                         string ls_NAZOV = "'" + la_line[3 - 1].Trim().Replace("'", "''") + "'";
-                        // The price may use a dot or a comma. It is parsed and formatted with the
-                        // current culture, then the comma becomes the SQL decimal dot. Under a
-                        // comma-decimal culture "1.5" becomes "1,5", then 1.5m, then "1,50", then
-                        // "1.50".
-                        decimal ln_PRED = Convert.ToDecimal(la_line[4 - 1].Trim().Replace(".", ","));
-                        string ls_PRED = ln_PRED.ToString("F2").Replace(",", ".");
+                        // The price may use a dot or a comma. The comma becomes a dot, and the
+                        // price is parsed and formatted with the invariant culture whatever the
+                        // machine's culture, so "1,5" becomes "1.5", then 1.5m, then "1.50".
+                        decimal ln_PRED = Convert.ToDecimal(la_line[4 - 1].Trim().Replace(",", "."), CultureInfo.InvariantCulture);
+                        string ls_PRED = ln_PRED.ToString("F2", CultureInfo.InvariantCulture);
                         // Every product gets the coefficient 1.2, and the file's rate field is not
                         // read.
                         string ls_DPH = "1.2";
@@ -169,6 +170,7 @@ namespace eKasaRestV20
                 PB1.Value++;
                 Functions.DoEvents();
             }
+            sr.Close();
             // This is a positional insert, so the selected columns must follow TOVAR's column
             // order.
             Functions.gSQL.MSQ("INSERT INTO TOVAR SELECT TOSK,KOD,NAZOV,PREDAJ,DAKO,NADISP FROM TTMP ORDER BY TOSK,KOD");
@@ -205,6 +207,7 @@ namespace eKasaRestV20
                 PB1.Value++;
                 Functions.DoEvents(); 
             }
+            sr.Close();
             return lcret.Trim();
         }
 

@@ -10,8 +10,8 @@ namespace eKasaRestV20
     public partial class ImportStoly : Window
     {
 	    /// <summary>
-	    /// Holds the table read by PBTE. It stays null until then, and PBOK does nothing while it
-	    /// is null.
+	    /// Holds the table last read in full by PBTE. It stays null until then, and PBOK does
+	    /// nothing while it is null.
 	    /// </summary>
 	    protected DataTable oDT;
 
@@ -46,9 +46,9 @@ namespace eKasaRestV20
 
         /// <summary>
         /// Replaces the table list in ZOZGS with the loaded rows, and continues only on an exact
-        /// "Ano" answer. Text columns are quoted with doubled single quotes. NAZNUM, POZX, POZY,
-        /// SIRKA and VYSKA go in unquoted as numbers, and SUMA always starts at 0. The table groups
-        /// (ZOZGSPOP) are rebuilt from the imported rows.
+        /// "Ano" answer. The values go in as parameters with their types from the file (text
+        /// trimmed), and SUMA always starts at 0. The table groups (ZOZGSPOP) are rebuilt from the
+        /// imported rows.
         /// </summary>
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
@@ -61,14 +61,10 @@ namespace eKasaRestV20
             PB1.Value = 0;
 	        foreach (DataRow row in oDT.Rows)
 	        {
-                 lc_Sql = "INSERT INTO ZOZGS (DATUM,CAS,NAZITEM,DRUH,NAZCHAR,NAZNUM,POZX,POZY,SIRKA,VYSKA,SUMA,POPIS) VALUES ('" 
-                 +  row["DATUM"].ToString().Trim().Replace("'", "''") + "','" + row["CAS"].ToString().Trim().Replace("'", "''") + "','" + row["NAZITEM"].ToString().Trim().Replace("'", "''") + "','"
-                 +  row["DRUH"].ToString().Trim().Replace("'", "''") + "','" + row["NAZCHAR"].ToString().Trim().Replace("'", "''") + "',"
-                 +  row["NAZNUM"].ToString() +"," 
-                 +  row["POZX"].ToString()+"," 
-                 +  row["POZY"].ToString()+"," 
-                 +  row["SIRKA"].ToString()+"," + row["VYSKA"].ToString() + ",0,'" + row["POPIS"].ToString().Trim().Replace("'", "''") + "')";
-                 Functions.gSQL.MSQ(lc_Sql);
+                 lc_Sql = "INSERT INTO ZOZGS (DATUM,CAS,NAZITEM,DRUH,NAZCHAR,NAZNUM,POZX,POZY,SIRKA,VYSKA,SUMA,POPIS) VALUES (?,?,?,?,?,?,?,?,?,?,0,?)";
+                 Functions.gSQL.ExecuteP(lc_Sql, row["DATUM"], row["CAS"].ToString().Trim(), row["NAZITEM"].ToString().Trim(),
+                     row["DRUH"].ToString().Trim(), row["NAZCHAR"].ToString().Trim(),
+                     row["NAZNUM"], row["POZX"], row["POZY"], row["SIRKA"], row["VYSKA"], row["POPIS"].ToString().Trim());
                 PB1.Value++;
                 Functions.DoEvents();
             }
@@ -78,11 +74,11 @@ namespace eKasaRestV20
         /// <summary>
         /// The schema file is read before the data so that ReadXml fills typed columns. DTDs are
         /// refused and no external resources are resolved. A read failure shows a message and
-        /// leaves the grid unchanged.
+        /// leaves the grid and the table for PBOK unchanged.
         /// </summary>
         private void PBTE_Click(object sender, RoutedEventArgs e)
         {
-            oDT = new DataTable("XMLFILE");
+            DataTable oTab = new DataTable("XMLFILE");
             XmlReaderSettings oSettings = new XmlReaderSettings();
             oSettings.DtdProcessing = DtdProcessing.Prohibit;
             oSettings.XmlResolver = null;
@@ -90,7 +86,7 @@ namespace eKasaRestV20
             {
                 using (XmlReader oReader = XmlReader.Create(this.StructName.Text.Trim(), oSettings))
                 {
-                    oDT.ReadXmlSchema(oReader);
+                    oTab.ReadXmlSchema(oReader);
                 }
             }
             catch
@@ -102,7 +98,7 @@ namespace eKasaRestV20
             {
                 using (XmlReader oReader = XmlReader.Create(this.FileName.Text.Trim(), oSettings))
                 {
-                    oDT.ReadXml(oReader);
+                    oTab.ReadXml(oReader);
                 }
             }
             catch
@@ -110,6 +106,7 @@ namespace eKasaRestV20
                 MessageBox.Show("Nesprávny sobor s obsahom tabuľky.");
                 return;
             }
+            oDT = oTab;
             B1.ItemsSource = oDT.DefaultView;
         }
 

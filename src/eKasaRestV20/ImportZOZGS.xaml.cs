@@ -78,8 +78,8 @@ namespace eKasaRestV20
                 var nline=myFile.ReadLine();
                 if (nline!=null) {
                     var asep=nline.Split(sep);
-                    // Lines with fewer than seven fields are skipped.
-                    if (asep.Length>6) {
+                    // Lines with fewer than eight fields (up to VYSKA) are skipped.
+                    if (asep.Length>7) {
                         // Single quotes are doubled so the text stays a valid SQL literal.
                         var q_1="'"+asep[ArrayHelper.FirstIndex(asep)-1].Trim().Replace("'","''")+"'";
                         var q_2="'"+asep[(ArrayHelper.FirstIndex(asep)+1)-1].Trim().Replace("'","''")+"'";

@@ -45,7 +45,7 @@ namespace eKasaRestV20
             string cesta = DBNAME.Text;
             if (cesta == String.Empty) return; // nieje nevybrany subor
             string sPripona = System.IO.Path.GetExtension(cesta).ToString().ToUpperInvariant();
-            if (sPripona == ".MDB")
+            if (sPripona == ".MDB" || sPripona == ".ACCDB")
             {
                 MDBServer MSQ = new MDBServer(cesta);
                 if (MSQ.IsTable("OSUCTYZ"))
