@@ -49,13 +49,13 @@ namespace eKasaRestV20
                 // double-height file and NORMAL.TXT.
                 File.Copy(Directory.GetCurrentDirectory() + "\\TLTMP.TXT", cPort);
                 File.Copy(Directory.GetCurrentDirectory() + "\\NORMAL.TXT", cPort);
+                // The cut file goes last, inside the try, so a failed copy shows only the error.
+                File.Copy(Directory.GetCurrentDirectory() + "\\STRIH.TXT", cPort);
             }
             catch (Exception ex)
             {
                 Functions.InfoBox("Tlac objed..", "Chyba pri tlaci kopie objednavky. " + ex.ToString());
             }
-            // Sent after the catch, so the cut file is also sent when printing the copy failed.
-            File.Copy(Directory.GetCurrentDirectory() + "\\STRIH.TXT", cPort);
         }
 
         private void B1_SelectionChanged(object sender, SelectionChangedEventArgs e)

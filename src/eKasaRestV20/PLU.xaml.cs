@@ -54,7 +54,7 @@ namespace eKasaRestV20
         }
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
-            if (D1.SelectedDate > D2.SelectedDate)
+            if (D1.SelectedDate == null || D2.SelectedDate == null || D1.SelectedDate > D2.SelectedDate)
             {
                 MessageBox.Show("Zle zadaný dátum.");
                 return;
@@ -85,32 +85,40 @@ namespace eKasaRestV20
             DateTime oDt = DateTime.Today;
             strDOD2 = "";
 
-            // The table is chosen by the year of the From date only.
+            // The table is chosen by the year of the From date.
             sKEY = D1.SelectedDate.Value.Year.ToString().Trim();
             // The day after To supplies the hours before 06:00 that belong to To's trading day.
             oDt = D2.SelectedDate.Value.AddDays(1);
             strDOD2 = Functions.DTOCW(oDt);
+            // A range reaching into a later year (To on 31 December too) also reads that year's
+            // table, joined to the first one.
+            string sZOPR = "ZOPR" + sKEY;
+            for (int nRok = D1.SelectedDate.Value.Year + 1; nRok <= oDt.Year; nRok++)
+            {
+                if (Functions.gSQL.IsTable("ZOPR" + nRok)) sZOPR = sZOPR + " UNION ALL SELECT * FROM ZOPR" + nRok;
+            }
+            if (sZOPR != "ZOPR" + sKEY) sZOPR = "(SELECT * FROM " + sZOPR + ") AS Z";
 
             dd = dDni;
             switch (dd)
             {
                 case 0:
                     sSQLFiltr = "SELECT DATUCT,CASUCT,TOSK,KOD,NAZOV,PREDAJ,MNOZ,STOL,EAN,PPREDAJ,OSUCET," +
-                        "SPUHR FROM ZOPR" + sKEY + " WHERE ( DATUCT=DateValue('" + strDOD + "') AND CASUCT>'06:00:00' ) "+
+                        "SPUHR FROM " + sZOPR + " WHERE ( DATUCT=DateValue('" + strDOD + "') AND CASUCT>'06:00:00' ) "+
                         "  OR ( DATUM=DateValue('" + strDOD2 + "') AND CAS<'06:00:00') ";
                     break;
 
                 // For a two-day range, the To date is taken whole by DATUM.
                 case 1:
                     sSQLFiltr = "SELECT DATUCT,CASUCT,TOSK,KOD,NAZOV,PREDAJ,MNOZ,STOL,EAN,PPREDAJ,OSUCET," +
-                        "SPUHR FROM ZOPR" + sKEY + " WHERE ( DATUCT=DateValue('" + strDOD + "') AND CASUCT>'06:00:00' ) "+
+                        "SPUHR FROM " + sZOPR + " WHERE ( DATUCT=DateValue('" + strDOD + "') AND CASUCT>'06:00:00' ) "+
                         "  OR ( DATUM=DateValue('" + strDOD2 + "') AND CAS<'06:00:00')  OR ( DATUM=DateValue('" + strDODP + "') ) ";
                     break;
                 // DATUM is strictly between From and the day after To. From itself comes only from
                 // the DATUCT part.
                 default:
                     sSQLFiltr = "SELECT DATUCT,CASUCT,TOSK,KOD,NAZOV,PREDAJ,MNOZ,STOL,EAN,PPREDAJ,OSUCET," +
-                        "SPUHR FROM ZOPR" + sKEY + " WHERE ( DATUCT=DateValue('" + strDOD + "') AND CASUCT>'06:00:00' ) " +
+                        "SPUHR FROM " + sZOPR + " WHERE ( DATUCT=DateValue('" + strDOD + "') AND CASUCT>'06:00:00' ) " +
                         " OR ( DATUM=DateValue('" + strDOD2 + "') AND CAS<'06:00:00')  OR ( DATUM>DateValue('" + strDOD + "') AND DATUM<DateValue('" + strDOD2 + "') ) ";
                     break;
             }
@@ -119,7 +127,7 @@ namespace eKasaRestV20
             oVyb = Functions.gSQL.MSD(sSQLFiltr + " ORDER BY TOSK,KOD,DATUM,CAS");
 
             // SumPLU reads Rows[0], so it must not run on an empty result.
-            if (oVyb.Rows.Count > 0)
+            if (oVyb != null && oVyb.Rows.Count > 0)
             {
                 oPol = SumPLU(oVyb);
                 DoTXT(oPol);
@@ -268,15 +276,14 @@ namespace eKasaRestV20
                 Functions.DoEvents();
             }
 
-            // The last item is written only here. Its SPOLU is MNOZ times the shown PREDAJ, not
-            // the running fSPOLU.
+            // The last item is written only here, with the running fSPOLU like the others.
             oRi = oPol.NewRow();
             oRi["TOSK"] = sTOSK;
             oRi["KOD"] = sKOD;
             oRi["NAZOV"] = sNAZOV;
             oRi["MNOZ"] = fMNOZ; ;
             oRi["PREDAJ"] = fPREDAJ; ;
-            oRi["SPOLU"] = (fMNOZ * fPREDAJ);
+            oRi["SPOLU"] = fSPOLU;
             oRi["ZLAVA"] = fZLAVA;
             oRi["OSUCTY"] = fOSUCTY;
             oPol.Rows.Add(oRi);
@@ -383,7 +390,8 @@ namespace eKasaRestV20
             sTMP = sTMP + strEOL + strEOL + strEOL + strEOL + strEOL + strEOL + strEOL;
 
                 // PBTL_Click looks for this same file name in the current directory.
-                File.WriteAllText(Directory.GetCurrentDirectory() + "\\PRHLPLU.TXT", sTMP, Encoding.Unicode);
+                // The names are already single bytes (UniTo852), so each char is written as one byte.
+                File.WriteAllText(Directory.GetCurrentDirectory() + "\\PRHLPLU.TXT", sTMP, Encoding.Latin1);
         }
         private DataTable CreateTPMPLU()
         {

@@ -24,6 +24,11 @@ namespace eKasaRestV20
 
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
+            if (D1.SelectedDate == null)
+            {
+                MessageBox.Show("Zle zadaný dátum.");
+                return;
+            }
             string d = Functions.DTOCW(D1.SelectedDate.Value);
             string r = D1.SelectedDate.Value.Year.ToString();
             // Bills are stored in one table per year. Ordering by IDTRANSAC keeps all rows of one
@@ -36,9 +41,12 @@ namespace eKasaRestV20
             decimal tsum;
             DataTable pda=InitVTab();
             DataRow rd;
-            if (tab.Rows.Count==0)
+            if (tab == null || tab.Rows.Count==0)
             {
-                // With no rows for the day, the grid keeps whatever it showed before.
+                // With no rows for the day, both grids are emptied, so no bill of an earlier date
+                // is shown or restored under this date's year.
+                B1.ItemsSource = pda.DefaultView;
+                B2.ItemsSource = null;
                 return;
             }
             tid = tab.Rows[0]["IDTRANSAC"].ToString().Trim();
@@ -86,6 +94,11 @@ namespace eKasaRestV20
             string st = "";
             string d = "";
             string ts = "";
+            if (D1.SelectedDate == null)
+            {
+                MessageBox.Show("Zle zadaný dátum.");
+                return;
+            }
             string r = D1.SelectedDate.Value.Year.ToString();
             d = Functions.BXSW(B1, "IDTRANSAC");
             if (d== string.Empty)

@@ -41,7 +41,7 @@ namespace eKasaRestV20
         }
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
-            if (D1.SelectedDate > D2.SelectedDate)
+            if (D1.SelectedDate == null || D2.SelectedDate == null || D1.SelectedDate > D2.SelectedDate)
             {
                 MessageBox.Show("Zle zadaný dátum.");
                 return;
@@ -80,6 +80,16 @@ namespace eKasaRestV20
             // 10th after 06:00 and the 11th before 06:00.
             dDNES = D2.SelectedDate.Value.AddDays(1);
             cDATUM = Functions.DTOCW(dDNES);
+            // A range reaching into a later year (D2 on 31 December too) also reads that year's
+            // tables, joined to D1's year tables.
+            string cZOBJ = "ZOBJ" + cRok, cZUCT = "ZUCT" + cRok;
+            for (int nRok = D1.SelectedDate.Value.Year + 1; nRok <= dDNES.Year; nRok++)
+            {
+                if (Functions.gSQL.IsTable("ZOBJ" + nRok)) cZOBJ = cZOBJ + " UNION ALL SELECT * FROM ZOBJ" + nRok;
+                if (Functions.gSQL.IsTable("ZUCT" + nRok)) cZUCT = cZUCT + " UNION ALL SELECT * FROM ZUCT" + nRok;
+            }
+            if (cZOBJ != "ZOBJ" + cRok) cZOBJ = "(SELECT * FROM " + cZOBJ + ") AS Z";
+            if (cZUCT != "ZUCT" + cRok) cZUCT = "(SELECT * FROM " + cZUCT + ") AS Z";
             switch (nDays)
             {
                 case 0:
@@ -98,27 +108,28 @@ namespace eKasaRestV20
             }
             if (RBALL.IsChecked == true)
             {
-                // The ZOBJ and ZUCT tables are chosen by D1's year only.
-                cPRIKAZ = "SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,STOL FROM ZOBJ" + cRok + cWHERE;
+                cPRIKAZ = "SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,STOL FROM " + cZOBJ + cWHERE;
 
                 //suma objednavok za den
                 DataTable ds;
-                string oSumTable = "SELECT SUM(MNOZ*PREDAJ) FROM ZOBJ" + cRok + cWHERE;
+                string oSumTable = "SELECT SUM(MNOZ*PREDAJ) FROM " + cZOBJ + cWHERE;
                 ds = Functions.gSQL.MSD(oSumTable);
-                if (ds.Rows.Count > 0)
+                SUMOBJ.Text = decimal.Zero.ToString("F2");
+                if (ds != null && ds.Rows.Count > 0)
                 {
-                    // SUM over no rows gives DBNull, whose text is empty, so the box keeps its
-                    // previous value.
+                    // SUM over no rows gives DBNull, whose text is empty, so the box keeps the
+                    // zero set above.
                     if (ds.Rows[0][0].ToString()!=string.Empty)
                     {
                         SUMOBJ.Text = Convert.ToDecimal(ds.Rows[0][0]).ToString("F2");
                     }
                 }
 
-                string oDistinctTable = "SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,STOL FROM ZUCT" + cRok + cWHERE;
-                oSumTable = "SELECT SUM(MNOZ*PREDAJ) FROM ZUCT" + cRok + cWHERE;
+                string oDistinctTable = "SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,STOL FROM " + cZUCT + cWHERE;
+                oSumTable = "SELECT SUM(MNOZ*PREDAJ) FROM " + cZUCT + cWHERE;
                 ds = Functions.gSQL.MSD(oSumTable);
-                if (ds.Rows.Count > 0)
+                SUMPRE.Text = decimal.Zero.ToString("F2");
+                if (ds != null && ds.Rows.Count > 0)
                 {
                     if (ds.Rows[0][0].ToString()!=string.Empty)
                     {
@@ -126,7 +137,7 @@ namespace eKasaRestV20
                     }
                 }
 
-                B2.ItemsSource = Functions.gSQL.MSD(oDistinctTable).DefaultView;
+                B2.ItemsSource = Functions.gSQL.MSD(oDistinctTable)?.DefaultView;
             }
             else
             {
@@ -152,7 +163,7 @@ namespace eKasaRestV20
                 return oVyb  ;
             }
             oVyb = Functions.gSQL.MSD(cPRIKAZ);
-            if (oVyb.Rows.Count==0)
+            if (oVyb != null && oVyb.Rows.Count==0)
             {
                 MessageBox.Show("Ziadne udaje");
             }

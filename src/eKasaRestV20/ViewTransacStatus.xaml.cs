@@ -20,6 +20,11 @@ namespace eKasaRestV20
         {
             int nPort;
             int nERR;
+            if (D1.SelectedDate == null)
+            {
+                MessageBox.Show("Zle zadaný dátum.");
+                return;
+            }
             // A status request is sent for each receipt of the chosen day, one after another on
             // the same port.
             nPort = Functions.GalteDorInitPort();

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
 using System.Data;
+using System.Globalization;
 
 namespace eKasaRestV20
 {
@@ -69,12 +70,12 @@ namespace eKasaRestV20
 
                 nRow["IDTRANSAC"] = pole[nPole+2-1];
 
-                // The point is turned into a comma before Convert.ToDecimal parses with the
-                // current culture, so "12.50" becomes "12,50".
-                nRow["SUMA"] = Convert.ToDecimal(pole[nPole+3-1].Replace(".",","));
-                nRow["HOTOVOST"] = Convert.ToDecimal(pole[nPole+4-1].Replace(".",","));
-                nRow["KREDIT"] = Convert.ToDecimal(pole[nPole+5-1].Replace(".",","));
-                nRow["SEK"] = Convert.ToDecimal(pole[nPole+6-1].Replace(".",","));
+                // The amounts are written with a decimal point (a comma is turned into one) and
+                // parsed with the invariant culture, so "12.50" is 12.50 on any machine.
+                nRow["SUMA"] = Convert.ToDecimal(pole[nPole+3-1].Replace(",", "."), CultureInfo.InvariantCulture);
+                nRow["HOTOVOST"] = Convert.ToDecimal(pole[nPole+4-1].Replace(",", "."), CultureInfo.InvariantCulture);
+                nRow["KREDIT"] = Convert.ToDecimal(pole[nPole+5-1].Replace(",", "."), CultureInfo.InvariantCulture);
+                nRow["SEK"] = Convert.ToDecimal(pole[nPole+6-1].Replace(",", "."), CultureInfo.InvariantCulture);
 
 
                 nRow["FISUID"] = pole[nPole+7-1];
@@ -85,6 +86,7 @@ namespace eKasaRestV20
                 tbREC.Rows.Add(nRow);
 
             }//end loop s.peek
+            s.Close();
             // Items are loaded before BREC gets its rows, because setting ItemsSource can raise
             // SelectionChanged, which reads oItems.
             NacitajItems();
@@ -112,6 +114,7 @@ namespace eKasaRestV20
             string cMes = CBMES.SelectedValue.ToString().Substring(0, 2);
 
             oItems = InitPRI();
+            BITEMS.ItemsSource = null;
 
             // Without the item file, oItems stays an empty table, so selecting a receipt shows no
             // items.
@@ -135,12 +138,13 @@ namespace eKasaRestV20
                 nRow["IDTRANSAC"] = pole[nPole-1];
                 nRow["COMMAND"] = pole[nPole+1-1];
                 nRow["NAZOV"] = pole[nPole+2-1].ToString();
-                nRow["PREDAJ"] = Convert.ToDecimal(pole[nPole+3-1].Replace(".", ","));
-                nRow["MNOZ"] = Convert.ToDecimal(pole[nPole+4-1].Replace(".", ","));
+                nRow["PREDAJ"] = Convert.ToDecimal(pole[nPole+3-1].Replace(",", "."), CultureInfo.InvariantCulture);
+                nRow["MNOZ"] = Convert.ToDecimal(pole[nPole+4-1].Replace(",", "."), CultureInfo.InvariantCulture);
                 // The field at offset 5 is skipped, and DAKO is taken from offset 6.
-                nRow["DAKO"] = Convert.ToDecimal(pole[nPole+6-1].Replace(".", ","));
+                nRow["DAKO"] = Convert.ToDecimal(pole[nPole+6-1].Replace(",", "."), CultureInfo.InvariantCulture);
                 oItems.Rows.Add(nRow);
             }//end loop s.peek
+            s.Close();
         }
         private void InitMonth()
         {
