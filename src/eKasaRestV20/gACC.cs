@@ -351,8 +351,8 @@ public class ACCK
         DataTable dt;
 
         lRetVal = false;
-        dt = this.MSD("SELECT table_name, column_name from  information_Schema.columns WHERE table_name ='" + cTable.ToLower() + "' AND column_name='" + cColumn.ToLower() + "'");
-        if (dt.Rows.Count > 0)
+        dt = _oConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new Object[4] { null, null, cTable, null });
+        if (dt.Select("COLUMN_NAME='" + cColumn + "'").Length > 0)
         {
             lRetVal = true;
         }
@@ -399,6 +399,10 @@ public class ACCK
                 if (lAutoIncrement)
                 {
                     cTyp = "COUNTER PRIMARY KEY";
+                }
+                else
+                {
+                    cTyp = "INT";
                 }
             }
             else
@@ -464,7 +468,7 @@ public class ACCK
 
     public string GetCultureInfo()
     {
-        return System.Globalization.CultureInfo.DefaultThreadCurrentCulture.Name;
+        return (System.Globalization.CultureInfo.DefaultThreadCurrentCulture ?? System.Globalization.CultureInfo.CurrentCulture).Name;
     }
     #endregion
 
@@ -474,7 +478,14 @@ public class ACCK
     {
         string cLine = "Error: " + DateTime.Now.ToString() + cErrorText;
         string cLogFile = System.Reflection.Assembly.GetExecutingAssembly().Location + ".log";
-        File.AppendAllText(cLogFile, cLine + "\r\n");
+        try
+        {
+            File.AppendAllText(cLogFile, cLine + "\r\n");
+        }
+        catch (Exception)
+        {
+            // Chyba zapisu logu (napr. priecinok bez prava zapisu) nesmie zrusit osetrenie chyby
+        }
         Debug.WriteLine(cErrorText);
         if (_ShowErrorBox)
         {

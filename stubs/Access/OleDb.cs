@@ -13,6 +13,7 @@ namespace System.Data.OleDb
     public static class OleDbSchemaGuid
     {
         public static readonly Guid Tables = new Guid("c8b52229-5cf3-11ce-ade5-00aa0044773d");
+        public static readonly Guid Columns = new Guid("c8b52214-5cf3-11ce-ade5-00aa0044773d");
     }
 
     public class OleDbConnection
@@ -39,9 +40,15 @@ namespace System.Data.OleDb
             }
         }
 
-        // Len zoznam tabuliek pouzivatela so stlpcom TABLE_NAME
+        // Len zoznam tabuliek pouzivatela so stlpcom TABLE_NAME, alebo stlpce tabulky z obmedzenia TABLE_NAME (COLUMN_NAME)
         public DataTable GetOleDbSchemaTable(Guid oSchema, object[] aObmedzenia)
         {
+            if (oSchema == OleDbSchemaGuid.Columns)
+            {
+                OleDbCommand oCmd = new OleDbCommand("SELECT name AS COLUMN_NAME FROM pragma_table_info(?)", this);
+                oCmd.Parameters.AddWithValue("?", aObmedzenia[2]);
+                return AccessSql.Nacitaj(oCmd);
+            }
             return AccessSql.Nacitaj(new OleDbCommand("SELECT name AS TABLE_NAME FROM sqlite_master WHERE type='table' AND name NOT LIKE 'sqlite%'", this));
         }
     }

@@ -78,4 +78,25 @@ public class DatabaseTests
         Assert.Equal(new object[] { new DateTime(2026, 12, 14), "PBST001", 5, 12.5 }, new[] { oDT.Rows[0]["DATUM"], oDT.Rows[0]["NAZITEM"], oDT.Rows[0]["NAZNUM"], oDT.Rows[0]["SUMA"] });
         Assert.Equal(new object[] { DateTime.Today, 0, 0 }, new[] { oDT.Rows[1]["DATUM"], oDT.Rows[1]["POZX"], oDT.Rows[1]["POZY"] });
     }
+
+    [Fact]
+    public void ZalTabWithoutCounterMakesIntColumnThatIsColumnFinds()
+    {
+        TestDb.Nova();
+        DataTable oStru = Functions.GetStructTable();
+        Functions.Faadd(oStru, "KOD", "C", 4, 0);
+        Functions.Faadd(oStru, "POCET", "N", 2, 0);
+        Functions.gSQL.ZalTab("POCTY", oStru, false);
+        Functions.gSQL.MSQ("INSERT INTO POCTY (KOD,POCET) VALUES ('A',5)");
+        Assert.Equal(5, Functions.gSQL.MSD("SELECT POCET FROM POCTY").Rows[0][0]);
+        Assert.True(Functions.gSQL.IsColumn("POCTY", "pocet"));
+        Assert.False(Functions.gSQL.IsColumn("POCTY", "SUMA"));
+    }
+
+    [Fact]
+    public void GetCultureInfoWithoutSetCultureInfo()
+    {
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null;
+        Assert.Equal(System.Globalization.CultureInfo.CurrentCulture.Name, new ACCK().GetCultureInfo());
+    }
 }
