@@ -51,7 +51,7 @@ namespace eKasaRestV20
                 // A non-empty MJ on the first row means the original DAKO values are already
                 // saved, so a second change would overwrite them.
                 mysTable = Functions.gSQL.MSD("SELECT MJ FROM " + ctable); //kontrola
-                if (mysTable.Rows[0]["MJ"].ToString() != string.Empty)
+                if (mysTable.Rows.Count > 0 && mysTable.Rows[0]["MJ"].ToString() != string.Empty)
                 {
                     MessageBox.Show("Zmena DPH pre rozvoz uz bola realizovana.");
                     this.Close();
@@ -67,7 +67,7 @@ namespace eKasaRestV20
             if (RB3.IsChecked == true)  // Download
             {
                 mysTable = Functions.gSQL.MSD("SELECT ID,MJ FROM " + ctable);
-                if (mysTable.Rows[0]["MJ"].ToString() == string.Empty)
+                if (mysTable.Rows.Count == 0 || mysTable.Rows[0]["MJ"].ToString() == string.Empty)
                 {
                     MessageBox.Show("Zmena DPH pre rozvoz nebola realizovana.");
                     this.Close();
@@ -84,7 +84,11 @@ namespace eKasaRestV20
                     {
                         ctmp = "1.1";
                     }
-                    Functions.gSQL.MSQ("update " + ctable + " set DAKO=" + ctmp + " where ID=" + cid);
+                    // A row added after the change has no DAKO saved in MJ and keeps its own DAKO.
+                    if (ctmp.Length > 0)
+                    {
+                        Functions.gSQL.MSQ("update " + ctable + " set DAKO=" + ctmp + " where ID=" + cid);
+                    }
                 }
                 // Clearing MJ marks the table as restored, so a later change is allowed again.
                 Functions.gSQL.MSQ("update " + ctable + " set MJ=''");

@@ -153,7 +153,7 @@ namespace eKasaRestV20
         private void POCET_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             bool lOK;
-            lOK = true;
+            lOK = false;
             if (!(char.IsDigit(e.Text, e.Text.Length - 1) | lOK))
             {
                 e.Handled = true;

@@ -41,6 +41,8 @@ namespace eKasaRestV20
         private void PBKL2_Click(object sender, RoutedEventArgs e)
         {
             Functions.gMessage = MAXS.Text.Trim();
+            VK okno = new VK();
+            okno.ShowDialog();
             if (Functions.gMessage.Trim().Length > 0)
             {
                 MAXS.Text = Functions.gMessage;

@@ -132,13 +132,13 @@ namespace eKasaRestV20
                 oTab = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM " + sNaztab); // prepocitam novu sumu zaznamov na PU
                 try
                 {
-                    dSumNew = Convert.ToDecimal(oTab.Rows[0][0]);
+                    dSumNew = oTab.Rows[0][0] == DBNull.Value ? 0 : Convert.ToDecimal(oTab.Rows[0][0]);
                 }
                 catch
                 {
-                    dSumNew = -1;
+                    dSumNew = decimal.MinValue;
                 }
-                if (dSumNew > -1)
+                if (dSumNew > decimal.MinValue)
                 {
                     sId = Functions.BXSW(B1, "ID"); // id PU
                     Functions.gSQL.MSQ("UPDATE OSUCTYZ SET SUMA=" + dSumNew.ToString("F2").Replace(",", ".") + " WHERE ID=" + sId);

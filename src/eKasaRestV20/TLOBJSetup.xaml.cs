@@ -49,6 +49,8 @@ namespace eKasaRestV20
             NAZOV.Text = "";
             PORT.Text = "";
             VTSK.Text = "";
+            this.CBCUT.IsChecked = false;
+            this.CBDW.IsChecked = false;
             NAZOV.Focus();
             cAdd = "A";
         }
@@ -89,6 +91,10 @@ namespace eKasaRestV20
                 }
 
 
+            }
+            else
+            {
+                this.CBDW.IsChecked = false;
             }
             
 

@@ -73,9 +73,9 @@ namespace eKasaRestV20
                 TXB = new TextBox();
                 TXB.Height = 80;
                 TXB.Width = 500;
-                // The TextBox name is the printer name, and PBTL_Click uses it to find the
+                // The TextBox tag is the printer name, and PBTL_Click uses it to find the
                 // matching OBJPOZ row.
-                TXB.Name = DR["NAZOV"].ToString().Trim();
+                TXB.Tag = DR["NAZOV"].ToString().Trim();
                 TXB.Text = DR["POZ"].ToString().Trim();
                 TXB.AcceptsReturn = true;
                 this.POZ.Children.Add(LAB);
@@ -97,7 +97,7 @@ namespace eKasaRestV20
                 if (cType.IndexOf("TextBox") > 0)
                 {
                     TXB = (TextBox)XX;
-                    string cNam = TXB.Name.ToString().Trim();
+                    string cNam = TXB.Tag.ToString().Trim();
                     string cTxt = TXB.Text.Trim();
                     // Notes are saved first so TlacObjAll can read them from OBJPOZ.
                     Functions.gSQL.MSQ("UPDATE OBJPOZ SET POZ='" + cTxt.Replace("'", "''") + "' WHERE NAZOV='" + cNam.Replace("'", "''") + "'");

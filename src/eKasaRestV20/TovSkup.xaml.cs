@@ -50,6 +50,7 @@ namespace eKasaRestV20
             // and the duplicate check runs only for new groups.
             KOD.IsEnabled = false;
             ID.Text = xid;
+            KOD.Text = Functions.BXSW(B1, "KOD");
             NAZOV.Text = Functions.BXSW(B1, "NAZOV");
 
             if (Functions.BXSW(B1, "NADISP") == "A")

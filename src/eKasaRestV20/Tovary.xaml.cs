@@ -76,6 +76,8 @@ namespace eKasaRestV20
             // A group must be selected. The group code is the first two characters of the combo
             // text, trimmed.
             TOSK.Text = TSK.SelectedValue.ToString().Substring(0, 2).Trim();
+            // An empty ID makes PBOK_Click insert a new product.
+            ID.Text = "";
             Menable();
             KOD.Focus();
         }

@@ -35,7 +35,7 @@ namespace eKasaRestV20
                 // Rows are preselected only when the title is longer than two characters;
                 // otherwise every row starts unchecked.
                 if (Title.Trim().Length>2) {
-                    if (message.IndexOf(kod)>0) {
+                    if ((","+message+",").IndexOf(","+kod+",")>=0) {
                         isVyb=true;
                     }
                     // A group whose NAMESYM equals the title is checked regardless of the saved
