@@ -62,7 +62,7 @@ namespace OBTATRA
     public static extern int EndTraining(int handle);
 
     [DllImport("eKasaGalteDorComm.dll")]
-    public static extern int GetCommandErrorText(int languageCode, string commandName, int errorCode, int errorText, int bufferLength);
+    public static extern int GetCommandErrorText(int languageCode, string commandName, int errorCode, IntPtr errorText, int bufferLength);
 
     /// <summary>
     /// For this and the other IntPtr text parameters, the caller allocates an unmanaged buffer of
@@ -82,7 +82,7 @@ namespace OBTATRA
     public static extern int GetConfigValue(int nHandle, string configName, IntPtr configValue, int bufferLength);
 
     [DllImport("eKasaGalteDorComm.dll")]
-    public static extern int GetErrorName(int errorCode, string errorName, int bufferLength);
+    public static extern int GetErrorName(int errorCode, IntPtr errorName, int bufferLength);
 
     /// <summary>
     /// errorCode is the value returned by a failed call, and languageCode selects the language of
