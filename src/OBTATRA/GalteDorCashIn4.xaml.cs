@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -62,9 +63,9 @@ namespace OBTATRA
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
             decimal n1;
-            // The field holds a dot. It is swapped to a comma before Convert.ToDecimal, which
-            // parses with the current culture.
-            n1 = System.Convert.ToDecimal(this.SUMA.Text.Replace(".", ","));
+            // The field holds a dot, so it is parsed with the invariant culture. Empty text or a
+            // lone dot gives 0 and the prompt.
+            decimal.TryParse(this.SUMA.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out n1);
             if (n1 <= 0)
             {
                 Functions.InfoBox("Vklad...", "Zadajte sumu vkladu.");  return;
@@ -131,6 +132,8 @@ namespace OBTATRA
             if (nErr != 0)
             {
                 Functions.GalteDorErrorBox(nErr, "CashIn/Out Open Receipt");
+                GalteDor.Abort(iPort);
+                Functions.GalteDorDisconnect(iPort);
                 return;
             }
             
@@ -148,7 +151,7 @@ namespace OBTATRA
             Functions.GalteDorLastTStatus(iPort);
             Functions.gEKInfo = Functions.GalteDorLastRecInfo(iPort);
             // The logged amount comes from the entry field, not from the device.
-            Functions.gEKInfo.SUMA = System.Convert.ToDecimal(this.SUMA.Text.Trim().Replace(".", ","));
+            Functions.gEKInfo.SUMA = System.Convert.ToDecimal(this.SUMA.Text.Trim(), CultureInfo.InvariantCulture);
             Functions.gEKInfo.IDTRANSAC = cIDT;
  
             if(Functions.gEKInfo.REGSTATUS == 1)

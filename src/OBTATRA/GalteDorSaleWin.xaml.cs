@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -106,12 +107,22 @@ namespace OBTATRA
  
             if (oAD.lOK == "A")
             {
+                // The boxes hold a dot and are parsed with the invariant culture; an empty box or
+                // a lone dot adds no row.
+                decimal nPredaj, nMnoz, nDako;
+                if (!decimal.TryParse(oAD.PREDAJ.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out nPredaj) ||
+                    !decimal.TryParse(oAD.MNOZ.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out nMnoz) ||
+                    !decimal.TryParse(oAD.DAKO.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out nDako))
+                {
+                    Functions.InfoBox("Položka", "Zadajte cenu, množstvo a DPH.");
+                    return;
+                }
                 DataRow oNew = oRec.NewRow();
                 // DataTable column lookup ignores case here, so "Nazov" resolves to NAZOV.
                 oNew["Nazov"] = oAD.NAZOV.Text.Trim();
-                oNew["Predaj"] = System.Convert.ToDecimal(oAD.PREDAJ.Text.Replace(".", ","));
-                oNew["Mnoz"] = System.Convert.ToDecimal(oAD.MNOZ.Text.Replace(".", ","));
-                oNew["Dako"] = System.Convert.ToDecimal(oAD.DAKO.Text.Replace(".", ","));
+                oNew["Predaj"] = nPredaj;
+                oNew["Mnoz"] = nMnoz;
+                oNew["Dako"] = nDako;
                 oNew["MJ"] = oAD.MJ.Text.Trim();
                 // Line total = MNOZ × PREDAJ, for example 3 × 1.20 = 3.60. DAKO does not enter the
                 // total.
@@ -139,9 +150,9 @@ namespace OBTATRA
             {
                 return;
             }
-            xCena = System.Convert.ToDecimal(Functions.BXSW(B1, "PREDAJ").Replace(".", ","));
-            xMnozstvo = System.Convert.ToDecimal(Functions.BXSW(B1, "MNOZ").Replace(".", ","));
-            xDaco = System.Convert.ToDecimal(Functions.BXSW(B1, "DAKO").Replace(".", ","));
+            xCena = System.Convert.ToDecimal(Functions.BXSW(B1, "PREDAJ"));
+            xMnozstvo = System.Convert.ToDecimal(Functions.BXSW(B1, "MNOZ"));
+            xDaco = System.Convert.ToDecimal(Functions.BXSW(B1, "DAKO"));
 
             for (int i = 0; i <= (oRec.Rows.Count - 1); i++)
             {

@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -72,12 +73,12 @@ namespace OBTATRA
 						dataRow["DATUM"] = Convert.ToDateTime(array[num - 1]);
 						dataRow["CAS"] = array[num + 1 - 1];
 						dataRow["IDTRANSAC"] = array[num + 2 - 1];
-						// Amounts are stored with a dot and swapped to a comma before
-						// Convert.ToDecimal, which parses with the current culture.
-						dataRow["SUMA"] = Convert.ToDecimal(array[num + 3 - 1].Replace(".", ","));
-						dataRow["HOTOVOST"] = Convert.ToDecimal(array[num + 4 - 1].Replace(".", ","));
-						dataRow["KREDIT"] = Convert.ToDecimal(array[num + 5 - 1].Replace(".", ","));
-						dataRow["SEK"] = Convert.ToDecimal(array[num + 6 - 1].Replace(".", ","));
+						// Amounts are stored with a dot (item lines may hold a comma) and are
+						// parsed with the invariant culture.
+						dataRow["SUMA"] = Convert.ToDecimal(array[num + 3 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+						dataRow["HOTOVOST"] = Convert.ToDecimal(array[num + 4 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+						dataRow["KREDIT"] = Convert.ToDecimal(array[num + 5 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+						dataRow["SEK"] = Convert.ToDecimal(array[num + 6 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
 						dataRow["FISUID"] = array[num + 7 - 1];
 						dataRow["PKP"] = array[num + 8 - 1];
 						dataRow["FISOKP"] = array[num + 9 - 1];
@@ -118,9 +119,9 @@ namespace OBTATRA
 							// tax id, unit, UID, OKP, date, status.
 							dataRow["IDTRANSAC"] = array[num - 1];
 							dataRow["NAZOV"] = array[num + 1 - 1];
-							dataRow["PREDAJ"] = Convert.ToDecimal(array[num + 2 - 1].Replace(".", ","));
-							dataRow["MNOZ"] = Convert.ToDecimal(array[num + 3 - 1].Replace(".", ","));
-							dataRow["DAKO"] = Convert.ToDecimal(array[num + 4 - 1].Replace(".", ","));
+							dataRow["PREDAJ"] = Convert.ToDecimal(array[num + 2 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+							dataRow["MNOZ"] = Convert.ToDecimal(array[num + 3 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+							dataRow["DAKO"] = Convert.ToDecimal(array[num + 4 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
 							dataRow["MJ"] = array[num + 5 - 1];
 							dataRow["FISUID"] = array[num + 6 - 1];
 							dataRow["FISOKP"] = array[num + 7 - 1];
@@ -225,7 +226,7 @@ namespace OBTATRA
 		/// </summary>
 		private void BREC_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if (this.oItems.Rows.Count > 0 && this.BREC.Items.Count > 0)
+			if (this.BREC.Items.Count > 0)
 			{
 				string text = Functions.BXSW(this.BREC, "IDTRANSAC");
 				// A FISUID longer than 20 characters is shown. Otherwise the document number
@@ -240,12 +241,18 @@ namespace OBTATRA
 				}
 				// Quotes are doubled so an ID containing ' still forms a valid filter expression.
 				DataRow[] array = this.oItems.Select("IDTRANSAC='" + text.Replace("'", "''") + "'");
-				// With no matching items, BITEMS and xPOPIS keep the previous receipt's values.
+				// With no matching items, BITEMS and xPOPIS are cleared, so nothing of the previous
+				// receipt is carried over.
 				if (array.Length != 0)
 				{
 					DataTable dataTable = array.CopyToDataTable();
 					this.xPOPIS = dataTable.Rows[0]["NAZOV"].ToString();
 					this.BITEMS.ItemsSource = dataTable.DefaultView;
+				}
+				else
+				{
+					this.xPOPIS = "";
+					this.BITEMS.ItemsSource = null;
 				}
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -46,10 +47,16 @@ namespace OBTATRA
 
         private void PBST_Click(object sender, RoutedEventArgs e)
         {
+            // The amount holds a dot and is parsed with the invariant culture. Empty text or a
+            // lone dot asks for the amount.
+            decimal nSuma;
+            if (!decimal.TryParse(SUMA.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out nSuma))
+            {
+                Functions.InfoBox("Storno úhrady faktúry", "Zadajte sumu.");
+                return;
+            }
             var xTaxID = Functions.GalteDorGetInvoiceID();
-            // The dot is turned back into a comma before conversion. Empty amount text makes
-            // Convert.ToDecimal throw.
-            var ret = Functions.GalteDorRefundIndoice(POPIS.Text.Trim(), Convert.ToDecimal(SUMA.Text.Replace(".", ",")), XUID.Text.Trim());
+            var ret = Functions.GalteDorRefundIndoice(POPIS.Text.Trim(), nSuma, XUID.Text.Trim());
             // A negative result stops here, before any log line is written.
             if (ret < 0)
                 return;
