@@ -27,7 +27,11 @@ namespace OBTATRA
             string cT;
             string cEFDatum;
             
- 
+            if (this.D1.SelectedDate == null)
+            {
+                Functions.InfoBox("GalteDor dátum a čas", "Zadajte dátum.");
+                return;
+            }
             dD = this.D1.SelectedDate.Value;
             cT = this.T1.Text.Trim();
             

@@ -247,7 +247,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 // Assigned rather than appended, because this is the first part of the summary.
                 cMessage = "VatIncl.: " + cVal;
             }
@@ -260,7 +260,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   VatSummary: " + cVal;
             }
             //Platidla v uctenke
@@ -272,7 +272,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   Platidla: " + cVal;
             }
             //otvor zasuvku
@@ -284,7 +284,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   Otvor zas.: " + cVal;
             }
             //formatovanie uctenky
@@ -296,7 +296,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   Format: " + cVal;
             }
             Functions.GalteDorDisconnect(nHan);

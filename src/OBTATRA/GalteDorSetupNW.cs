@@ -153,6 +153,10 @@ namespace OBTATRA
             {
                 MPBFP(true);
             }
+            if (lClose)
+            {
+                this.Close();
+            }
         }
 
 
@@ -184,7 +188,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 // The summary starts with spaces, since this first part is appended to an empty
                 // message.
                 cMessage = cMessage + "   VatSummary: " + cVal;
@@ -198,7 +202,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   Platidla: " + cVal;
             }
             //otvor zasuvku
@@ -210,7 +214,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   Otvor zas.: " + cVal;
             }
             //formatovanie uctenky
@@ -222,7 +226,7 @@ namespace OBTATRA
             else
             {
                 cRs = Functions.GalteDorGetResponse(nHan);
-                cVal = cRs.Trim().Substring(cRs.Length - 1);
+                cVal = cRs.Trim().Substring(cRs.Trim().Length - 1);
                 cMessage = cMessage + "   Format: " + cVal;
             }
             // Closes the handle taken from Functions._nHan as well, not just one opened here.

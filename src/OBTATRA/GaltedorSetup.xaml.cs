@@ -107,13 +107,13 @@ namespace OBTATRA
             if (Functions._nHan > 0)
             {
                 GalteDor.Abort(Functions._nHan);
-                GalteDor.Disconnect(Functions._nHan);
+                Functions.GalteDorDisconnect(Functions._nHan);
             }
             int nHan = ConnectGalteDor();
             if (nHan > 0)
             {
                 MessageBox.Show("Pripojenie uspesne.", "Galtedor ...");
-                SaveValues(true);
+                SaveValues(false);
                 // The test handle is closed after saving and is not stored in Functions._nHan.
                 Functions.GalteDorDisconnect(nHan);
             }
@@ -143,17 +143,20 @@ namespace OBTATRA
             //nastavenia pripojenia
             cTyp = VPORT.Content.ToString().Trim(); //typ pripojenia
             // Compared without ToUpper because VPORT only gets "USB", "COM" or "NET". Any other
-            // value returns 0, which callers treat as a failed connection.
+            // value, or no port chosen for USB or COM, returns 0, which callers treat as a failed
+            // connection.
             switch (cTyp)
             {
                 case "USB":
                     string cPort = CBPORT.Text.Trim();//cislo portu
+                    if (cPort.Length < 4) break;
                     // Expects a name like "COM3", where Substring(3) keeps "3".
                     nPort = Convert.ToInt16(cPort.Substring(3));
                     nHand = Functions.ConnectUSB(nPort);
                     break;
                 case "COM":
                     string cPortCom = CBPORT.Text.Trim();//cislo portu
+                    if (cPortCom.Length < 4) break;
                     // Int32 because usual rates exceed Int16, e.g. 115200 > 32767. Text that is
                     // not a number throws FormatException.
                     int nBaudRate = Convert.ToInt32(BAUDR.Text.Trim());
@@ -179,8 +182,8 @@ namespace OBTATRA
             //pripojenie typ portu
             string cPort = CBPORT.Text.Trim();
             // Only the port number is saved, e.g. "COM3" gives "3". It is written even when the
-            // link is NET.
-            string EFPORT = cPort.Substring(3);
+            // link is NET; with no port listed the stored number stays.
+            string EFPORT = cPort.Length > 3 ? cPort.Substring(3) : Functions.gnPort.ToString();
             // The INI file is opened in the current working directory.
             GFIniFile FSetup = new GFIniFile(Directory.GetCurrentDirectory() + "\\SETUPEFOX.INI");
             FSetup.WriteString("GALTEDOR", "EPORT", EFPORT);
@@ -210,7 +213,10 @@ namespace OBTATRA
             FSetup.WriteString("GALTEDOR", "BAUDRATE", BAUDR.Text.Trim());
             FSetup.WriteString("GALTEDOR", "LINKADR", LINKA.Text.Trim());
             FSetup.WriteString("GALTEDOR", "IPADRESA", IPA.Text.Trim());
-           
+            if (lClose)
+            {
+                this.Close();
+            }
         }
 
         private void PBRP_Click(object sender, RoutedEventArgs e)
@@ -222,12 +228,12 @@ namespace OBTATRA
         private void PBRC_Click(object sender, RoutedEventArgs e)
         {
             // Unlike Test, disconnects the stored handle without checking it or aborting first.
-            GalteDor.Disconnect(Functions._nHan);
+            Functions.GalteDorDisconnect(Functions._nHan);
             int nHan = ConnectGalteDor();
             if (nHan > 0)
             {
                 MessageBox.Show("Pripojenie uspesne.", "Galtedor ...");
-                SaveValues(true);
+                SaveValues(false);
                 Functions.GalteDorDisconnect(nHan);
             }
             else

@@ -44,7 +44,8 @@ namespace OBTATRA
             dtLog.Columns.Add(new DataColumn("RecData", typeof(System.String)));
             dtLog.Columns.Add(new DataColumn("RecDT", typeof(System.String)));
             dtLog.Columns.Add(new DataColumn("RecTick", typeof(System.String)));
-            // The loop ends on a command error or when the returned ID is "-1" or "-2".
+            // The loop ends on a command error, on a response with fewer than four fields, or
+            // when the returned ID is "-1" or "-2".
             while (bFlag)
             {
                 nErr = GalteDor.SendCommand(nHan, "getNextLogRecord", cID);
@@ -58,8 +59,8 @@ namespace OBTATRA
                     cRow = Functions.GalteDorGetResponse(nHan);
                     cR = cRow.Split(Convert.ToChar('\t'));
 
-                    // A response with fewer than four tab-separated fields adds no row and leaves
-                    // cID unchanged.
+                    // A response with fewer than four tab-separated fields adds no row and ends the
+                    // loop, since asking again with the same cID would get the same answer.
                     if (cR.Length > 3)
                     {
                         dR = dtLog.NewRow();
@@ -81,6 +82,10 @@ namespace OBTATRA
                             // Shows the last read ID and its date as progress.
                             POP.Content = "ID - " + cID + "    " + cR[k + 2 - 1].ToString().Trim();
                         }
+                    }
+                    else
+                    {
+                        bFlag = false;
                     }
 
                 }
