@@ -1,6 +1,7 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -98,7 +99,7 @@ namespace OBTATRA
 			{
 				// Cash plus card must equal the sum exactly, e.g. 12.50 + 7.50 = 20.00. Any
 				// difference is rejected.
-				if (Convert.ToDecimal(this.HOT.Text.Replace(".", ",")) + Convert.ToDecimal(this.KAR.Text.Replace(".", ",")) != Convert.ToDecimal(this.SUMA.Text.Replace(".", ",")))
+				if (Convert.ToDecimal(this.HOT.Text, CultureInfo.InvariantCulture) + Convert.ToDecimal(this.KAR.Text, CultureInfo.InvariantCulture) != Convert.ToDecimal(this.SUMA.Text, CultureInfo.InvariantCulture))
 				{
 					MessageBox.Show("Nie je zadaná suma na úhradu, alebo nie je zadaná správne.");
 					return;
@@ -206,7 +207,7 @@ namespace OBTATRA
 			Functions.gEKInfo = Functions.GalteDorLastRecInfo(nRetVal);
 			// The sum and transaction ID stored in the monthly files come from this form, not from
 			// the device.
-			Functions.gEKInfo.SUMA = Convert.ToDecimal(text4.Replace(".", ","));
+			Functions.gEKInfo.SUMA = Convert.ToDecimal(text4, CultureInfo.InvariantCulture);
 			Functions.gEKInfo.IDTRANSAC = Functions.gTID;
 			// Status 1 is accepted directly. Any other status is judged by eKasaStatusInfo.
 			if (Functions.gEKInfo.REGSTATUS == 1)
