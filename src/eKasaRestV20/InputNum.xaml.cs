@@ -553,8 +553,8 @@ namespace eKasaRestV20
                 // The size is written only when it changed after loading and the user confirms.
                 if (Functions.TextBoxAN("", "Ulozit zmenu velkosti okna ? ")=="Ano")
                 {
-                    Functions.oIni.WriteString("INPUTNUM", "HEIGHT", this.Height.ToString());
-                    Functions.oIni.WriteString("INPUTNUM", "WIDTH", this.Width.ToString());
+                    Functions.oIni.WriteString("INPUTNUM", "HEIGHT", Convert.ToInt16(this.Height).ToString());
+                    Functions.oIni.WriteString("INPUTNUM", "WIDTH", Convert.ToInt16(this.Width).ToString());
                 }
             }
         }

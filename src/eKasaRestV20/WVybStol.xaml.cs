@@ -222,8 +222,10 @@ namespace eKasaRestV20
                         else
                         {
                             // Free tables turn white here, unlike the LightSlateGray used when the
-                            // plan is first built.
+                            // plan is first built. The caption drops the old sum and turns black.
                             s.Background = System.Windows.Media.Brushes.White;
+                            s.Foreground = System.Windows.Media.Brushes.Black;
+                            s.Content = s.Name.ToString().Trim();
                         }
                     }
                     catch
@@ -242,8 +244,8 @@ namespace eKasaRestV20
                 // "Ano" is the yes answer. Any other answer keeps the stored size.
                 if (ans=="Ano")
                 {
-                    Functions.oIni.WriteString("WVYBSTOL", "HEIGHT", this.Height.ToString());
-                    Functions.oIni.WriteString("WVYBSTOL", "WIDTH", this.Width.ToString());
+                    Functions.oIni.WriteString("WVYBSTOL", "HEIGHT", Convert.ToInt16(this.Height).ToString());
+                    Functions.oIni.WriteString("WVYBSTOL", "WIDTH", Convert.ToInt16(this.Width).ToString());
                 }
             }
         }

@@ -159,9 +159,14 @@ namespace eKasaRestV20
         {
             string cPrikaz;
 
-            // An item must be chosen and the quantity must be above zero. TOSK stays set after the
-            // insert, so the item list keeps its category.
-            if (NAZOV.Text.Trim().Length > 0 && TOSK.Text.Trim().Length > 0 && KOD.Text.Trim().Length > 0 && PREDAJC.Text.Trim().Length > 0 && Convert.ToDecimal(MNOZ.Text) > 0)
+            decimal nMnoz, nCislo;
+            // An item must be chosen and the quantity must be above zero. Quantity, price and DaKo
+            // must be numbers, with a comma or a dot. TOSK stays set after the insert, so the item
+            // list keeps its category.
+            if (NAZOV.Text.Trim().Length > 0 && TOSK.Text.Trim().Length > 0 && KOD.Text.Trim().Length > 0 && PREDAJC.Text.Trim().Length > 0
+                && decimal.TryParse(MNOZ.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nMnoz) && nMnoz > 0
+                && decimal.TryParse(PREDAJC.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nCislo)
+                && decimal.TryParse(DAKO.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nCislo))
             {
                 cPrikaz = "INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO) VALUES ('" + TOSK.Text.Trim().Replace("'", "''") + "','" + KOD.Text.Trim().Replace("'", "''") + "','" + NAZOV.Text.Trim().Replace("'", "''") + "'," + SqlCislo(MNOZ.Text) + "," + SqlCislo(PREDAJC.Text) + "," + SqlCislo(DAKO.Text) + ")";
                 Functions.gSQL.MSQ(cPrikaz);
@@ -440,9 +445,9 @@ namespace eKasaRestV20
             PREDAJC.Text = x2.Substring(5, 12).Trim();
             MNOZ.Text = xInitMnoz;
             xEAN = x2.Substring(30).Trim();
-            // Everything from index 30 is trimmed down to "DaKo:  x". Skipping 6 characters and
-            // trimming again leaves the DaKo value.
-            DAKO.Text = xEAN.Substring(6).Trim();
+            // Everything from index 30 is trimmed down to "DaKo:  x" ("DaKo:" when empty).
+            // Skipping 5 characters and trimming again leaves the DaKo value.
+            DAKO.Text = xEAN.Substring(5).Trim();
         
         }
 
@@ -547,7 +552,12 @@ namespace eKasaRestV20
                     }
                     try
                     {
-                        Functions.gSQL.MSQ("INSERT INTO " + xNSX + " SELECT " + cPRIK + " FROM PREDAJ" + Functions.gCPC);
+                        if (Functions.gSQL.MSQ("INSERT INTO " + xNSX + " SELECT " + cPRIK + " FROM PREDAJ" + Functions.gCPC) < 0)
+                        {
+                            // The order stays in PREDAJ and out of the order list.
+                            MessageBox.Show("Objednávku sa nepodarilo uložiť na stôl.");
+                            return false;
+                        }
                     }
                     catch
                     {
@@ -812,7 +822,8 @@ namespace eKasaRestV20
         }
 
         /// <summary>
-        /// The size is saved only when the user confirms, and only after a resize following setup.
+        /// The size is saved, in whole pixels, only when the user confirms, and only after a resize
+        /// following setup.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
@@ -820,8 +831,8 @@ namespace eKasaRestV20
             {
                 if (Functions.TextBoxAN("", "Ulozit zmenu velkosti okna ? ") == "Ano")
                 {
-                    Functions.oIni.WriteString("PREDAJ", "HEIGHT", this.Height.ToString());
-                    Functions.oIni.WriteString("PREDAJ", "WIDTH", this.Width.ToString());
+                    Functions.oIni.WriteString("PREDAJ", "HEIGHT", Convert.ToInt16(this.Height).ToString());
+                    Functions.oIni.WriteString("PREDAJ", "WIDTH", Convert.ToInt16(this.Width).ToString());
                 }
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -115,13 +116,16 @@ namespace eKasaRestV20 {
         private void PBAD_Click(object sender, RoutedEventArgs e) {
             String xSQL = "";
 
+            decimal nMnoz, nPredaj, nDako;
             // An item, its category, its code and its price must be set, and the quantity must be
-            // above zero.
-            if (NAZOV.Text.Trim().Length > 0 && TOSK.Text.Trim().Length > 0  && KOD.Text.Trim().Length > 0 && PREDAJC.Text.Trim().Length > 0 && Convert.ToDecimal(MNOZ.Text) > 0) {
-                // MNOZ, PREDAJC and DAKO hold comma-decimal text. The SQL literal needs a dot, so
-                // "1,50" is written as 1.50.
-                xSQL = "INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO) VALUES ('" + TOSK.Text.Trim().Replace("'", "''") + "','" + KOD.Text.Trim().Replace("'", "''") + "','" + NAZOV.Text.Trim().Replace("'", "''") + "'," + MNOZ.Text.Trim().Replace(",",".") + "," + PREDAJC.Text.Trim().Replace(",", ".") + "," + DAKO.Text.Trim().Replace(",", ".") + ")";
-                Functions.gSQL.MSQ(xSQL);
+            // above zero. MNOZ, PREDAJC and DAKO must be numbers, with a comma or a dot as the
+            // decimal mark, so "1,50" and "1.50" both give 1.50.
+            if (NAZOV.Text.Trim().Length > 0 && TOSK.Text.Trim().Length > 0  && KOD.Text.Trim().Length > 0 && PREDAJC.Text.Trim().Length > 0
+                && decimal.TryParse(MNOZ.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nMnoz) && nMnoz > 0
+                && decimal.TryParse(PREDAJC.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nPredaj)
+                && decimal.TryParse(DAKO.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nDako)) {
+                xSQL = "INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO) VALUES (?,?,?,?,?,?)";
+                Functions.gSQL.ExecuteP(xSQL, TOSK.Text.Trim(), KOD.Text.Trim(), NAZOV.Text.Trim(), nMnoz, nPredaj, nDako);
                 NacitajPredaj();
                 KOD.Text = "";
                 NAZOV.Text = "";
@@ -276,10 +280,11 @@ namespace eKasaRestV20 {
             // This slicing depends on the exact text InitTov builds for a button. Line one is "KOD
             // NAZOV", so the code must fit in three characters. Line two is "Cena: " plus the
             // price, padded to 65, then "DaKo:  " plus the value. Characters 5 to 16 hold the
-            // price. Trimming from index 30 leaves "DaKo:  ...", and Substring(6) drops the label.
+            // price. Trimming from index 30 leaves "DaKo:  ...", and Substring(5) drops the label
+            // (an empty value leaves only "DaKo:").
             // Change either layout and both must change together.
             String xRdr2 = xRdrN.Substring(30).Trim();
-            DAKO.Text = xRdr2.Substring(6).Trim();
+            DAKO.Text = xRdr2.Substring(5).Trim();
         }
 
         // ----------- Vyber Stola  pre Ulozenie Predaja -----------
@@ -534,12 +539,12 @@ namespace eKasaRestV20 {
         }
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
-            // The size is stored only after a resize and a confirmation. The constructor reads it
-            // back.
+            // The size is stored only after a resize and a confirmation, in whole pixels, since the
+            // constructor reads it back with Convert.ToInt16.
             if (this.lSizeChange == true) {
                 if (Functions.TextBoxAN("", "Ulozit zmenu velkosti okna ? ") == "Ano") {
-                    Functions.oIni.WriteString("PREDAJ169", "HEIGHT", this.Height.ToString());
-                    Functions.oIni.WriteString("PREDAJ169", "WIDTH", this.Width.ToString());
+                    Functions.oIni.WriteString("PREDAJ169", "HEIGHT", Convert.ToInt16(this.Height).ToString());
+                    Functions.oIni.WriteString("PREDAJ169", "WIDTH", Convert.ToInt16(this.Width).ToString());
                 }
             }
         }

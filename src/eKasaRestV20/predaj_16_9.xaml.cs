@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Data;
+using System.Globalization;
 using System.Text;
 using System.Windows;
 using System.Windows.Media;
@@ -128,10 +129,15 @@ namespace eKasaRestV20
         private void PBAD_Click(object sender, RoutedEventArgs e)
         {
             string xqry = "";
-            if (NAZOV.Text.Trim().Length > 0 && TOSK.Text.Trim().Length > 0 && KOD.Text.Trim().Length > 0 && PREDAJC.Text.Trim().Length > 0 && Convert.ToDecimal(MNOZ.Text)> 0)
+            decimal nMnoz, nPredaj, nDako;
+            // Quantity, price and DaKo take a comma or a dot as the decimal mark.
+            if (NAZOV.Text.Trim().Length > 0 && TOSK.Text.Trim().Length > 0 && KOD.Text.Trim().Length > 0 && PREDAJC.Text.Trim().Length > 0
+                && decimal.TryParse(MNOZ.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nMnoz) && nMnoz > 0
+                && decimal.TryParse(PREDAJC.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nPredaj)
+                && decimal.TryParse(DAKO.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nDako))
             {
-                xqry = "INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO) VALUES ('" + TOSK.Text.Trim().Replace("'", "''") + "','" + KOD.Text.Trim().Replace("'", "''") + "','" + NAZOV.Text.Trim().Replace("'", "''") + "'," + MNOZ.Text.Trim().Replace(",", ".") + "," + PREDAJC.Text.Trim().Replace(",", ".")  + "," + DAKO.Text.Trim().Replace(",", ".")  + ")";
-                Functions.gSQL.MSQ(xqry);
+                xqry = "INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO) VALUES (?,?,?,?,?,?)";
+                Functions.gSQL.ExecuteP(xqry, TOSK.Text.Trim(), KOD.Text.Trim(), NAZOV.Text.Trim(), nMnoz, nPredaj, nDako);
                 NacitajPredaj();
                 KOD.Text = "";
                 NAZOV.Text = "";
@@ -373,7 +379,7 @@ namespace eKasaRestV20
             PREDAJC.Text = xRet1.Substring(5, 12).Trim();
             MNOZ.Text = xInitMnoz;
             string xRet2 = xRet1.Substring(30).Trim();
-            DAKO.Text = xRet2.Substring(6).Trim();
+            DAKO.Text = xRet2.Substring(5).Trim();
         }
         private string MVybStol()
         {
@@ -480,7 +486,11 @@ namespace eKasaRestV20
                                                                                            Functions.O2S(xrow["CAS"]) + "," +
                                                                                            Functions.O2S(xrow["MENO"]) +
                                                                  ")";
-                                Functions.gSQL.MSQ(xqry);
+                                if (Functions.gSQL.MSQ(xqry) < 0)
+                                {
+                                    MessageBox.Show("Objednávku sa nepodarilo uložiť na stôl.");
+                                    return false;
+                                }
                                 //********** zapis do priebezneho suboru **********
                                 xpom = "ZOBJ" + Functions.gRok;
                                 xqry = "INSERT INTO " + xpom + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ,STOL,DAKO,KODKL,DATUM,CAS,MENO) Values (" +
@@ -504,7 +514,12 @@ namespace eKasaRestV20
                     {
                         try
                         {
-                            Functions.gSQL.MSQ("INSERT INTO " + xStol + "  (" + xStruk + ") SELECT " + xColumns + " FROM PREDAJ" + Functions.gCPC);
+                            if (Functions.gSQL.MSQ("INSERT INTO " + xStol + "  (" + xStruk + ") SELECT " + xColumns + " FROM PREDAJ" + Functions.gCPC) < 0)
+                            {
+                                // The order stays in PREDAJ and out of the order list.
+                                MessageBox.Show("Objednávku sa nepodarilo uložiť na stôl.");
+                                return false;
+                            }
                         }
                         catch
                         {
@@ -711,8 +726,8 @@ namespace eKasaRestV20
             {
                 if (Functions.TextBoxAN("", "Ulozit zmenu velkosti okna ? ") == "Ano")
                 {
-                    Functions.oIni.WriteString("PREDAJ169", "HEIGHT", this.Height.ToString());
-                    Functions.oIni.WriteString("PREDAJ169", "WIDTH", this.Width.ToString());
+                    Functions.oIni.WriteString("PREDAJ169", "HEIGHT", Convert.ToInt16(this.Height).ToString());
+                    Functions.oIni.WriteString("PREDAJ169", "WIDTH", Convert.ToInt16(this.Width).ToString());
                 }
             }
         }
