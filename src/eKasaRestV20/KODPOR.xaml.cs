@@ -50,19 +50,20 @@ namespace eKasaRestV20
         {
             // Pads to two digits from the right: "3" becomes "03".
             var tpor=Functions.Right("0"+POR.Text.Trim(),2).Replace("'","''");
-            // The first two characters of the combo item are the group code, since items are built
-            // as KOD, a space, then NAZOV.
-            var ctsk=TSK.SelectedValue.ToString().Substring(0,2);
-            // An order number may be used only once within a group.
-            var tTovPran=Functions.gSQL.MSD("SELECT ID,POZ2 FROM TOVAR WHERE TRIM(LEFT(POZ2,2))='"+tpor+"' AND TOSK='"+ctsk+"'");
-            if (tTovPran.Rows.Count>0) {
-                MessageBox.Show("Zadane poradie je uz pouzite.",tpor+tTovPran.Rows[0]["POZ2"].ToString());
-                POR.Focus();
-                return;
-            }
             int nId;
             // TOSK holds the ID of the selected product; with none selected, nothing is saved.
             if (!int.TryParse(TOSK.Text.Trim(),out nId)) {
+                return;
+            }
+            // The first two characters of the combo item are the group code, since items are built
+            // as KOD, a space, then NAZOV.
+            var ctsk=TSK.SelectedValue.ToString().Substring(0,2);
+            // An order number may be used only once within a group; the product's own row does not
+            // count, so its colour can change under the same number.
+            var tTovPran=Functions.gSQL.MSD("SELECT ID,POZ2 FROM TOVAR WHERE TRIM(LEFT(POZ2,2))='"+tpor+"' AND TOSK='"+ctsk+"' AND ID<>"+nId);
+            if (tTovPran.Rows.Count>0) {
+                MessageBox.Show("Zadane poradie je uz pouzite.",tpor+tTovPran.Rows[0]["POZ2"].ToString());
+                POR.Focus();
                 return;
             }
             Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='"+tpor+" "+CBCOLOR.SelectedValue.ToString()+"' WHERE ID="+nId);
@@ -70,6 +71,10 @@ namespace eKasaRestV20
         }
         private void NacitajTov()
         {
+            // An empty group table leaves nothing selected and nothing to load.
+            if (TSK.SelectedIndex<0) {
+                return;
+            }
             var tsk=TSK.SelectedValue.ToString().Substring(0,2);
             if (!Functions.gSQL.IsTable("TOVAR"+xRok)) {
                 Functions.gSQL.ZalTab("TOVAR"+xRok,Functions.StructTovar(),true);
@@ -144,6 +149,9 @@ namespace eKasaRestV20
         }
         private void PBRE_Click(object sender,RoutedEventArgs e)
         {
+            if (TSK.SelectedIndex<0) {
+                return;
+            }
             var tsk=TSK.SelectedValue.ToString().Substring(0,2);
             // Reset clears the order and colour of every product in the group.
             Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='00' WHERE TOSK='"+tsk+"'");
@@ -151,11 +159,17 @@ namespace eKasaRestV20
         }
         private void PBUK_Click(object sender,RoutedEventArgs e)
         {
+            if (TSK.SelectedIndex<0) {
+                return;
+            }
             var tsk=TSK.SelectedValue.ToString().Substring(0,2);
             new KODPORUKAZ(tsk).ShowDialog();
         }
         private void Window_Closing(object sender,CancelEventArgs e)
         {
+            if (TSK.SelectedIndex<0) {
+                return;
+            }
             var tsk=TSK.SelectedValue.ToString().Substring(0,2);
             Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='99' WHERE POZ2='00' AND TOSK='"+tsk+"'");
         }

@@ -150,10 +150,11 @@ namespace eKasaRestV20
           }
           decimal nPrMnoz;
           decimal nIdPr;
-          // Both values are parsed invariantly, so a dot is the decimal separator. Bad input
-          // leaves PRESUN00 unchanged.
+          // Both values are parsed invariantly, so a dot is the decimal separator. Bad input, or
+          // more than the picked item's quantity, leaves PRESUN00 unchanged.
           if (!decimal.TryParse(MNOZ.Text.Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out nPrMnoz) ||
-              !decimal.TryParse(ID.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nIdPr))
+              !decimal.TryParse(ID.Text.Trim().Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out nIdPr) ||
+              nPrMnoz > nMaxMnoz)
           {
               return;
           }
@@ -178,6 +179,14 @@ namespace eKasaRestV20
           if (VSTOL2.Text.Trim().Length == 0)
           {
             Functions.InfoBox( "Presun..", "Nie je vybrany stol na ktory sa ma presunut.");
+          }
+          else if (VSTOL1.Text.Trim().Length == 0)
+          {
+            Functions.InfoBox( "Presun..", "Nie je vybrany stol z ktoreho sa ma presunut.");
+          }
+          else if (VSTOL1.Text.Trim() == VSTOL2.Text.Trim())
+          {
+            Functions.InfoBox( "Presun..", "Stol na ktory sa ma presunut je ten isty.");
           }
           else
           {
@@ -248,6 +257,12 @@ namespace eKasaRestV20
           }
           else
           {
+            // A snapshot left by an earlier move belongs to another table: without one, the
+            // rollback below only drops the new destination.
+            if (Functions.gSQL.IsTable("PRESUNTMP"))
+            {
+              Functions.gSQL.MSQ("DROP TABLE PRESUNTMP");
+            }
             cMsg = "SELECT * INTO " + cStol2 + " FROM " + cStol1;
           }
           Functions.gSQL.MSQ(cMsg);

@@ -86,7 +86,8 @@ namespace eKasaRestV20
 
             cPa = (Button)sender;
             s = cPa.Content.ToString().Trim();
-            Functions.gSQL.MSQ("UPDATE GARSONS SET POZ='" + s.Substring(0, 2) + "' WHERE ID=" + Convert.ToInt16(s.Substring(0, 2)).ToString());
+            // The caption is the ID (at least two digits), a space and the name.
+            Functions.gSQL.MSQ("UPDATE GARSONS SET POZ='" + s.Split(' ')[0] + "' WHERE ID=" + Convert.ToInt16(s.Split(' ')[0]).ToString());
             Functions.gMessage = cPa.Content.ToString().Trim();
             this.Close();
         }

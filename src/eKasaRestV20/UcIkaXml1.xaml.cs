@@ -109,7 +109,8 @@ namespace eKasaRestV20
                     SUM2.Text = oDt.Rows[0][0].ToString().Trim();
                 }
 
-                // PBST_Click checks CUID, and UlozDok selects lines by it as FISUID.
+                // PBST_Click checks CUID, and UlozDok selects lines by it, as FISUID or, for a
+                // receipt without UID, as IDTRANSAC.
                 CUID.Text = sUID;
                 
             }
@@ -216,7 +217,7 @@ namespace eKasaRestV20
             sDATD  = Functions.gEKInfo.DATUM.ToString().Trim();
             sFTRAN = SQLStr(Functions.gEKInfo.IDTRANSAC.Trim());
 
-            strSQL = "SELECT TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO FROM ZUCT" + sRok + " WHERE FISUID='" + SQLStr(CUID.Text.Trim()) +  "'";
+            strSQL = "SELECT TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO FROM ZUCT" + sRok + " WHERE " + (Functions.BXSW(B1, "FISUID").Length < 30 ? "IDTRANSAC" : "FISUID") + "='" + SQLStr(CUID.Text.Trim()) +  "'";
 
             // Dropped and recreated so STORNO holds only this void's rows, which is why the UPDATE
             // has no WHERE.
@@ -237,8 +238,9 @@ namespace eKasaRestV20
                 sDATD + "','" + sOKP + "','" + sFTRAN + "')");
             NacitajU();
 
-            // B2 is cleared so the same items cannot be refunded again from a stale list.
+            // B2 and CUID are cleared so the same items cannot be refunded again from a stale list.
             B2.ItemsSource = null;
+            CUID.Text = "";
 
             Functions.DoEvents();
         }

@@ -635,7 +635,10 @@ namespace eKasaRestV20
                     }
                     catch
                     {
+                        // An unprinted bill is not archived.
                         Functions.gSaleOK = false;
+                        MEnable();
+                        return;
                     }
                 }
                 try
@@ -826,8 +829,13 @@ namespace eKasaRestV20
                     Functions.gMessage = "0";
                 }
             }
-            if (Functions.gMessage != "" && Convert.ToInt16(Functions.gMessage) > 0)
+            // Only the manual dialog leaves a number above 0 here; it is applied to the bill like
+            // the card and list discounts. Text that is not a number gives no discount.
+            decimal nZlavaMan;
+            if (decimal.TryParse(Functions.gMessage.Replace(".", ","), out nZlavaMan) && nZlavaMan > 0)
             {
+                Functions.VypZlavaPUCET(nZlavaMan);
+                NacitajPUCET();
                 ZLAVA.Text = Functions.gMessage;
             }
             // With a full card discount, cash and card payment are blocked.
