@@ -620,7 +620,8 @@ namespace eKasaRestV20
                 {
                     try
                     {
-                        File.WriteAllText(Functions.WorkDir()+"PDBUCET.TXT", cSTL, Encoding.Unicode);
+                        // The text is already single bytes (UniTo852), so each char is written as one byte.
+                        File.WriteAllText(Functions.WorkDir()+"PDBUCET.TXT", cSTL, Encoding.Latin1);
                         if (Functions.gRawPrinter == "A")
                         {
                             File.Copy(Functions.gWD + "PDBUCET.TXT", cPRN);
