@@ -23,9 +23,7 @@ public static class ArrayHelper
 
     public static int LastIndex(this Array aArray)
     {
-        int nEndu = aArray.Length - 1;
-        int nEndx = nEndu + 1;
-        return nEndx;
+        return aArray.Length;
     }
 
 }
@@ -49,7 +47,7 @@ namespace eKasaRestV20
     // Spolocne premenne a funkcie aplikacie
     public static class Functions
     {
-        // 1. Globalne premenne a nastavenia
+        // Globalne premenne a nastavenia
         public static GFIniFile oIni;
         public static ACCK gSQL = new ACCK();
         public static string gWD = Directory.GetCurrentDirectory().TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -121,7 +119,7 @@ namespace eKasaRestV20
             InitGSQL();
         }
 
-        // 2. Databaza
+        // Databaza
         public static void InitAccgSQL()
         {
             gSQL.Connect(gMDBFullNaz);
@@ -432,7 +430,7 @@ namespace eKasaRestV20
             dt.WriteXmlSchema(gWD + "ZOZGSSTR.XML");
         }
 
-        // 3. Textove, datumove a ciselne funkcie
+        // Textove, datumove a ciselne funkcie
         public static string DTOCW(DateTime dDat)
         {
             return dDat.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
@@ -523,7 +521,7 @@ namespace eKasaRestV20
             return gCPC + DateTime.Now.ToString("yyyyMMddHHmmssfff", CultureInfo.InvariantCulture) + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
         }
 
-        // 4. eKasa GalteDor
+        // eKasa GalteDor
         public static string gcTP = "";
         public static int gnBR = 0;
         public static int gnLn = 0;
@@ -991,7 +989,7 @@ namespace eKasaRestV20
             GalteDorPrikaz(0, "setTrailerLines", string.Join("\t", aR));
         }
 
-        // 5. Objednavky, ucty a tlac
+        // Objednavky, ucty a tlac
         public static DataTable gListTl;
 
         // Stlpce predajnej tabulky, ktore ma kazdy stol, osobny ucet aj PREDAJ<gCPC>
@@ -1365,7 +1363,7 @@ namespace eKasaRestV20
             return true;
         }
 
-        // 6. Hesla a licencia
+        // Hesla a licencia
         // Licencia z MAIN/LICENCIA (nacita InitGlobals): "vyr.cislo;ddMMyyyy platnost;podpis Base64"
         public static string gLicencia = "";
         // Verejny kluc ECDSA P-256 (SubjectPublicKeyInfo), ktorym sa overuje podpis licencie
@@ -1488,7 +1486,7 @@ namespace eKasaRestV20
             return true;
         }
 
-        // 7. Pomocne funkcie pre okna
+        // Pomocne funkcie pre okna
         public static string BXSW(DataGrid oGrid, string cStlpec)
         {
             DataRowView drv = oGrid.SelectedItem as DataRowView;
