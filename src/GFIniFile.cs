@@ -122,19 +122,19 @@ public class GFIniFile
 	public int SeekRowIndex(DataTable oDt,string cSek,string cNaz)
 	{
 		int pos;
-		int bolo;
+		int nPocet;
 		string cs,cn;
-		int aRow=-1;
-		bolo=oDt.Rows.Count;
-		for (pos=0;pos<=bolo-1;pos++)
+		int nRow=-1;
+		nPocet=oDt.Rows.Count;
+		for (pos=0;pos<=nPocet-1;pos++)
 		{
 			DataRow dr =oDt.Rows[pos];
             cs=dr["SEKCIA"].ToString();
             cn=dr["NAZOV"].ToString();
 			if (cs==cSek && cn==cNaz)
-			{aRow=pos;break;}
+			{nRow=pos;break;}
 		}
-		return aRow;
+		return nRow;
 	}
 	public static void foo()
 	{
