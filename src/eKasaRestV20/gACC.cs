@@ -174,7 +174,6 @@ public class ACCK
 
     public DataTable MSX(string xStm)
     {
-        int vValue;
         DataTable dt;
 
         dt = null;
@@ -186,7 +185,7 @@ public class ACCK
         }
         else
         {
-            vValue = this.MSQ(xStm);
+            this.MSQ(xStm);
         }
         return dt;
     }
@@ -377,14 +376,14 @@ public class ACCK
     public void ZalTab(string cNazTab, DataTable aStru, bool lAutoIncrement)
     {
         string cSql;
-        int nEte;
+        int nID;
         string cField;
         string cTyp;
         string cTmp;
 
         cSql = "";
         cTyp = "";
-        nEte = 0;
+        nID = 0;
         foreach (DataRow dr in aStru.Rows)
         {
             cField = dr["NAZOV"].ToString().Trim();
@@ -393,9 +392,9 @@ public class ACCK
                 cField = "TEXT_";
             }
             cTmp = "";
-            if (nEte == 0 && dr["TYP"].ToString().Trim() == "N" && Convert.ToInt16(dr["DEC"]) == 0)
+            if (nID == 0 && dr["TYP"].ToString().Trim() == "N" && Convert.ToInt16(dr["DEC"]) == 0)
             {
-                nEte++;
+                nID++;
                 if (lAutoIncrement)
                 {
                     cTyp = "COUNTER PRIMARY KEY";
