@@ -6,7 +6,7 @@ using System.Text;
 using eKasaRestV20;
 using Xunit;
 
-// Bills, archive, discounts, recovery and kitchen tickets (Functions section 5) on the stand-ins.
+// Bills, archive, discounts, recovery and kitchen tickets in Functions, on the stand-ins.
 public class PredajTests
 {
     // Table A05 with a soup (group 01) and a beer (group 02, TOVAR.ZLAVA 'N'), shown in ZOZGS.
