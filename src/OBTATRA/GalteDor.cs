@@ -20,7 +20,7 @@ namespace OBTATRA
     // ReceiptType: 1-predaj, 2-storno, 3-vklad, 4-vyber, 5-uhrada faktury, 6-oprava prvku
     // ReceiptSetting: 1-normalny start, 2-start s uvedenym datumom, 3-vratenie s fmeory, 4-vratenie bez formy(uvedene dato a cislo dekladu)
     [DllImport("eKasaGalteDorComm.dll")]
-    public static extern int BeginReceipt(int nHandle, int ReceiptType, int ReceiptSeting, string cTransactionID);
+    public static extern int BeginReceipt(int nHandle, int ReceiptType, int ReceiptSetting, string cTransactionID);
 
     /// <summary>
     /// BeginTraining and EndTraining are used as a pair, as are BeginNonFiscal and EndNonFiscal,
@@ -30,7 +30,7 @@ namespace OBTATRA
     public static extern int BeginTraining(int nHandle);
 
     [DllImport("eKasaGalteDorComm.dll")]
-    public static extern int BeginNonFiscal(int nHandel);
+    public static extern int BeginNonFiscal(int nHandle);
 
     /// <summary>
     /// The Connect functions take no handle; choose the one that matches how the printer is
@@ -59,7 +59,7 @@ namespace OBTATRA
     public static extern int EndNonFiscal(int nHandle, Boolean separation);
 
     [DllImport("eKasaGalteDorComm.dll")]
-    public static extern int EndTraining(int handle);
+    public static extern int EndTraining(int nHandle);
 
     [DllImport("eKasaGalteDorComm.dll")]
     public static extern int GetCommandErrorText(int languageCode, string commandName, int errorCode, IntPtr errorText, int bufferLength);
@@ -193,7 +193,7 @@ namespace OBTATRA
     // preLine, PostLine: tlac pred/po
     [DllImport("eKasaGalteDorComm.dll")]
     public static extern int SaleItemTxt(int nHandle, int ReceiptItemType, string itemName, string price, string quantity,
-      int vatId, int SpecialRegulationType, string unitPrice, string unitNamem, string orgDocReference, string preLine, string postLine);
+      int vatId, int SpecialRegulationType, string unitPrice, string unitName, string orgDocReference, string preLine, string postLine);
 
     /// <summary>
     /// SendCommand sends a raw command by name with its parameter string; GetLastCommandResponse
