@@ -104,7 +104,7 @@ namespace OBTATRA
             int iPort, nErr;
             string cSuma, cIDT;
             Boolean lClose = false;
-            string cTab = System.Convert.ToString('\t');
+            string cTab = "\t";
 
             iPort = Functions.GalteDorInitPort();
             if (iPort < 1)
@@ -187,40 +187,39 @@ namespace OBTATRA
         {
             string cIDT = Functions.gEKInfo.IDTRANSAC;
             string cDoklad = Functions.gEKInfo.DOKLAD.ToString();
-            string UID = Functions.gEKInfo.RECUID.ToString().Trim();
-            string PKP = Functions.gEKInfo.PKP.ToString().Trim();
-            string OKP = Functions.gEKInfo.OKP.ToString().Trim();
-            string uDatum = Functions.gEKInfo.DATUM.ToString().Trim();
+            string UID = Functions.gEKInfo.RECUID.Trim();
+            string PKP = Functions.gEKInfo.PKP.Trim();
+            string OKP = Functions.gEKInfo.OKP.Trim();
+            string uDatum = Functions.gEKInfo.DATUM.Trim();
             string uKasa = Functions.gEKInfo.REGSTATUS.ToString();
             string dt1 = Functions.DTOCW(System.DateTime.Today);
             string dt2 = Functions.Time();
-            string nSuma = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
+            string cSuma = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
             string csStm = "";
-            string cTab =  System.Convert.ToString('\t');
+            string cTab =  "\t";
             string cVklad = "0";
             string cVybery = "0";
             string cStorno = "0";
 
             if (cDruh == "VKLAD")
             {
-                cVklad = nSuma;
+                cVklad = cSuma;
             }
             else
             {
-                cVklad = "-" +  nSuma;
+                cVklad = "-" +  cSuma;
             }
 
-            csStm = dt1 + cTab + dt2 + cTab + cIDT + cTab + nSuma + cTab + cVklad + cTab + cVybery + cTab + cStorno + cTab + UID + cTab + PKP + cTab + OKP + cTab + uDatum + cTab + uKasa + cTab + cDoklad + System.Environment.NewLine;
+            csStm = dt1 + cTab + dt2 + cTab + cIDT + cTab + cSuma + cTab + cVklad + cTab + cVybery + cTab + cStorno + cTab + UID + cTab + PKP + cTab + OKP + cTab + uDatum + cTab + uKasa + cTab + cDoklad + System.Environment.NewLine;
             Write2RENVIREL("REC", csStm);
 
-            csStm = "";
             string cName = cDruh;
-            string nPredaj = nSuma;
-            string nMnoz = "1";
-            string nDPH = "0";
+            string cPredaj = cSuma;
+            string cMnoz = "1";
+            string cDPH = "0";
             string cMJ = "";
     
-            csStm =  csStm + cIDT + cTab + cName + cTab + nPredaj + cTab + nMnoz + cTab + nDPH + cTab + cMJ + cTab + UID + cTab + OKP + cTab + uDatum + cTab + uKasa  + System.Environment.NewLine;
+            csStm =  cIDT + cTab + cName + cTab + cPredaj + cTab + cMnoz + cTab + cDPH + cTab + cMJ + cTab + UID + cTab + OKP + cTab + uDatum + cTab + uKasa  + System.Environment.NewLine;
             Write2RENVIREL("ITEMS", csStm);
         }
 
@@ -230,8 +229,8 @@ namespace OBTATRA
         /// </summary>
         private void Write2RENVIREL(string xTyp, string xStm)
         {
-            string cRoot;
-            string cFullDir = "";
+            string cPath;
+            string cFile = "";
             string cYear = System.DateTime.Today.Year.ToString().Trim();
             string cMonth = System.DateTime.Today.Month.ToString().Trim();
 
@@ -242,15 +241,15 @@ namespace OBTATRA
 
             if (xTyp == "REC")
             {
-                cFullDir = "MDUREC" + cYear + cMonth + ".RENVIREL";
+                cFile = "MDUREC" + cYear + cMonth + ".RENVIREL";
             }
             if (xTyp == "ITEMS")
             {
-                cFullDir = "MDUITEMS" + cYear + cMonth + ".RENVIREL";
+                cFile = "MDUITEMS" + cYear + cMonth + ".RENVIREL";
             }
 
-            cRoot = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cFullDir);
-            System.IO.File.AppendAllText(cRoot, xStm);
+            cPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cFile);
+            System.IO.File.AppendAllText(cPath, xStm);
         }
     }
 }
