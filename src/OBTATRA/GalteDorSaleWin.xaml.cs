@@ -105,7 +105,7 @@ namespace OBTATRA
             GalteDorSaleWinAD oAD = new GalteDorSaleWinAD();
             oAD.ShowDialog();
  
-            if (oAD.lOK == "A")
+            if (oAD.cOK == "A")
             {
                 // The boxes hold a dot and are parsed with the invariant culture; an empty box or
                 // a lone dot adds no row.

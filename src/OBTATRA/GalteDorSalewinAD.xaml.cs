@@ -10,7 +10,7 @@ namespace OBTATRA
         /// Becomes "A" only through OK. Closing the window any other way leaves the "N" set on
         /// load.
         /// </summary>
-        public string lOK;
+        public string cOK;
         public GalteDorSaleWinAD()
         {
             InitializeComponent();
@@ -18,7 +18,7 @@ namespace OBTATRA
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             this.NAZOV.Focus();
-            lOK = "N";
+            cOK = "N";
         }
         /// <summary>
         /// One filter shared by price, quantity and DPH: digits, plus a single dot.
@@ -42,7 +42,7 @@ namespace OBTATRA
 
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
-            lOK = "A";
+            cOK = "A";
             this.Close();
         }
     }
