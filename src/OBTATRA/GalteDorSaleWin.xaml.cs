@@ -143,7 +143,7 @@ namespace OBTATRA
         private void PBDE_Click(object sender, RoutedEventArgs e)
         {
             string xNazov = Functions.BXSW(B1, "NAZOV"); 
-            decimal xCena, xMnozstvo, xDaco;
+            decimal xCena, xMnozstvo, xDako;
             Boolean lOK = false;
 
             if (xNazov == string.Empty)
@@ -152,7 +152,7 @@ namespace OBTATRA
             }
             xCena = System.Convert.ToDecimal(Functions.BXSW(B1, "PREDAJ"));
             xMnozstvo = System.Convert.ToDecimal(Functions.BXSW(B1, "MNOZ"));
-            xDaco = System.Convert.ToDecimal(Functions.BXSW(B1, "DAKO"));
+            xDako = System.Convert.ToDecimal(Functions.BXSW(B1, "DAKO"));
 
             for (int i = 0; i <= (oRec.Rows.Count - 1); i++)
             {
@@ -160,7 +160,7 @@ namespace OBTATRA
                 if ((oERow["NAZOV"].ToString().Trim() == xNazov) &&
                      (System.Convert.ToDecimal(oERow["PREDAJ"]) == xCena) &&
                      (System.Convert.ToDecimal(oERow["MNOZ"]) == xMnozstvo) &&
-                     (System.Convert.ToDecimal(oERow["DAKO"]) == xDaco) 
+                     (System.Convert.ToDecimal(oERow["DAKO"]) == xDako) 
                    )
                 {
                     oERow.Delete();
@@ -257,64 +257,64 @@ namespace OBTATRA
         {
             string cIDT = Functions.gEKInfo.IDTRANSAC;
             string cDoklad = Functions.gEKInfo.DOKLAD.ToString();
-            string UID = Functions.gEKInfo.RECUID.ToString().Trim();
-            string PKP = Functions.gEKInfo.PKP.ToString().Trim();
-            string OKP = Functions.gEKInfo.OKP.ToString().Trim();
-            string uDatum = Functions.gEKInfo.DATUM.ToString().Trim();
+            string UID = Functions.gEKInfo.RECUID.Trim();
+            string PKP = Functions.gEKInfo.PKP.Trim();
+            string OKP = Functions.gEKInfo.OKP.Trim();
+            string uDatum = Functions.gEKInfo.DATUM.Trim();
             string uKasa = Functions.gEKInfo.REGSTATUS.ToString();
             string dt1 = Functions.DTOCW(System.DateTime.Today);
             string dt2 = Functions.Time();
-            string nSuma = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
+            string cSuma = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
 
 
             string cStm;
-            string cTab = System.Convert.ToString('\t');
+            string cTab = "\t";
             string cHotovost = "0";
             string cKarta = "0";
             string cStorno = "0";
 
             if (cPay == "H")
             {
-                cHotovost = nSuma;
+                cHotovost = cSuma;
             }
             if (cPay == "K")
             {
-                cKarta = nSuma;
+                cKarta = cSuma;
             }
             if (cPay == "R")
             {
-                cHotovost =  "-" + nSuma;
+                cHotovost =  "-" + cSuma;
             }
 
-            cStm = dt1 + cTab + dt2 + cTab + cIDT + cTab + nSuma + cTab + cHotovost + cTab + cKarta + cTab + cStorno + cTab + UID + cTab + PKP + cTab + OKP + cTab + uDatum + cTab + uKasa + cTab + cDoklad + System.Environment.NewLine;
+            cStm = dt1 + cTab + dt2 + cTab + cIDT + cTab + cSuma + cTab + cHotovost + cTab + cKarta + cTab + cStorno + cTab + UID + cTab + PKP + cTab + OKP + cTab + uDatum + cTab + uKasa + cTab + cDoklad + System.Environment.NewLine;
             Write2RENVIREL("REC", cStm);
 
             cStm = "";
             string cName;
-            string nPredaj;
-            string nMnoz;
-            string nDPH;
+            string cPredaj;
+            string cMnoz;
+            string cDPH;
             string cMJ;
 
-            foreach(DataRow oRec in oItems.Rows)
+            foreach(DataRow oRow in oItems.Rows)
             {
-                cName = oRec["NAZOV"].ToString().Trim();
+                cName = oRow["NAZOV"].ToString().Trim();
                 // Item numbers use decimal ToString in the current culture, while the REC total is
                 // forced to a dot.
-                nPredaj = oRec["PREDAJ"].ToString().Trim();
-                nMnoz = oRec["MNOZ"].ToString().Trim();
-                nDPH = oRec["DAKO"].ToString().Trim();
-                cMJ = oRec["MJ"].ToString().Trim();
+                cPredaj = oRow["PREDAJ"].ToString().Trim();
+                cMnoz = oRow["MNOZ"].ToString().Trim();
+                cDPH = oRow["DAKO"].ToString().Trim();
+                cMJ = oRow["MJ"].ToString().Trim();
 
-                cStm = cStm + cIDT + cTab + cName + cTab + nPredaj + cTab + nMnoz + cTab + nDPH + cTab + cMJ + cTab + UID + cTab + OKP + cTab + uDatum + cTab + uKasa  + System.Environment.NewLine;
+                cStm = cStm + cIDT + cTab + cName + cTab + cPredaj + cTab + cMnoz + cTab + cDPH + cTab + cMJ + cTab + UID + cTab + OKP + cTab + uDatum + cTab + uKasa  + System.Environment.NewLine;
             }
             Write2RENVIREL("ITEMS", cStm);
         }
 
         private void Write2RENVIREL(string xTyp, string xStm)
         {
-            string cRoot;
-            string cFullDir="";
+            string cPath;
+            string cFile="";
             string cYear = System.DateTime.Today.Year.ToString().Trim();
             string cMonth = System.DateTime.Today.Month.ToString().Trim();
 
@@ -325,15 +325,15 @@ namespace OBTATRA
 
             if (xTyp == "REC")
             {
-                cFullDir = "MDUREC" + cYear + cMonth + ".RENVIREL";
+                cFile = "MDUREC" + cYear + cMonth + ".RENVIREL";
             }
             if (xTyp == "ITEMS")
             {
-                cFullDir = "MDUITEMS" + cYear + cMonth + ".RENVIREL";
+                cFile = "MDUITEMS" + cYear + cMonth + ".RENVIREL";
             }
             
-            cRoot = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cFullDir);
-            System.IO.File.AppendAllText(cRoot, xStm);
+            cPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cFile);
+            System.IO.File.AppendAllText(cPath, xStm);
         }
 
         /// <summary>
