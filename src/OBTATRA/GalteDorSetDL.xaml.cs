@@ -280,7 +280,7 @@ namespace OBTATRA
         {
              // The tab is the field separator, so a tab typed inside a line would split that line
              // into two fields.
-             string cTab = Convert.ToString('\t');
+             string cTab = "\t";
             
              string cR1 = R1.Text.Trim();
              string cR2 = R2.Text.Trim();
