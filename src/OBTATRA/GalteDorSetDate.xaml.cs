@@ -54,10 +54,10 @@ namespace OBTATRA
             cEFDatum = cDen + cMesiac + cRok + cHod + cMin;
 
             // The device expects ddMMyyyyHHmm followed by "00" seconds.
-            nErr = GalteDor.SendCommand(iPort, "setDate", cDen + cMesiac + cRok + cHod + cMin + "00");
+            nErr = GalteDor.SendCommand(iPort, "setDate", cEFDatum + "00");
             if(nErr != 0)
             {
-                Functions.GalteDorErrorBox(nErr, "setDate " + cDen + cMesiac + cRok + cHod + cMin);
+                Functions.GalteDorErrorBox(nErr, "setDate " + cEFDatum);
                 return;
             }
 
