@@ -28,36 +28,36 @@ namespace OBTATRA
 
 		private void PBOK_Click(object sender, RoutedEventArgs e)
 		{
-			int nRetVal = 0;
+			int nHan = 0;
 			int nRetVal2 = 0;
-			string text = "";
-			int num = 0;
-			string text2 = Environment.NewLine;
-			string xDel = Convert.ToString(Convert.ToChar("\t"));
-			string text3 = "";
+			string cLog = "";
+			int nTaxID = 0;
+			string cCRLF = Environment.NewLine;
+			string xDel = "\t";
+			string cPlatba = "";
 			string cFiscalTxt = "0";
-			bool flag2 = false;
+			bool lZavriet = false;
 			// An existing handle (1 or above) is reused; otherwise the port is opened.
 			if (Functions._nHan < 1)
 			{
-				nRetVal = Functions.GalteDorInitPort();
+				nHan = Functions.GalteDorInitPort();
 			}
 			else
 			{
-				nRetVal = Functions._nHan;
+				nHan = Functions._nHan;
 			}
 			// 0 means no tax level is set for invoice payments. The id is also stored as the
 			// item's DAKO.
-			num = Functions.GalteDorGetInvoiceID();
-			if (num == 0)
+			nTaxID = Functions.GalteDorGetInvoiceID();
+			if (nTaxID == 0)
 			{
 				MessageBox.Show("Nie je nastavená daňová hladina pre úhrady faktúr.");
 				Close();
 				return;
 			}
-			List<string> list = Functions.GalteDorGetProperty(nRetVal, 34);
+			List<string> aPole = Functions.GalteDorGetProperty(nHan, 34);
 			// When property 34 reports "1", cash is sent as payment code "1" instead of its name.
-			if (list[1].ToString() == "1")
+			if (aPole[1].ToString() == "1")
 			{
 				cFiscalTxt = "1";
 			}
@@ -116,98 +116,98 @@ namespace OBTATRA
 			Functions.gTID = Functions.GetCTID();
 			// If the receipt cannot be opened, the log is written, the device is repaired, aborted
 			// and disconnected, and nothing goes to the monthly files.
-			nRetVal2 = GalteDor.BeginReceipt(nRetVal, 5, 1, Functions.gTID);
+			nRetVal2 = GalteDor.BeginReceipt(nHan, 5, 1, Functions.gTID);
 			if (nRetVal2 != 0)
 			{
 				Functions.GalteDorErrorBox(nRetVal2, "");
-				text += "beginFiskalReceipt\t" + nRetVal2 + text2;
-				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", text);
-				Functions.GalteDorRepair(nRetVal);
-				GalteDor.Abort(nRetVal);
-				Functions.GalteDorDisconnect(nRetVal);
+				cLog += "beginFiskalReceipt\t" + nRetVal2 + cCRLF;
+				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", cLog);
+				Functions.GalteDorRepair(nHan);
+				GalteDor.Abort(nHan);
+				Functions.GalteDorDisconnect(nHan);
 				return;
 			}
-			text = text + "BeginReceipt " + Functions.gTID + xDel + "OK" + text2;
+			cLog = cLog + "BeginReceipt " + Functions.gTID + xDel + "OK" + cCRLF;
 			string cText = "Uhrada fakt. " + this.VS.Text.Trim();
-			string text4 = this.SUMA.Text.Replace(",", ".");
-			string text5 = "1";
-			string pcDepNmb = num.ToString().Trim();
+			string cSuma = this.SUMA.Text.Replace(",", ".");
+			string cMnoz = "1";
+			string pcDepNmb = nTaxID.ToString().Trim();
 			// Item, subtotal and payment errors are only logged. The receipt still proceeds, and
 			// REGSTATUS decides the outcome.
-			nRetVal2 = GalteDor.SaleItemTxt(nRetVal, 1, cText, text4, text5, num, -1, "", "", "", "", "");
+			nRetVal2 = GalteDor.SaleItemTxt(nHan, 1, cText, cSuma, cMnoz, nTaxID, -1, "", "", "", "", "");
 			if (nRetVal2 != 0)
 			{
-				text = text + "printRecItem\tERROR " + nRetVal2 + " " + cText + "," + text4 + "," + text5 + "," + pcDepNmb + ",, " + text2;
+				cLog = cLog + "printRecItem\tERROR " + nRetVal2 + " " + cText + "," + cSuma + "," + cMnoz + "," + pcDepNmb + ",, " + cCRLF;
 				Functions.GalteDorErrorBox(nRetVal2, "printRecItem");
 			}
 			else
 			{
-				text += "printRecItem\tOK" + text2;
+				cLog += "printRecItem\tOK" + cCRLF;
 			}
-			nRetVal2 = GalteDor.PrintSubtotalTxt(nRetVal, text4, "");
+			nRetVal2 = GalteDor.PrintSubtotalTxt(nHan, cSuma, "");
 			if (nRetVal2 != 0)
 			{
 				Functions.GalteDorErrorBox(nRetVal2, "printSubtotal");
-				text = text + "printSubtotal\tERROR " + nRetVal2 + "\t" + text4 + text2;
+				cLog = cLog + "printSubtotal\tERROR " + nRetVal2 + "\t" + cSuma + cCRLF;
 			}
 			else
 			{
-				text = text + "pritSubtotasl\tOK\t1\t" + text3 + text2;
+				cLog = cLog + "pritSubtotasl\tOK\t1\t" + cPlatba + cCRLF;
 			}
 			// A payment line is sent only for a positive amount. Card is always code "3".
 			if (Convert.ToDecimal(this.HOT.Text.Replace(".", ",")) > decimal.Zero)
 			{
-				text3 = this.HOT.Text.Replace(",", ".");
+				cPlatba = this.HOT.Text.Replace(",", ".");
 				if (cFiscalTxt == "1")
 				{
-					nRetVal2 = Functions.SendCommand(nRetVal, "pRT", text4 + xDel + text3 + xDel + "1" + xDel + xDel);
+					nRetVal2 = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "1" + xDel + xDel);
 				}
 				else
 				{
-					nRetVal2 = Functions.SendCommand(nRetVal, "pRT", text4 + xDel + text3 + xDel + "Hotovosť" + xDel + xDel);
+					nRetVal2 = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "Hotovosť" + xDel + xDel);
 				}
 				if (nRetVal2 != 0)
 				{
-					text = text + "pritRecTotal\tERROR " + nRetVal2 + " 1" + text2;
+					cLog = cLog + "pritRecTotal\tERROR " + nRetVal2 + " 1" + cCRLF;
 					Functions.GalteDorErrorBox(nRetVal2, "PrintRecTotal");
 				}
 				else
 				{
-					text = text + "pritRecTotal\tOK\t1\t" + text3 + text2;
+					cLog = cLog + "pritRecTotal\tOK\t1\t" + cPlatba + cCRLF;
 				}
 			}
 			if (Convert.ToDecimal(this.KAR.Text.Replace(".", ",")) > decimal.Zero)
 			{
-				text3 = this.KAR.Text.Replace(",", ".");
-				nRetVal2 = Functions.SendCommand(nRetVal, "pRT", text4 + xDel + text3 + xDel + "3" + xDel + xDel);
+				cPlatba = this.KAR.Text.Replace(",", ".");
+				nRetVal2 = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "3" + xDel + xDel);
 				if (nRetVal2 != 0)
 				{
-					text = text + "pritRecTotal\tERROR " + nRetVal2 + " 1" + text2;
+					cLog = cLog + "pritRecTotal\tERROR " + nRetVal2 + " 1" + cCRLF;
 					Functions.GalteDorErrorBox(nRetVal2, "PrintRecTotal");
 				}
 				else
 				{
-					text = text + "pritRecTotal\tOK\t1\t" + text3 + text2;
+					cLog = cLog + "pritRecTotal\tOK\t1\t" + cPlatba + cCRLF;
 				}
 			}
-			nRetVal2 = GalteDor.EndFiscalReceipt(nRetVal, true);
+			nRetVal2 = GalteDor.EndFiscalReceipt(nHan, true);
 			if (nRetVal2 != 0)
 			{
-				text = text + "endFiscalReceipt\tERROR " + nRetVal2 + text2;
-				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", text);
+				cLog = cLog + "endFiscalReceipt\tERROR " + nRetVal2 + cCRLF;
+				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", cLog);
 			}
 			else
 			{
-				text += "endFiscalReceipt\tOK" + text2;
+				cLog += "endFiscalReceipt\tOK" + cCRLF;
 			}
 			// RESPONSE.TXT is rewritten with this run's whole log.
-			File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", text);
+			File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", cLog);
 			string cPay = this.HOT.Text.Trim() + xDel + this.KAR.Text.Trim();
-			Functions.GalteDorLastTStatus(nRetVal);
-			Functions.gEKInfo = Functions.GalteDorLastRecInfo(nRetVal);
+			Functions.GalteDorLastTStatus(nHan);
+			Functions.gEKInfo = Functions.GalteDorLastRecInfo(nHan);
 			// The sum and transaction ID stored in the monthly files come from this form, not from
 			// the device.
-			Functions.gEKInfo.SUMA = Convert.ToDecimal(text4, CultureInfo.InvariantCulture);
+			Functions.gEKInfo.SUMA = Convert.ToDecimal(cSuma, CultureInfo.InvariantCulture);
 			Functions.gEKInfo.IDTRANSAC = Functions.gTID;
 			// Status 1 is accepted directly. Any other status is judged by eKasaStatusInfo.
 			if (Functions.gEKInfo.REGSTATUS == 1)
@@ -222,11 +222,11 @@ namespace OBTATRA
 			{
 				// The files are written only for an accepted sale. Otherwise the window stays
 				// open.
-				this.Save2RENVIREL(cPay, num, this.VS.Text.Trim());
-				flag2 = true;
+				this.Save2RENVIREL(cPay, nTaxID, this.VS.Text.Trim());
+				lZavriet = true;
 			}
-			Functions.GalteDorDisconnect(nRetVal);
-			if (flag2)
+			Functions.GalteDorDisconnect(nHan);
+			if (lZavriet)
 			{
 				this.Close();
 			}
