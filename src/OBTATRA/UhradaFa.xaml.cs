@@ -249,72 +249,72 @@ namespace OBTATRA
 
 		private void Save2RENVIREL(string cPay, int xTaxID, string xVS)
 		{
-			string iDTRANSAC = Functions.gEKInfo.IDTRANSAC;
-			string text = Functions.gEKInfo.DOKLAD.ToString();
-			string text2 = Functions.gEKInfo.RECUID.ToString().Trim();
-			string text3 = Functions.gEKInfo.PKP.ToString().Trim();
-			string text4 = Functions.gEKInfo.OKP.ToString().Trim();
-			string text5 = Functions.gEKInfo.DATUM.ToString().Trim();
-			string text6 = Functions.gEKInfo.REGSTATUS.ToString();
-			string text7 = Functions.DTOCW(DateTime.Today);
-			string text8 = Functions.Time();
-			string text9 = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
-			string text10 = "";
-			string xDel = Convert.ToString(Convert.ToChar("\t"));
-			string text11 = "0";
-			string text12 = "0";
-			string text13 = "0";
+			string cIDTRANSAC = Functions.gEKInfo.IDTRANSAC;
+			string cDoklad = Functions.gEKInfo.DOKLAD.ToString();
+			string cRecUID = Functions.gEKInfo.RECUID.ToString().Trim();
+			string cPKP = Functions.gEKInfo.PKP.ToString().Trim();
+			string cOKP = Functions.gEKInfo.OKP.ToString().Trim();
+			string cFisDatum = Functions.gEKInfo.DATUM.ToString().Trim();
+			string cRegStatus = Functions.gEKInfo.REGSTATUS.ToString();
+			string cDatum = Functions.DTOCW(DateTime.Today);
+			string cCas = Functions.Time();
+			string cSuma = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
+			string cRiadok = "";
+			string xDel = "\t";
+			string cHotovost = "0";
+			string cKredit = "0";
+			string cSek = "0";
 			// The literal "R" records the whole sum as negative cash. Any other value is read as
 			// cash, tab, card.
 			if (cPay != "R")
 			{
-				string[] array = cPay.Split(Convert.ToChar("\t"));
-				text11 = array[ArrayHelper.FirstIndex(array) - 1];
+				string[] aPay = cPay.Split('\t');
+				cHotovost = aPay[ArrayHelper.FirstIndex(aPay) - 1];
 				checked
 				{
-					if (array.Length > 1)
+					if (aPay.Length > 1)
 					{
-						text12 = array[ArrayHelper.FirstIndex(array) + 1 - 1];
+						cKredit = aPay[ArrayHelper.FirstIndex(aPay) + 1 - 1];
 					}
 				}
 			}
 			else
 			{
-				text11 = "-" + text9;
+				cHotovost = "-" + cSuma;
 			}
-			// The field order must match ShowRENVIREL.NacitajMDUREC. The seventh amount is always "0".
-			text10 = text7 + xDel + text8 + xDel + iDTRANSAC + xDel + text9 + xDel + text11 + xDel + text12 + xDel + text13 + xDel + text2 + xDel + text3 + xDel + text4 + xDel + text5 + xDel + text6 + xDel + text + Environment.NewLine;
-			this.Write2RENVIREL("REC", text10);
-			text10 = "";
+			// The field order must match ShowRENVIREL.NacitajMDUREC. The seventh field, SEK, is always "0".
+			cRiadok = cDatum + xDel + cCas + xDel + cIDTRANSAC + xDel + cSuma + xDel + cHotovost + xDel + cKredit + xDel + cSek + xDel + cRecUID + xDel + cPKP + xDel + cOKP + xDel + cFisDatum + xDel + cRegStatus + xDel + cDoklad + Environment.NewLine;
+			this.Write2RENVIREL("REC", cRiadok);
+			cRiadok = "";
 			string cText = "Uhrada fak. " + xVS;
-			string text14 = text9;
-			string text15 = "1";
-			string text16 = xTaxID.ToString();
-			string text17 = "";
+			string cPredaj = cSuma;
+			string cMnoz = "1";
+			string cDako = xTaxID.ToString();
+			string cMJ = "";
 			// The payment is one item with quantity 1 and price equal to the full sum. The tax id
 			// goes in the DAKO field, and the unit is empty.
-			text10 = text10 + iDTRANSAC + xDel + cText + xDel + text14 + xDel + text15 + xDel + text16 + xDel + text17 + xDel + text2 + xDel + text4 + xDel + text5 + xDel + text6 + Environment.NewLine;
-			this.Write2RENVIREL("ITEMS", text10);
+			cRiadok = cRiadok + cIDTRANSAC + xDel + cText + xDel + cPredaj + xDel + cMnoz + xDel + cDako + xDel + cMJ + xDel + cRecUID + xDel + cOKP + xDel + cFisDatum + xDel + cRegStatus + Environment.NewLine;
+			this.Write2RENVIREL("ITEMS", cRiadok);
 		}
 
 		private void Write2RENVIREL(string xTyp, string xStm)
 		{
 			string path = "";
-			string value = DateTime.Today.Year.ToString().Trim();
-			string text = DateTime.Today.Month.ToString().Trim();
+			string cRok = DateTime.Today.Year.ToString().Trim();
+			string cMes = DateTime.Today.Month.ToString().Trim();
 			// The month is zero-padded so the name matches ShowRENVIREL, e.g. MDUITEMS202403.RENVIREL. The
 			// file is chosen by today's date.
-			if (text.Length == 1)
+			if (cMes.Length == 1)
 			{
-				text = "0" + text;
+				cMes = "0" + cMes;
 			}
 			if (xTyp == "REC")
 			{
-				path = "MDUREC" + value + text + ".RENVIREL";
+				path = "MDUREC" + cRok + cMes + ".RENVIREL";
 			}
 			if (xTyp == "ITEMS")
 			{
-				path = "MDUITEMS" + value + text + ".RENVIREL";
+				path = "MDUITEMS" + cRok + cMes + ".RENVIREL";
 			}
 			string path2;
 			path2 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
