@@ -32,11 +32,11 @@ namespace OBTATRA
             // Only a trimmed result longer than 10 characters is read as a picked payment record.
             if (Functions.gMessage.Trim().Length > 10)
             {
-                string[] xarr = Functions.gMessage.Split(Convert.ToChar("\t"));
+                string[] xarr = Functions.gMessage.Split('\t');
                 int nFirst = ArrayHelper.FirstIndex(xarr);
                   // The amount, UID and description are taken in that order from consecutive
                   // fields. The comma becomes a dot so the amount fits the input filter.
-                  SUMA.Text = xarr[nFirst - 1].ToString().Replace(",", ".");
+                  SUMA.Text = xarr[nFirst - 1].Replace(",", ".");
 
                     XUID.Text = xarr[nFirst + 1 - 1];
                     POPIS.Text = "STORNO - " + xarr[nFirst + 2 - 1];
@@ -69,9 +69,9 @@ namespace OBTATRA
             // Both log lines are written only when the register accepted the refund.
             if (Functions.gSaleOK == true)
             {
-                // The amount is negated, and the two trailing zeros fill the ZAL and HHMO columns
-                // read in Save2RENVIREL.
-                string cPay = "-" + SUMA.Text + Convert.ToString('\t') + "0" + Convert.ToString('\t') + "0";
+                // The negated amount fills ZAL and the first zero HHMO in Save2RENVIREL; the last
+                // zero is not read.
+                string cPay = "-" + SUMA.Text + "\t0\t0";
                 Save2RENVIREL(cPay, xTaxID, "");
                 Close();
             }
@@ -85,25 +85,25 @@ namespace OBTATRA
             var xDOKLAD = Functions.gEKInfo.DOKLAD.ToString();
 
             var xRECUID = Functions.gEKInfo.RECUID.ToString().Trim();
-            var xICID = Functions.gEKInfo.PKP.ToString().Trim();
-            var xDIC = Functions.gEKInfo.OKP.ToString().Trim();
-            var xDICDATUM = Functions.gEKInfo.DATUM.ToString().Trim();
+            var xPKP = Functions.gEKInfo.PKP.ToString().Trim();
+            var xOKP = Functions.gEKInfo.OKP.ToString().Trim();
+            var xFISDAT = Functions.gEKInfo.DATUM.ToString().Trim();
             var xRegStatus = Functions.gEKInfo.REGSTATUS.ToString();
 
 
             var xDTOS = Functions.DTOCW(DateTime.Today);
             var xCas = Functions.Time();
             // Two decimals with a dot, e.g. 12.5 gives "12.50".
-            var xSUMAVat = Convert.ToString(Functions.gEKInfo.SUMA.ToString("F2").Replace(",", "."));
+            var xSUMAVat = Functions.gEKInfo.SUMA.ToString("F2").Replace(",", ".");
 
 
             var xCHEQU = "";
 
-            string xEND = System.Convert.ToString('\t');
+            string xEND = "\t";
             string ZAL = "0";
             string HHMO = "0";
             string xOTHER = "0";
-            string[] arr = cPay.Split(Convert.ToChar("\t"));
+            string[] arr = cPay.Split('\t');
             ZAL = arr[ArrayHelper.FirstIndex(arr) - 1];
             if (arr.Length > 1)
                 HHMO = arr[ArrayHelper.FirstIndex(arr) + 1 - 1];
@@ -115,7 +115,7 @@ namespace OBTATRA
                 // column.
                 xCHEQU = xDTOS + xEND + xCas + xEND + xIDTRANSAC + xEND + xSUMAVat + xEND + ZAL + xEND + HHMO + xEND + xOTHER 
                     + xEND + xRECUID
-                    + xEND + xICID+ xEND + xDIC + xEND + xDICDATUM + xEND + xRegStatus + xEND + xDOKLAD + Environment.NewLine;  
+                    + xEND + xPKP+ xEND + xOKP + xEND + xFISDAT + xEND + xRegStatus + xEND + xDOKLAD + Environment.NewLine;  
 
 
             
@@ -123,14 +123,14 @@ namespace OBTATRA
             xCHEQU = "";
 
             var NAZ = "Uhrada fak. " + xVS;
-            var SUMA = xSUMAVat;
+            var cPredaj = xSUMAVat;
             var POC = "1"; 
             var vPR = xTaxID.ToString();
             var BAR = "";
             
             // This is 10 tab-separated columns. Quantity is always 1, and vPR carries the invoice
             // ID fetched before the refund.
-            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + SUMA + xEND + POC + xEND + vPR + xEND + BAR + xEND + xRECUID + xEND + xDIC + xEND + xDICDATUM + xEND + xRegStatus
+            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + cPredaj + xEND + POC + xEND + vPR + xEND + BAR + xEND + xRECUID + xEND + xOKP + xEND + xFISDAT + xEND + xRegStatus
                                                                                                                                               + Environment.NewLine;
             
             Write2RENVIREL("ITEMS", xCHEQU);
@@ -151,8 +151,8 @@ namespace OBTATRA
             if (xTyp == "ITEMS")
                 cRENVIREL = "MDUITEMS" + xYYYY + xMM + ".RENVIREL";
 
-            string lPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cRENVIREL);
-            System.IO.File.AppendAllText(lPath, xStm);
+            string cPath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cRENVIREL);
+            System.IO.File.AppendAllText(cPath, xStm);
       
         
         }
