@@ -25,26 +25,26 @@ namespace OBTATRA
 
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			int num2 = DateTime.Today.Month;
+			int nMes = DateTime.Today.Month;
 			int rok = DateTime.Today.Year;
 			this.InitMonth();
 			// InitMonth must run first because it fills both lists. Year 2019 is index 0, so 2024
 			// selects index 5, and a month index is month − 1.
 			this.CBROK.SelectedIndex = rok - 2019;
-			this.CBMES.SelectedIndex = num2 - 1;
+			this.CBMES.SelectedIndex = nMes - 1;
 			this.xPOPIS = "";
 		}
 
 		private void PBOK_Click(object sender, RoutedEventArgs e)
 		{
-			string text = this.CBROK.SelectedValue.ToString().Trim();
-			string text2 = this.GetNumMonth(this.CBMES.SelectedValue.ToString());
+			string cRok = this.CBROK.SelectedValue.ToString().Trim();
+			string cMes = this.GetNumMonth(this.CBMES.SelectedValue.ToString());
 			// The file name is year plus two-digit month, e.g. MDUREC202403.RENVIREL for March 2024,
 			// the same pattern Write2RENVIREL appends to.
-			string cPath = Directory.GetCurrentDirectory() + "\\MDUREC" + text + text2 + ".RENVIREL";
+			string cPath = Directory.GetCurrentDirectory() + "\\MDUREC" + cRok + cMes + ".RENVIREL";
 			if (!File.Exists(cPath))
 			{
-				MessageBox.Show("Mesiac " + text2 + " v roku " + text + " neobsahuje záznamy.");
+				MessageBox.Show("Mesiac " + cMes + " v roku " + cRok + " neobsahuje záznamy.");
 			}
 			else
 			{
@@ -68,7 +68,7 @@ namespace OBTATRA
 						// Fields are tab-separated, in the order UhradaFa.Save2RENVIREL writes them. A
 						// line with too few fields, or an unparsable date or amount, throws and
 						// stops the whole load.
-						string[] array = text.Split(Convert.ToChar("\t"));
+						string[] array = text.Split('\t');
 						int num = ArrayHelper.FirstIndex(array);
 						dataRow["DATUM"] = Convert.ToDateTime(array[num - 1]);
 						dataRow["CAS"] = array[num + 1 - 1];
@@ -97,15 +97,15 @@ namespace OBTATRA
 
 		private void NacitajItems()
 		{
-			string text = this.CBROK.SelectedValue.ToString().Trim();
-			string text2 = this.GetNumMonth(this.CBMES.SelectedValue.ToString());
+			string cRok = this.CBROK.SelectedValue.ToString().Trim();
+			string cMes = this.GetNumMonth(this.CBMES.SelectedValue.ToString());
 			this.oItems = Functions.InitMDUITEMS();
-			string cPath = Directory.GetCurrentDirectory() + "\\MDUITEMS" + text + text2 + ".RENVIREL";
+			string cPath = Directory.GetCurrentDirectory() + "\\MDUITEMS" + cRok + cMes + ".RENVIREL";
 			// Without an items file, oItems stays empty rather than null, so selecting a receipt
 			// shows no items.
 			if (File.Exists(cPath))
 			{
-				using (StreamReader streamReader = new StreamReader(Directory.GetCurrentDirectory() + "\\MDUITEMS" + text + text2 + ".RENVIREL"))
+				using (StreamReader streamReader = new StreamReader(Directory.GetCurrentDirectory() + "\\MDUITEMS" + cRok + cMes + ".RENVIREL"))
 				{
 					checked
 					{
@@ -113,7 +113,7 @@ namespace OBTATRA
 						{
 							DataRow dataRow = this.oItems.NewRow();
 							string text3 = streamReader.ReadLine();
-							string[] array = text3.Split(Convert.ToChar("\t"));
+							string[] array = text3.Split('\t');
 							int num = ArrayHelper.FirstIndex(array);
 							// Fields follow the ITEMS line in Save2RENVIREL: ID, name, price, quantity,
 							// tax id, unit, UID, OKP, date, status.
@@ -264,7 +264,7 @@ namespace OBTATRA
 		private void PBPR_Click(object sender, RoutedEventArgs e)
 		{
 			string text = "";
-			string xDel = Convert.ToString(Convert.ToChar("\t"));
+			string xDel = "\t";
 			string text2 = "";
 			if (this.BREC.Items.Count > 0)
 			{
