@@ -78,7 +78,7 @@ namespace OBTATRA
             GFIniFile FSetup;
             int nRC=0;
             int nHan = Functions._nHan;
-            char cTab= Convert.ToChar('\t');
+            char cTab= '\t';
             // Without a handle nothing is written, neither to the INI nor to the device.
             if (nHan == 0)
             {

@@ -25,7 +25,7 @@ namespace OBTATRA
             string cD1, cD2, cPOP = "";
             System.DateTime dD1, dD2, dToday;
             int nPercent = 0;
-            string cTab = System.Convert.ToString('\t');
+            string cTab = "\t";
             int nCounter = 0;
  
             iPort = Functions.GalteDorInitPort();

@@ -57,7 +57,7 @@ namespace OBTATRA
                 else
                 {
                     cRow = Functions.GalteDorGetResponse(nHan);
-                    cR = cRow.Split(Convert.ToChar('\t'));
+                    cR = cRow.Split('\t');
 
                     // A response with fewer than four tab-separated fields adds no row and ends the
                     // loop, since asking again with the same cID would get the same answer.
