@@ -69,8 +69,8 @@ namespace OBTATRA
             cVal = aPole[1];
             // Values 1 to 4 pick a radio button. Any other value leaves none checked, which PBOK
             // then saves as "3".
-            short cForm = Convert.ToInt16(cVal);
-            switch (cForm)
+            short nForm = Convert.ToInt16(cVal);
+            switch (nForm)
             {
                 case 1:
                     RBZH.IsChecked = true;

@@ -129,8 +129,8 @@ namespace OBTATRA
                 // Stored so that GaltedorSetupEn reads and writes the device over this same
                 // connection.
                 Functions._nHan = nHan;
-                var consoleWindow = new GaltedorSetupEn();
-                consoleWindow.ShowDialog();
+                var oSetupEn = new GaltedorSetupEn();
+                oSetupEn.ShowDialog();
             }
             else MessageBox.Show("Chyba pripojenia. Bez pripojenia sa nedaju nastavit rozsirene nastavenia.");
         }
