@@ -50,14 +50,14 @@ namespace eKasaRestV20
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            string vOBJED;
+            string cObjed;
 
-            vOBJED = Functions.oIni.GetString("OBJED", "VISIBLE", "N");
+            cObjed = Functions.oIni.GetString("OBJED", "VISIBLE", "N");
             xRok = "";
 
             xInitMnoz = Functions.oIni.GetString("PREDAJ", "INITMNOZ", "0");
 
-            if (vOBJED == "N")
+            if (cObjed == "N")
             {
                 TOSK.Visibility = Visibility.Hidden;
                 KOD.Visibility = Visibility.Hidden;
@@ -204,17 +204,17 @@ namespace eKasaRestV20
             // shows 0.00.
             dt = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM PREDAJ" + Functions.gCPC);
 
-            decimal vA = 0;
+            decimal nSuma = 0;
             try
             {
-                vA = Convert.ToDecimal(dt.Rows[0][0]);
+                nSuma = Convert.ToDecimal(dt.Rows[0][0]);
             }
             catch
             {
-                vA = 0;
+                nSuma = 0;
             }
 
-            SUMAO.Text = vA.ToString("F2");
+            SUMAO.Text = nSuma.ToString("F2");
         }
 
         private void PBZR_Click(object sender, RoutedEventArgs e)
@@ -429,25 +429,25 @@ namespace eKasaRestV20
             Button B;
             TextBlock T;
             string cValue;
-            string xEAN;
+            string cDako;
             B = (Button)sender;
             T = (TextBlock)B.Content;
-            cValue = T.Text.ToString();
+            cValue = T.Text;
             StringReader TR = new StringReader(cValue);
 
-            string x1 = TR.ReadLine().ToString();
-            string x2 = TR.ReadLine().ToString();
+            string cRiadok1 = TR.ReadLine();
+            string cRiadok2 = TR.ReadLine();
 
             // The item code must be at most 3 characters, and the name starts at index 3.
-            KOD.Text = x1.Substring(0, 3).Trim();
-            NAZOV.Text = x1.Substring(3).Trim();
+            KOD.Text = cRiadok1.Substring(0, 3).Trim();
+            NAZOV.Text = cRiadok1.Substring(3).Trim();
             // This takes characters 5 to 16 of the "Cena: ..." line, which is the formatted price.
-            PREDAJC.Text = x2.Substring(5, 12).Trim();
+            PREDAJC.Text = cRiadok2.Substring(5, 12).Trim();
             MNOZ.Text = xInitMnoz;
-            xEAN = x2.Substring(30).Trim();
+            cDako = cRiadok2.Substring(30).Trim();
             // Everything from index 30 is trimmed down to "DaKo:  x" ("DaKo:" when empty).
             // Skipping 5 characters and trimming again leaves the DaKo value.
-            DAKO.Text = xEAN.Substring(5).Trim();
+            DAKO.Text = cDako.Substring(5).Trim();
         
         }
 
@@ -463,13 +463,13 @@ namespace eKasaRestV20
             {
                 NVybStol NVST = new NVybStol();
                 NVST.ShowDialog();
-                cStol = NVST.Title.ToString();
+                cStol = NVST.Title;
             }
             else
             {
                 WVybStol WVST = new WVybStol();
                 WVST.ShowDialog();
-                cStol = WVST.Title.ToString();
+                cStol = WVST.Title;
             }
 
             Functions.gStol = cStol;
@@ -489,7 +489,7 @@ namespace eKasaRestV20
         private bool ULOZ_NA_STOL()
         {
             UkazOS UKO = new UkazOS();
-            decimal STA ;
+            decimal nSuma;
             string cStol;
             bool lULOZ = false;
             string xOBSL = "";
@@ -511,9 +511,9 @@ namespace eKasaRestV20
 
                 
             {
-                string xNSX = Functions.GetNazST(cStol);
+                string cNazST = Functions.GetNazST(cStol);
                 {
-                    UKO.Title = xNSX;
+                    UKO.Title = cNazST;
                     UKO.ShowDialog();
                 }             
 
@@ -525,7 +525,7 @@ namespace eKasaRestV20
                     {
                         if (CBTLOBJ.IsChecked==true)
                         {
-                            Functions.gMessage = xNSX;
+                            Functions.gMessage = cNazST;
                             if (Functions.TestTlTsk())
                             {
                                 TlObjVST M = new TlObjVST();
@@ -546,13 +546,13 @@ namespace eKasaRestV20
                     Functions.gSQL.MSQ("UPDATE PREDAJ" + Functions.gCPC + " SET STOL='"+cStol.Substring(0,3).Replace("'", "''")+"',GCPC='"+Functions.gCPC+"',DATUM='"+xDTOC+"',CAS='"+xTime+"',MENO='"+xOBSL.Replace("'", "''")+"'");
 
                     // Uloz na stol
-                    if (!Functions.gSQL.IsTable(xNSX))
+                    if (!Functions.gSQL.IsTable(cNazST))
                     {
-                        Functions.ZalPRedaj(xNSX);
+                        Functions.ZalPRedaj(cNazST);
                     }
                     try
                     {
-                        if (Functions.gSQL.MSQ("INSERT INTO " + xNSX + " SELECT " + cPRIK + " FROM PREDAJ" + Functions.gCPC) < 0)
+                        if (Functions.gSQL.MSQ("INSERT INTO " + cNazST + " SELECT " + cPRIK + " FROM PREDAJ" + Functions.gCPC) < 0)
                         {
                             // The order stays in PREDAJ and out of the order list.
                             MessageBox.Show("Objednávku sa nepodarilo uložiť na stôl.");
@@ -579,15 +579,15 @@ namespace eKasaRestV20
                     if (Functions.gMobCas == "N")
                     {
 
-                        string cP = xNSX.Substring(0, 8);
-                        STA = Functions.SumaStolu(cP);
+                        string cP = cNazST.Substring(0, 8);
+                        nSuma = Functions.SumaStolu(cP);
 
                         // A table name is one letter plus two digits, for example "A05" gives
                         // NAZCHAR 'A' and NAZNUM 5.
-                        string cF = cStol.Substring(0, 1);
-                        string cS = cStol.Substring(1, 2);
-                        short nS = Convert.ToInt16(cS);
-                        Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + STA.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + cF.Replace("'", "''") + "' AND NAZNUM=" + nS.ToString().Trim());
+                        string cNazChar = cStol.Substring(0, 1);
+                        string cNazNum = cStol.Substring(1, 2);
+                        short nNazNum = Convert.ToInt16(cNazNum);
+                        Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nSuma.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + cNazChar.Replace("'", "''") + "' AND NAZNUM=" + nNazNum.ToString().Trim());
                         // Dropping and recreating the table empties the working order after it has
                         // been moved to the table.
                         Functions.gSQL.MSQ("DROP TABLE PREDAJ" + Functions.gCPC);
