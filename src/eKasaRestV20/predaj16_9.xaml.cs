@@ -33,12 +33,12 @@ namespace eKasaRestV20 {
             if (nWid > 0) {
                 this.Width = nWid;
             }
-        } // Predaj
+        } // Predaj16_9
 
         private void Window_Loaded(object sender, RoutedEventArgs e) {
-           String cPrev = Functions.oIni.GetString("OBJED", "VISIBLE", "N");
+           String cObjed = Functions.oIni.GetString("OBJED", "VISIBLE", "N");
            xRok = "";
-            if (cPrev == "N") {
+            if (cObjed == "N") {
                 TOSK.Visibility = Visibility.Hidden;
                 KOD.Visibility = Visibility.Hidden;
                 DAKO.Visibility = Visibility.Hidden;
@@ -270,10 +270,10 @@ namespace eKasaRestV20 {
         private void TOV_Click(object sender, RoutedEventArgs e) {
             Button oVyber = (Button)sender;
             TextBlock oObsah = (TextBlock)oVyber.Content;
-            String cObsah = oObsah.Text.ToString();
+            String cObsah = oObsah.Text;
             System.IO.StringReader oRdr = new System.IO.StringReader(cObsah);
-            String xRdrI = oRdr.ReadLine().ToString();
-            String xRdrN = oRdr.ReadLine().ToString();
+            String xRdrI = oRdr.ReadLine();
+            String xRdrN = oRdr.ReadLine();
             KOD.Text = xRdrI.Substring(0, 3).Trim();
             NAZOV.Text = xRdrI.Substring(3).Trim();
             PREDAJC.Text = xRdrN.Substring(5, 12).Trim();
@@ -290,15 +290,15 @@ namespace eKasaRestV20 {
         // ----------- Vyber Stola  pre Ulozenie Predaja -----------
 
         private String MVybStol() {
-            String cVozik = "";
+            String cStol = "";
 
-            WVybStol oVo = new WVybStol();
-            oVo.ShowDialog();
+            WVybStol oVS = new WVybStol();
+            oVS.ShowDialog();
 
             // The dialog returns its choice through its Title. Fewer than three characters means
             // nothing was picked.
-            cVozik = oVo.Title.ToString();
-            return cVozik;
+            cStol = oVS.Title;
+            return cStol;
         }
 
 
@@ -328,7 +328,7 @@ namespace eKasaRestV20 {
                 return;
             }
 
-            String cSobNaz = Functions.GetNazST(cStol);
+            String cNazST = Functions.GetNazST(cStol);
 
             if (this.CBTLOBJ.IsChecked == true)
                 lTlObj = true;
@@ -353,7 +353,7 @@ namespace eKasaRestV20 {
                 System.IO.File.WriteAllText(System.IO.Directory.GetCurrentDirectory() + "\\POZ" + this.xPozNaz.Trim().ToUpper() + ".TXT", POZOBJ.Text.Trim());
             }
 
-            oUKOS.Title = cSobNaz;
+            oUKOS.Title = cNazST;
             oUKOS.ShowDialog();
 
             if (oUKOS.cUloz == "A" && B1.Items.Count > 0) {  // Ak bolo zatvorene tlacidlom uloz_na_stol a je riadok v tabulke predaja
@@ -366,8 +366,8 @@ namespace eKasaRestV20 {
                 if (Functions.gMobCas == "N") {
                     // The first eight characters of the table name are passed on and also used for
                     // the table total.
-                    if (Functions.SpracujObjed(oTable, cSobNaz.Substring(0, 8), lTlObj)) {
-                       String xSTM = cSobNaz.Substring(0,8);
+                    if (Functions.SpracujObjed(oTable, cNazST.Substring(0, 8), lTlObj)) {
+                       String xSTM = cNazST.Substring(0,8);
                         nSuma = Functions.SumaStolu(xSTM);
                         // The table code is one letter followed by two digits, for example "A05".
                         // That maps to NAZCHAR 'A' and NAZNUM 5 in ZOZGS.
@@ -451,12 +451,12 @@ namespace eKasaRestV20 {
             WVybStol oVS = new WVybStol();           // Vyber Stola
 
             oVS.ShowDialog();
-            String cVoz = oVS.Title.Trim();
-            if (cVoz.Length < 3) {
+            String cStol = oVS.Title.Trim();
+            if (cStol.Length < 3) {
                 return;
             }
 
-            String cVS = oVS.Title.ToString().Substring(0,3);
+            String cVS = oVS.Title.Substring(0,3);
             
             // A table with no bill has no table of its own under its name.
             if (!Functions.gSQL.IsTable(Functions.GetNazST(cVS))) {
