@@ -154,39 +154,39 @@ namespace eKasaRestV20
         private void PBSEP_Click(object sender, RoutedEventArgs e)
         {
             string xsep = SEP.Text.Trim();
-            string xtask;
+            string xtosk;
             if (B1.Items.Count==0)
                 return;
             B1.SelectedIndex = B1.Items.Count - 1;
-            xtask =Functions.BXSW(B1,"TOSK");
+            xtosk =Functions.BXSW(B1,"TOSK");
             if (xsep == string.Empty)
             {
                 if (Functions.TextBoxAN("", "Vlozit oddelovac ?") == "Ano")
                 {
-                    Functions.gSQL.MSQ("INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ) VALUES ('" + xtask + "','00','****************************************',0,0)");
+                    Functions.gSQL.MSQ("INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ) VALUES ('" + xtosk + "','00','****************************************',0,0)");
                     NacitajPredaj();
                 }
                 return;
             }
             xsep = "** " + xsep + "   **********************************";
-            Functions.gSQL.MSQ("INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ) VALUES ('" + xtask + "','00','" + xsep.PadRight(42, '*').Substring(0,42).Replace("'", "''") + "',0,0)");
+            Functions.gSQL.MSQ("INSERT INTO PREDAJ" + Functions.gCPC + " (TOSK,KOD,NAZOV,MNOZ,PREDAJ) VALUES ('" + xtosk + "','00','" + xsep.PadRight(42, '*').Substring(0,42).Replace("'", "''") + "',0,0)");
             SEP.Text = "";
             NacitajPredaj();
 
         }
         private void SpocitajO()
         {
-            DataTable xpocet;
+            DataTable pSuma;
             decimal nsuma;
-            xpocet = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM PREDAJ" + Functions.gCPC );
-            nsuma = default(decimal);
+            pSuma = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM PREDAJ" + Functions.gCPC );
+            nsuma = 0;
             try
             {
-                nsuma = Convert.ToDecimal(xpocet.Rows[0][0]);
+                nsuma = Convert.ToDecimal(pSuma.Rows[0][0]);
             }
             catch
             {
-                nsuma = default(decimal);
+                nsuma = 0;
             }
             SUMAO.Text = nsuma.ToString("F2");
         }
@@ -281,10 +281,10 @@ namespace eKasaRestV20
             Button pTov = new Button();
             TextBlock pText;
             DataTable pTovar;
-            int y1 = (int)this.Height;
+            int nVyska = (int)this.Height;
             int nMaxStlp = 15;
             int I = 0;
-            nMaxStlp = y1 / nLVTOVH;
+            nMaxStlp = nVyska / nLVTOVH;
             Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='99' WHERE POZ2='00' AND TOSK='" + cTsk.Replace("'", "''") + "'");
             pTovar = Functions.gSQL.MSD("SELECT KOD,NAZOV,PREDAJ,DAKO,POZ2 FROM TOVAR WHERE TOSK='" + cTsk.Replace("'", "''") + "' AND NADISP='A'  ORDER BY LEFT(POZ2,2),KOD");
             TOV.Children.Clear();
@@ -370,16 +370,16 @@ namespace eKasaRestV20
         {
             Button pBXTOV = (Button)sender;
             TextBlock pTextBlock = (TextBlock)pBXTOV.Content;
-            string xtext = pTextBlock.Text.ToString();
+            string xtext = pTextBlock.Text;
             StringReader pStringReader = new StringReader(xtext);
-            string xRet = pStringReader.ReadLine().ToString();
-            string xRet1 = pStringReader.ReadLine().ToString();
-            KOD.Text = xRet.Substring(0, 3).Trim();
-            NAZOV.Text = xRet.Substring(3).Trim();
-            PREDAJC.Text = xRet1.Substring(5, 12).Trim();
+            string xriadok1 = pStringReader.ReadLine();
+            string xriadok2 = pStringReader.ReadLine();
+            KOD.Text = xriadok1.Substring(0, 3).Trim();
+            NAZOV.Text = xriadok1.Substring(3).Trim();
+            PREDAJC.Text = xriadok2.Substring(5, 12).Trim();
             MNOZ.Text = xInitMnoz;
-            string xRet2 = xRet1.Substring(30).Trim();
-            DAKO.Text = xRet2.Substring(5).Trim();
+            string xdako = xriadok2.Substring(30).Trim();
+            DAKO.Text = xdako.Substring(5).Trim();
         }
         private string MVybStol()
         {
@@ -388,13 +388,13 @@ namespace eKasaRestV20
             {
                 NVybStol pVyb = new NVybStol();
                 pVyb.ShowDialog();
-                xvyb = pVyb.Title.ToString();
+                xvyb = pVyb.Title;
             }
             else
             {
                 WVybStol pVyb = new WVybStol();
                 pVyb.ShowDialog();
-                xvyb = pVyb.Title.ToString();
+                xvyb = pVyb.Title;
  
             }
             Functions.gStol = xvyb;
@@ -412,7 +412,7 @@ namespace eKasaRestV20
             System.Data.DataTable xdata = new System.Data.DataTable();
             string xqry = "";
             decimal nsuma;
-            nsuma = default(decimal);
+            nsuma = 0;
             string xnst;
             bool xRetVal = false;
             string xMeno = "";
@@ -538,10 +538,10 @@ namespace eKasaRestV20
                     {
                         xpom = xStol.Substring(0, 8);
                         nsuma = Functions.SumaStolu(xpom);
-                        string xpross = xnst.Substring(0, 1);
+                        string xchar = xnst.Substring(0, 1);
                         string xnum = xnst.Substring(1, 2);
                         Int16 nnum = Convert.ToInt16(xnum);
-                        Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nsuma.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + xpross + "' AND NAZNUM=" + nnum.ToString().Trim());
+                        Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nsuma.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + xchar + "' AND NAZNUM=" + nnum.ToString().Trim());
                         Functions.gSQL.MSQ("DROP TABLE PREDAJ" + Functions.gCPC);
                         Functions.gSQL.ZalTab("PREDAJ" + Functions.gCPC, Functions.StructOBJ(), true);
                         NacitajPredaj();
@@ -647,23 +647,23 @@ namespace eKasaRestV20
         private void MX_Click(object sender, RoutedEventArgs e)
         {
            Button pBXM =(Button) sender;
-           string ext = pBXM.Content.ToString();
+           string xData = pBXM.Content.ToString();
            if ( NAZOV.Text.Trim().Length == 0)
                return;
-           if (ext.Length == 1)
+           if (xData.Length == 1)
            {
-               if (ext == "C")
+               if (xData == "C")
                {
                    MNOZ.Text = "0";
                }
                else
                {
-                   MNOZ.Text = (Convert.ToDecimal(MNOZ.Text.Replace(".", ",")) + Convert.ToDecimal(ext.Replace(".", ","))).ToString("N2");
+                   MNOZ.Text = (Convert.ToDecimal(MNOZ.Text.Replace(".", ",")) + Convert.ToDecimal(xData.Replace(".", ","))).ToString("N2");
                }
            }
            else
            {
-               MNOZ.Text = (Convert.ToDecimal(MNOZ.Text.Replace(".",",")) + Convert.ToDecimal(ext.Replace(".", ","))).ToString("N2");
+               MNOZ.Text = (Convert.ToDecimal(MNOZ.Text.Replace(".",",")) + Convert.ToDecimal(xData.Replace(".", ","))).ToString("N2");
            }
 
         }
