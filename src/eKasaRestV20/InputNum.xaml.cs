@@ -27,15 +27,15 @@ namespace eKasaRestV20
         public InputNum()
         {
             InitializeComponent();
-            short A = Convert.ToInt16(Functions.oIni.GetString("INPUTNUM", "HEIGHT", "0"));
-            short B = Convert.ToInt16(Functions.oIni.GetString("INPUTNUM", "WIDTH", "0"));
-            if (A > 0)
+            short nHeight = Convert.ToInt16(Functions.oIni.GetString("INPUTNUM", "HEIGHT", "0"));
+            short nWidth = Convert.ToInt16(Functions.oIni.GetString("INPUTNUM", "WIDTH", "0"));
+            if (nHeight > 0)
             {
-                this.Height = A;
+                this.Height = nHeight;
             }
-            if (B > 0)
+            if (nWidth > 0)
             {
-                this.Width = B;
+                this.Width = nWidth;
             }
         }
 
@@ -76,8 +76,8 @@ namespace eKasaRestV20
             tsum = 0;
             // The column order must match the index-based headers below, and the ID column is what
             // Vymaz reads from the selected row.
-            string X = "SELECT NAZOV,MNOZ,PREDAJ,MNOZ*PREDAJ AS SPOLU, DAKO,TOSK,KOD,ID FROM PREDAJ" + Functions.gCPC;
-            B1.ItemsSource = Functions.gSQL.MSD(X).DefaultView;
+            string cPrikaz = "SELECT NAZOV,MNOZ,PREDAJ,MNOZ*PREDAJ AS SPOLU, DAKO,TOSK,KOD,ID FROM PREDAJ" + Functions.gCPC;
+            B1.ItemsSource = Functions.gSQL.MSD(cPrikaz).DefaultView;
             //
             Functions.SetHeader(B1);
             B1.Columns[0].Header = " Nazov";
@@ -276,8 +276,7 @@ namespace eKasaRestV20
 
         private void KODP_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            bool tPlus = false;
-            tPlus = true;
+            bool tPlus = true;
             // tPlus is always true, so no character is blocked. A "+" clears the field here, and
             // once the "+" itself is inserted, KODP_TextChanged clears it again.
             if (!(char.IsDigit(e.Text, e.Text.Length - 1) || tPlus))
@@ -347,9 +346,9 @@ namespace eKasaRestV20
             //
             Functions.gSaleOK = false;
             DoPUCET();
-            int aOut = Functions.GalteDorReceipt(aTable, cTL);
+            int nOut = Functions.GalteDorReceipt(aTable, cTL);
             //
-            if (aOut < 0)
+            if (nOut < 0)
             {
                 Functions.gSaleOK = false;
             }
@@ -405,9 +404,9 @@ namespace eKasaRestV20
             Functions.ZalPRedaj("PUCET");
             Functions.gSQL.MSQ("INSERT INTO PUCET SELECT TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO FROM PREDAJ"+Functions.gCPC);
             UkazUcet u;
-            string cT = Functions.DTOCW(DateTime.Today);
-            string cC = Functions.Time();
-            Functions.gSQL.MSQ("UPDATE PUCET SET STOL='PP', GCPC='"+Functions.gCPC+"', DATUM='" + cT + "', CAS='" + cC + "'");
+            string cDat = Functions.DTOCW(DateTime.Today);
+            string cCas = Functions.Time();
+            Functions.gSQL.MSQ("UPDATE PUCET SET STOL='PP', GCPC='"+Functions.gCPC+"', DATUM='" + cDat + "', CAS='" + cCas + "'");
             //
             if (Functions.glLicOK)
             {
@@ -430,20 +429,20 @@ namespace eKasaRestV20
         private void PBUCF11()
         {
             // A port path shorter than 4 characters counts as not set.
-            string cP = Functions.oIni.GetString("MAIN", "PUCET", "");
+            string cPort = Functions.oIni.GetString("MAIN", "PUCET", "");
             DataTable mysTable;
             string cDat = Functions.DTOC(Functions.ToDay());
             string cCas = Functions.SubStr(Functions.Time(), 1, 5);
             string cTid = Functions.gTID = Functions.GetCTID();
             string cOzn = "X"; // oznacenie
             //
-            decimal suma1 = Convert.ToDecimal(SUMA.Text.ToString().Trim().Replace(".", ","));
+            decimal nSuma = Convert.ToDecimal(SUMA.Text.Trim().Replace(".", ","));
             if (this.Title != "PP")
             {
                 Functions.UlozPUA(this.Title.Trim());
             }
             Functions.gSaleOK = false;
-            if (cP.Length < 4)
+            if (cPort.Length < 4)
             {
                 MessageBox.Show("Nie je nastavený tlačový port pre tlač.");
                 //
@@ -464,7 +463,7 @@ namespace eKasaRestV20
                 {
                     if (mysTable.Rows[0][0].ToString() != string.Empty)
                     {
-                        suma1 = Convert.ToDecimal(mysTable.Rows[0][0]);
+                        nSuma = Convert.ToDecimal(mysTable.Rows[0][0]);
                     }
                 }
                 mysTable = Functions.gSQL.MSD("SELECT * FROM PREDAJ" + Functions.gCPC);
@@ -475,10 +474,10 @@ namespace eKasaRestV20
                     tmpF = Functions.PDBUcetTl(mysTable, cDat, cCas);
                     File.WriteAllText(Functions.WorkDir() + "PDBUCET1.TXT", tmpF);
                     //
-                    File.Copy(Functions.gWD + "NORMAL.TXT", cP);
-                    File.Copy(Functions.gWD + "Latin2.TXT", cP);
-                    File.Copy(Functions.gWD + "PDBUCET.TXT", cP);
-                    File.Copy(Functions.gWD + "STRIH.TXT", cP);
+                    File.Copy(Functions.gWD + "NORMAL.TXT", cPort);
+                    File.Copy(Functions.gWD + "Latin2.TXT", cPort);
+                    File.Copy(Functions.gWD + "PDBUCET.TXT", cPort);
+                    File.Copy(Functions.gWD + "STRIH.TXT", cPort);
                     //
                     if (this.cPUloz != "A")
                     {
@@ -492,9 +491,9 @@ namespace eKasaRestV20
                     Functions.gSaleOK = true;
                     // A non-fiscal print has no e-register data, so fixed texts and zeros fill
                     // those fields while date, total and transaction ID are real.
-                    Functions.gEKInfo = new OBTATRA.GalteDorLRInfo(cDat, 0, 0, "UID", "OKP", "PKP", 0, "", suma1, cTid);
+                    Functions.gEKInfo = new OBTATRA.GalteDorLRInfo(cDat, 0, 0, "UID", "OKP", "PKP", 0, "", nSuma, cTid);
                     Functions.gEKInfo.DATUM = cDat;
-                    Functions.gEKInfo.SUMA = suma1;
+                    Functions.gEKInfo.SUMA = nSuma;
                     Functions.gEKInfo.IDTRANSAC = cTid;
                     //
                 }
