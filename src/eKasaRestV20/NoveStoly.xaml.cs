@@ -152,9 +152,7 @@ namespace eKasaRestV20
 
         private void POCET_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            bool lOK;
-            lOK = false;
-            if (!(char.IsDigit(e.Text, e.Text.Length - 1) | lOK))
+            if (!char.IsDigit(e.Text, e.Text.Length - 1))
             {
                 e.Handled = true;
             }
