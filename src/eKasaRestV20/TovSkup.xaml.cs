@@ -177,8 +177,7 @@ namespace eKasaRestV20
         /// </summary>
         private void KOD_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            bool isBcode = false;
-            if (!(char.IsDigit(e.Text, e.Text.Length - 1) || isBcode))
+            if (!char.IsDigit(e.Text, e.Text.Length - 1))
                 e.Handled = true;
         }
 

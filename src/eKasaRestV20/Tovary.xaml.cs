@@ -146,7 +146,6 @@ namespace eKasaRestV20
             string xid = ID.Text.Trim();
             string xsql = "";
             string xNadisp = "N";
-            string xuserId = "";
             string xKOD = "";
             string xZLAVA = "";
 
@@ -162,7 +161,7 @@ namespace eKasaRestV20
 
             // An empty ID means a new product. Only new products get the code padding and the
             // duplicate check.
-            if (xid == string.Empty || xid.Length == 0)
+            if (xid.Length == 0)
             {
                 xKOD = Functions.Right("0" + KOD.Text.Trim(), 2);
                 // The padded code is written back so the duplicate check and the INSERT use the
@@ -171,7 +170,7 @@ namespace eKasaRestV20
 
                 // A product code only has to be unique within its group; the same code may exist
                 // in other groups.
-                xsql = "SELECT TOSK,KOD,NAZOV FROM TOVAR" + xuserId + " WHERE TOSK='" + TOSK.Text.Trim() + "' AND KOD='" + KOD.Text.Trim().Replace("'", "''") + "'";
+                xsql = "SELECT TOSK,KOD,NAZOV FROM TOVAR WHERE TOSK='" + TOSK.Text.Trim() + "' AND KOD='" + KOD.Text.Trim().Replace("'", "''") + "'";
                 Tabx = Functions.gSQL.MSD(xsql);
                 if (Tabx.Rows.Count > 0)
                 {
@@ -315,13 +314,13 @@ namespace eKasaRestV20
         /// </summary>
         private void PREDAJ_PreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
         {
-            bool isBcode = false;
+            bool lBodka = false;
             if (e.Text == ".")
             {
                 if (!((TextBox)sender).Text.Contains("."))
-                    isBcode = true;
+                    lBodka = true;
             }
-            if (!(char.IsDigit(e.Text, e.Text.Length - 1) || isBcode))
+            if (!(char.IsDigit(e.Text, e.Text.Length - 1) || lBodka))
                 e.Handled = true;
         }
 
