@@ -7,14 +7,11 @@ using System.Windows.Controls;
 namespace eKasaRestV20
 {
     /// <summary>
-    /// Interaction logic for TLOBJSetup.xaml
+    /// Window for the DTSETUP rows: printer name, port, a comma-separated list of item group
+    /// codes (TLTOSK), the cut flag, the double-height flag kept in POZ, and the line width.
     /// </summary>
     public partial class TLOBJSetup : Window
     {
-        /// <summary>
-        /// Window for the DTSETUP rows: printer name, port, a comma-separated list of item group
-        /// codes (TLTOSK), the cut flag, the double-height flag kept in POZ, and the line width.
-        /// </summary>
         protected bool lDisconnect;
         /// <summary>
         /// "A" while adding and "N" while editing. PBOK_Click uses it to pick which ID the item
@@ -122,8 +119,8 @@ namespace eKasaRestV20
             string cDW = "";
             string cTS = "";
             string[] cPole;
-            string cErrSt = "";
-            string cSufColx = "";
+            string cID = "";
+            string cCisTl = "";
             // The width defaults to 42. Only an entry of two or more characters replaces it, so a
             // one-digit entry keeps 42.
             string cOWIDTH = "42";
@@ -160,26 +157,26 @@ namespace eKasaRestV20
             cTskZoz = VTSK.Text.Trim();
             // VTSK is a comma-separated list of group codes, and each one is linked to this
             // printer below.
-            cPole = cTskZoz.Split(Convert.ToChar(","));
+            cPole = cTskZoz.Split(',');
 
             if (cAdd == "A")
             {
                 // After an insert, the new row is taken to be the one with the highest ID.
                 DataTable DT = Functions.gSQL.MSD("SELECT MAX(ID) FROM DTSETUP");
-                cErrSt = DT.Rows[0][0].ToString();
+                cID = DT.Rows[0][0].ToString();
             }
             else
             {
-                cErrSt = ID.Text.Trim();
+                cID = ID.Text.Trim();
             }
             // The printer ID as three digits, e.g. 7 becomes "007", the same form PBVTSK_Click
             // puts in the dialog title.
-            cSufColx = Functions.Right("000" + cErrSt, 3);
+            cCisTl = Functions.Right("000" + cID, 3);
             for (int i = 0; i < cPole.Length; i++)
             {
                 // Stores the printer number in NAMESYM of each listed group, which ties that group
                 // to this printer.
-                Functions.gSQL.MSQ("UPDATE TSK"+cTS+" SET NAMESYM='"+cSufColx+"' WHERE KOD='"+cPole[i].Replace("'", "''")+"'");
+                Functions.gSQL.MSQ("UPDATE TSK"+cTS+" SET NAMESYM='"+cCisTl+"' WHERE KOD='"+cPole[i].Replace("'", "''")+"'");
             }
             NacitajDT();
             MDisable();
@@ -246,8 +243,7 @@ namespace eKasaRestV20
 
         private DataTable StructTlDT()
         {
-            DataTable DT = Functions.StructDT();
-            return DT;
+            return Functions.StructDT();
         }
 
         private void PBVTSK_Click(object sender, RoutedEventArgs e)
@@ -278,8 +274,8 @@ namespace eKasaRestV20
 
         private void PBIM_Click(object sender, RoutedEventArgs e)
         {
-            ImportDT DT = new ImportDT();
-            DT.ShowDialog();
+            ImportDT tImp = new ImportDT();
+            tImp.ShowDialog();
         }
     }
 }
