@@ -16,8 +16,7 @@ namespace eKasaRestV20
             InitializeComponent();
 
             // The size saved on closing. The default "0" keeps the size from XAML.
-            string cw = Functions.oIni.GetString("TLOBJVST", "HEIGHT", "0");
-            decimal dh = Convert.ToDecimal(cw);
+            decimal dh = Convert.ToDecimal(Functions.oIni.GetString("TLOBJVST", "HEIGHT", "0"));
             decimal dw = Convert.ToDecimal(Functions.oIni.GetString("TLOBJVST", "WIDTH", "0"));
             if (dh > 0)
             {
@@ -89,14 +88,14 @@ namespace eKasaRestV20
             string cType = "";
             TextBox TXB;
 
-            foreach (var XX in POZ.Children)
+            foreach (var oPrvok in POZ.Children)
             {
-                cType = XX.GetType().ToString();
+                cType = oPrvok.GetType().ToString();
                 // The full type name "System.Windows.Controls.TextBox" contains "TextBox" past
                 // index 0, and labels never match.
                 if (cType.IndexOf("TextBox") > 0)
                 {
-                    TXB = (TextBox)XX;
+                    TXB = (TextBox)oPrvok;
                     string cNam = TXB.Tag.ToString().Trim();
                     string cTxt = TXB.Text.Trim();
                     // Notes are saved first so TlacObjAll can read them from OBJPOZ.
