@@ -24,7 +24,6 @@ namespace eKasaRestV20
             CBCOLOR.Items.Add("Hneda");
             CBCOLOR.Items.Add("Zelena");
             CBCOLOR.SelectedIndex=0;
-            xRok="";
             Functions.InitAccgSQL();
             // Without the group table, the group editor opens first, modally.
             if (!Functions.gSQL.IsTable("TSK"+xRok)) {
@@ -49,7 +48,7 @@ namespace eKasaRestV20
         private void PBOK_Click(object sender,RoutedEventArgs e)
         {
             // Pads to two digits from the right: "3" becomes "03".
-            var tpor=Functions.Right("0"+POR.Text.Trim(),2).Replace("'","''");
+            var cpor=Functions.Right("0"+POR.Text.Trim(),2).Replace("'","''");
             int nId;
             // TOSK holds the ID of the selected product; with none selected, nothing is saved.
             if (!int.TryParse(TOSK.Text.Trim(),out nId)) {
@@ -60,13 +59,13 @@ namespace eKasaRestV20
             var ctsk=TSK.SelectedValue.ToString().Substring(0,2);
             // An order number may be used only once within a group; the product's own row does not
             // count, so its colour can change under the same number.
-            var tTovPran=Functions.gSQL.MSD("SELECT ID,POZ2 FROM TOVAR WHERE TRIM(LEFT(POZ2,2))='"+tpor+"' AND TOSK='"+ctsk+"' AND ID<>"+nId);
-            if (tTovPran.Rows.Count>0) {
-                MessageBox.Show("Zadane poradie je uz pouzite.",tpor+tTovPran.Rows[0]["POZ2"].ToString());
+            var tTovPor=Functions.gSQL.MSD("SELECT ID,POZ2 FROM TOVAR WHERE TRIM(LEFT(POZ2,2))='"+cpor+"' AND TOSK='"+ctsk+"' AND ID<>"+nId);
+            if (tTovPor.Rows.Count>0) {
+                MessageBox.Show("Zadane poradie je uz pouzite.",cpor+tTovPor.Rows[0]["POZ2"].ToString());
                 POR.Focus();
                 return;
             }
-            Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='"+tpor+" "+CBCOLOR.SelectedValue.ToString()+"' WHERE ID="+nId);
+            Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='"+cpor+" "+CBCOLOR.SelectedValue.ToString()+"' WHERE ID="+nId);
             NacitajTov();
         }
         private void NacitajTov()
@@ -121,8 +120,8 @@ namespace eKasaRestV20
                     var tMaxPoz2=Functions.gSQL.MSD("SELECT MAX(LEFT(POZ2,2)) FROM TOVAR WHERE TOSK='"+ctsk+"'");
                     if (tMaxPoz2.Rows.Count>0) {
                         if (tMaxPoz2.Rows[0][0].ToString()!=string.Empty) {
-                            var ntPoz=Convert.ToInt16(tMaxPoz2.Rows[0][0])+1;
-                            POR.Text=ntPoz.ToString().Trim();
+                            var nPoz=Convert.ToInt16(tMaxPoz2.Rows[0][0])+1;
+                            POR.Text=nPoz.ToString().Trim();
                         }
                     }
                 }

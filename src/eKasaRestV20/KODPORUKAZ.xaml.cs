@@ -14,9 +14,9 @@ namespace eKasaRestV20
             InitializeComponent();
             // Window height comes from the PREDAJ/HEIGHT ini entry; 0 or a missing entry keeps the
             // XAML height. A non-numeric value throws.
-            var theigh=Convert.ToInt16(Functions.oIni.GetString("PREDAJ","HEIGHT","0"));
-            if (theigh>0) {
-                Height=theigh;
+            var nVyska=Convert.ToInt16(Functions.oIni.GetString("PREDAJ","HEIGHT","0"));
+            if (nVyska>0) {
+                Height=nVyska;
             }
             xTsk=_Tsk;
         }
