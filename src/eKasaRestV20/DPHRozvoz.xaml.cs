@@ -37,7 +37,7 @@ namespace eKasaRestV20
             ctable = ""; // predaj
             // With DPHR showing 10 this gives "1.10", which is written unquoted into SQL as the
             // new DAKO of every row.
-            string nDAK = "1." + DPHR.Content.ToString();
+            string cDAK = "1." + DPHR.Content.ToString();
             if (STOL.Text.Trim() == "PP")
             {
                 ctable = "PREDAJ" + Functions.gCPC; // cislo pokladnice
@@ -60,7 +60,7 @@ namespace eKasaRestV20
                 // The copy into MJ must run before DAKO is overwritten, or the original rates are
                 // lost.
                 Functions.gSQL.MSQ("UPDATE " + ctable + " set MJ=cStr(DAKO)"); // ulozi povodne DAKO
-                Functions.gSQL.MSQ("UPDATE " + ctable + " set DAKO=" + nDAK); // zmeni DAKO
+                Functions.gSQL.MSQ("UPDATE " + ctable + " set DAKO=" + cDAK); // zmeni DAKO
             }
             string ctmp = "";
             string cid = "";
@@ -73,12 +73,12 @@ namespace eKasaRestV20
                     this.Close();
                     return;
                 }
-                foreach (DataRow nTRow in mysTable.Rows)
+                foreach (DataRow oRow in mysTable.Rows)
                 {
-                    cid = nTRow["ID"].ToString();
+                    cid = oRow["ID"].ToString();
                     try
                     {
-                        ctmp = nTRow["MJ"].ToString().Replace(",", ".");
+                        ctmp = oRow["MJ"].ToString().Replace(",", ".");
                     }
                     catch
                     {
