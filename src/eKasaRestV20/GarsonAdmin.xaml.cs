@@ -67,21 +67,21 @@ namespace eKasaRestV20
 
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
-            string pId;
-            pId = ID.Text.Trim();
-            String y;
+            string cId;
+            cId = ID.Text.Trim();
+            string cSql;
             string cMeno = MENO.Text.Trim().Replace("'", "''");
 
             // Update or Insert
-            if (pId == string.Empty)
+            if (cId == string.Empty)
             {
-                y = "INSERT INTO GARSONS (MENO) VALUES ('" + cMeno + "')";
+                cSql = "INSERT INTO GARSONS (MENO) VALUES ('" + cMeno + "')";
             }
             else
             {
-                y = "UPDATE GARSONS SET MENO='" + cMeno + "' WHERE ID=" + pId;
+                cSql = "UPDATE GARSONS SET MENO='" + cMeno + "' WHERE ID=" + cId;
             }
-            Functions.gSQL.MSQ(y);
+            Functions.gSQL.MSQ(cSql);
             NacitajG();
             PBOK.IsEnabled = false;
             MENO.IsEnabled = false;

@@ -31,12 +31,12 @@ namespace eKasaRestV20
 
         private void GenPB(DataTable oDt)
         {
-            string sql;
+            string cVyska;
             int nRowH;
             double nHeight;
             Button pa;
 
-            sql = Functions.oIni.GetString("PRIHLAS", "VYSKA", "20");
+            cVyska = Functions.oIni.GetString("PRIHLAS", "VYSKA", "20");
             nRowH = 20;
             nHeight = Convert.ToInt16( Functions.oIni.GetString("PREDAJ", "HEIGHT", "0"));
             if (nHeight == 0)
@@ -45,7 +45,7 @@ namespace eKasaRestV20
             }
             try
             {
-                nRowH = Convert.ToInt16(sql);
+                nRowH = Convert.ToInt16(cVyska);
             }
             catch
             {
