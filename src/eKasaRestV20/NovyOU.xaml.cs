@@ -54,15 +54,15 @@ namespace eKasaRestV20
         }
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            bool tecka = false;
+            bool lBodka = false;
             if (e.Text == ".")
             {
                 if (!((TextBox)sender).Text.Contains("."))
                 {
-                    tecka = true;
+                    lBodka = true;
                 }
             }
-            if (!(Char.IsDigit(e.Text, e.Text.Length - 1) | tecka))
+            if (!(Char.IsDigit(e.Text, e.Text.Length - 1) | lBodka))
                 e.Handled = true;
 
         }
@@ -71,14 +71,14 @@ namespace eKasaRestV20
         {
             string sdatum = Functions.DTOCW(DateTime.Today);
             string sMaxs = "";
-            string sImena = "";
+            string sNaztab = "";
             if (NAZOV.Text.Trim().Length > 4)
             {
-                sImena = NAZOV.Text.Trim();
-                sImena = sImena.Replace(" ", "_");
-                sImena = sImena.Replace(".", "_");
-                sImena = sImena.Replace(",", "_");
-                sImena = sImena.Replace("'", "_");
+                sNaztab = NAZOV.Text.Trim();
+                sNaztab = sNaztab.Replace(" ", "_");
+                sNaztab = sNaztab.Replace(".", "_");
+                sNaztab = sNaztab.Replace(",", "_");
+                sNaztab = sNaztab.Replace("'", "_");
                 if (MAXS.Text.Length == 0)
                 {
                     sMaxs = "0";
@@ -93,7 +93,7 @@ namespace eKasaRestV20
                     sMaxs = "0";
                 }
                 string sVet = "INSERT INTO OSUCTYZ (DATOTV,NAZOV,NAZTAB,SUMA,SUMAUCT,MAXSUMA) VALUES ('" +
-                  sdatum + "','" + NAZOV.Text.Trim().Replace("'", "''") + "','" + sImena + "',0,0," + sMaxs + ")";
+                  sdatum + "','" + NAZOV.Text.Trim().Replace("'", "''") + "','" + sNaztab + "',0,0," + sMaxs + ")";
                 Functions.gSQL.MSQ(sVet);
                 Functions.gMessage = "A";
                 this.Close();

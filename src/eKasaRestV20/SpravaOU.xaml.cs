@@ -71,7 +71,7 @@ namespace eKasaRestV20
 
         private void PBUC_Click(object sender, RoutedEventArgs e)
         {
-            string sNaztab = ""; // nazov tabulky noveho uctu
+            string sNaztab = ""; // nazov tabulky uctu
             if (B1.SelectedIndex < 0) return; // nieje vybr. ziaden riadok
             sNaztab = Functions.BXSW(B1, "NAZTAB");
             if (sNaztab.Length == 0) return; // nazov tabulky nie je definovany
@@ -95,7 +95,7 @@ namespace eKasaRestV20
 
         private void PBNO_Click(object sender, RoutedEventArgs e)
         {
-            string sNaztab = Functions.BXSW(B1, "NAZTAB"); // nazov tabulky noveho uctu
+            string sNaztab = Functions.BXSW(B1, "NAZTAB"); // nazov tabulky uctu
             DataTable oTab = new DataTable();
             decimal dSumNew;
             dSumNew = 0;
@@ -150,7 +150,7 @@ namespace eKasaRestV20
 
         private void B1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            string sNaztab = ""; // nazov tabulky noveho uctu
+            string sNaztab = ""; // nazov tabulky uctu
             if (B1.Items.Count == 0) return;
             sNaztab = Functions.BXSW(B1, "NAZTAB");
             if (sNaztab.Trim().Length == 0) return;
