@@ -44,13 +44,13 @@ namespace eKasaRestV20
         {
             string cesta = DBNAME.Text;
             if (cesta == String.Empty) return; // nieje nevybrany subor
-            string sPripona = System.IO.Path.GetExtension(cesta).ToString().ToUpperInvariant();
+            string sPripona = System.IO.Path.GetExtension(cesta).ToUpperInvariant();
             if (sPripona == ".MDB" || sPripona == ".ACCDB")
             {
-                MDBServer MSQ = new MDBServer(cesta);
-                if (MSQ.IsTable("OSUCTYZ"))
+                MDBServer oMDB = new MDBServer(cesta);
+                if (oMDB.IsTable("OSUCTYZ"))
                 {
-                    B1.ItemsSource = MSQ.MSD("SELECT ID,NAZOV,DATOTV,SUMA,DATUCT,SUMAUCT,NAZTAB,POZ FROM OSUCTYZ ORDER BY ID").DefaultView;
+                    B1.ItemsSource = oMDB.MSD("SELECT ID,NAZOV,DATOTV,SUMA,DATUCT,SUMAUCT,NAZTAB,POZ FROM OSUCTYZ ORDER BY ID").DefaultView;
                 }
                 else {
                     MessageBox.Show("Databaze neobsahuje osobne ucty.");
@@ -66,7 +66,7 @@ namespace eKasaRestV20
             Functions.InitAccgSQL();
 
             DataTable oTabMDB;
-            MDBServer MSQ = new MDBServer(DBNAME.Text.Trim());
+            MDBServer oMDB = new MDBServer(DBNAME.Text.Trim());
             if (!Functions.gSQL.IsTable("OSUCTYZ"))
             {
                 OsUctInit();
@@ -87,9 +87,9 @@ namespace eKasaRestV20
                 {
                     Functions.gSQL.ZalTab(sTabNam, Functions.StructPredaj(), true);
                 }
-                if (MSQ.IsTable(sTabNam))
+                if (oMDB.IsTable(sTabNam))
                 {
-                    oTabMDB = MSQ.MSD("SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,STOL,DAKO,EAN FROM " + sTabNam + " ORDER BY DATUM,CAS");
+                    oTabMDB = oMDB.MSD("SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,STOL,DAKO,EAN FROM " + sTabNam + " ORDER BY DATUM,CAS");
                     if (!Functions.gSQL.IsTable(sTabNam))
                     {
                         Functions.gSQL.ZalTab(sTabNam, Functions.StructPredaj(), true); // vytvorem strukturu v cielovej databaze
