@@ -19,13 +19,13 @@ namespace eKasaRestV20
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // nMesiac holds the year and nRok the month. The year maps to a CBROK index counted
-            // from 2019, so 2024 gives 5, and the month maps to a CBMES index from 0 to 11.
-            int nRok = DateTime.Today.Month;
-            int nMesiac = DateTime.Today.Year;
+            // The year maps to a CBROK index counted from 2019, so 2024 gives 5, and the month
+            // maps to a CBMES index from 0 to 11.
+            int nMesiac = DateTime.Today.Month;
+            int nRok = DateTime.Today.Year;
             InitMonth();
-            CBROK.SelectedIndex = nMesiac - 2019;
-            CBMES.SelectedIndex = nRok - 1;
+            CBROK.SelectedIndex = nRok - 2019;
+            CBMES.SelectedIndex = nMesiac - 1;
         }
 
         private void PBOK_Click(object sender, RoutedEventArgs e)
@@ -58,7 +58,7 @@ namespace eKasaRestV20
                 DataRow nRow=tbREC.NewRow();
 
                 riadok = s.ReadLine();
-                pole = riadok.Split(Convert.ToChar('\t'));
+                pole = riadok.Split('\t');
 
                 int nPole;
                 // Fields are read relative to the index FirstIndex returns, minus one. If it
@@ -130,14 +130,14 @@ namespace eKasaRestV20
                 DataRow nRow = oItems.NewRow();
 
                 string riadok = s.ReadLine();
-                string[] pole = riadok.Split(Convert.ToChar('\t'));
+                string[] pole = riadok.Split('\t');
 
                 int nPole;
                 nPole = ArrayHelper.FirstIndex(pole);
 
                 nRow["IDTRANSAC"] = pole[nPole-1];
                 nRow["COMMAND"] = pole[nPole+1-1];
-                nRow["NAZOV"] = pole[nPole+2-1].ToString();
+                nRow["NAZOV"] = pole[nPole+2-1];
                 nRow["PREDAJ"] = Convert.ToDecimal(pole[nPole+3-1].Replace(",", "."), CultureInfo.InvariantCulture);
                 nRow["MNOZ"] = Convert.ToDecimal(pole[nPole+4-1].Replace(",", "."), CultureInfo.InvariantCulture);
                 // The field at offset 5 is skipped, and DAKO is taken from offset 6.
