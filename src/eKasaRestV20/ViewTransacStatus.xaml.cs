@@ -39,14 +39,14 @@ namespace eKasaRestV20
             PB1.Maximum = rs.Rows.Count;
             PB1.Value = 0;
 
-            string cBOD = "";
+            string cIDTRANSAC = "";
             string cRET = "";
             string[] cRETDAT;
 
             foreach (DataRow td in rs.Rows)
             {
-                cBOD = td["IDTRANSAC"].ToString().Trim();
-                nERR = GalteDor.SendCommand(nPort, "getTransactionStatus", cBOD);
+                cIDTRANSAC = td["IDTRANSAC"].ToString().Trim();
+                nERR = GalteDor.SendCommand(nPort, "getTransactionStatus", cIDTRANSAC);
                 // When a send fails, the error box is shown and that row's STATUS stays empty.
                 if (nERR != 0)
                 {
@@ -55,14 +55,14 @@ namespace eKasaRestV20
                 else
                 {
                     cRET = Functions.GalteDorGetResponse(nPort);
-                    cRETDAT = cRET.Split(Convert.ToChar('\t'));
+                    cRETDAT = cRET.Split('\t');
                     // A response without a tab leaves STATUS empty.
                     if (cRETDAT.Length>1)
                     {
                         int nRet;
                         nRet = ArrayHelper.FirstIndex(cRETDAT);
                     ////read status
-                        td["STATUS"]=GetStatus(Convert.ToInt16(cRETDAT[nRet+1-1]));
+                        td["STATUS"]=GetStatus(Convert.ToInt16(cRETDAT[nRet]));
                     }
                 }
 
