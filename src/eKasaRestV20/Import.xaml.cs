@@ -11,15 +11,15 @@ namespace eKasaRestV20
 
     public partial class Import : Window
     {
-        /// <summary>
-        /// Makes sure both import target tables exist, so the later drop-and-recreate steps always
-        /// work against a defined structure.
-        /// </summary>
         public Import()
         {
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Makes sure both import target tables exist, so the later drop-and-recreate steps always
+        /// work against a defined structure.
+        /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
              eKasaRestV20.Functions.InitAccgSQL();
@@ -66,8 +66,8 @@ namespace eKasaRestV20
                 MessageBox.Show("Nespravny subor.");
                 return;
             }
-            char sep = Convert.ToChar("\t");
-            if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = Convert.ToChar(";");
+            char sep = '\t';
+            if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = ';';
             if (Functions.gSQL.IsTable("TSK")) Functions.gSQL.MSQ("DROP TABLE TSK");
             Functions.gSQL.ZalTab("TSK", Functions.StructTSK(), true);
             int li_pocet = File.ReadAllLines(gc_file).Length;
@@ -86,8 +86,8 @@ namespace eKasaRestV20
                     {
                         // Single quotes are doubled so a value such as it's stays one SQL string
                         // literal.
-                        string ls_KOD = "'" + la_line[1 - 1].Trim().Replace("'", "''") + "'";
-                        string ls_NAZOV = "'" + la_line[2 - 1].Trim().Replace("'", "''") + "'";
+                        string ls_KOD = "'" + la_line[0].Trim().Replace("'", "''") + "'";
+                        string ls_NAZOV = "'" + la_line[1].Trim().Replace("'", "''") + "'";
                         string ls_info = "INSERT INTO TSK (KOD,NAZOV,NADISP) VALUES (" + ls_KOD + "," + ls_NAZOV + ",'A')";
                         Functions.gSQL.MSQ(ls_info);
                     }
@@ -99,13 +99,13 @@ namespace eKasaRestV20
 
         private void PBOK_Click(object sender, RoutedEventArgs e)
         {
-            PBOK01();
+            ImportTovarov();
         }
         /// <summary>
         /// Imports products in order: check every line, confirm, replace TOVAR, load the rows into
         /// the TTMP staging table, then copy them over sorted by group and code.
         /// </summary>
-        private void PBOK01()
+        private void ImportTovarov()
         {
             string gc_file = FileName.Text.Trim();
             if (gc_file == string.Empty) return;
@@ -131,8 +131,8 @@ namespace eKasaRestV20
                 Functions.gSQL.MSQ("DROP TABLE TOVAR");
                 Functions.gSQL.ZalTab("TOVAR",Functions.StructTovar(), true);
             }
-            char sep = Convert.ToChar("\t");
-            if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = Convert.ToChar(";");
+            char sep = '\t';
+            if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = ';';
             if (Functions.gSQL.IsTable("TTMP")) Functions.gSQL.MSQ("DROP TABLE TTMP");
             Functions.gSQL.ZalTab("TTMP", Functions.StructTovar(), true);
             int li_pocet = File.ReadAllLines(gc_file).Length;
@@ -149,13 +149,13 @@ namespace eKasaRestV20
                     // Fields beyond the fourth are ignored.
                     if (la_line.Length > 3)
                     {
-                        string ls_TOSK = "'" + la_line[1 - 1].Trim().Replace("'", "''") + "'";
-                        string ls_KOD = "'" + la_line[2 - 1].Trim().Replace("'", "''") + "'";
-                        string ls_NAZOV = "'" + la_line[3 - 1].Trim().Replace("'", "''") + "'";
+                        string ls_TOSK = "'" + la_line[0].Trim().Replace("'", "''") + "'";
+                        string ls_KOD = "'" + la_line[1].Trim().Replace("'", "''") + "'";
+                        string ls_NAZOV = "'" + la_line[2].Trim().Replace("'", "''") + "'";
                         // The price may use a dot or a comma. The comma becomes a dot, and the
                         // price is parsed and formatted with the invariant culture whatever the
                         // machine's culture, so "1,5" becomes "1.5", then 1.5m, then "1.50".
-                        decimal ln_PRED = Convert.ToDecimal(la_line[4 - 1].Trim().Replace(",", "."), CultureInfo.InvariantCulture);
+                        decimal ln_PRED = Convert.ToDecimal(la_line[3].Trim().Replace(",", "."), CultureInfo.InvariantCulture);
                         string ls_PRED = ln_PRED.ToString("F2", CultureInfo.InvariantCulture);
                         // Every product gets the coefficient 1.2, and the file's rate field is not
                         // read.
@@ -186,9 +186,9 @@ namespace eKasaRestV20
         private string Test_Tov()
         {
             string gc_file = FileName.Text.Trim();
-            char sep = Convert.ToChar("\t");
+            char sep = '\t';
             string lcret = "";
-            if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = Convert.ToChar(";");
+            if (CBSEP.SelectedValue.ToString().Trim() == ";") sep = ';';
             CSOURCE.Text = "";
             Functions.DoEvents();
             int li_pocet = File.ReadAllLines(gc_file).Length;
