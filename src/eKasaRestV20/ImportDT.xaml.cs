@@ -58,7 +58,7 @@ namespace eKasaRestV20
         {
             string cNASUB = this.FileName.Text.Trim();
             // Tab is the default, and only the ";" entry switches it.
-            char cSep = Convert.ToChar("\t");
+            char cSep = '\t';
             StreamReader SR;
             string cRec;
             string[] cPole;
@@ -67,7 +67,7 @@ namespace eKasaRestV20
             string cTS;
             string cPtSql;
 
-            if (this.CBSEP.SelectedValue.ToString().Trim() == ";") cSep = Convert.ToChar(";");
+            if (this.CBSEP.SelectedValue.ToString().Trim() == ";") cSep = ';';
 
 
             if (cNASUB == string.Empty)
@@ -98,7 +98,7 @@ namespace eKasaRestV20
 
             // The file is read once just to count lines for the progress bar maximum.
             int n = File.ReadAllLines(cNASUB).Length;
-            PB1.Maximum = Convert.ToDouble(n);
+            PB1.Maximum = n;
             PB1.Value = 0;
             SR = new StreamReader(cNASUB, Encoding.Default);
             while (SR.Peek() > -1)
@@ -116,9 +116,9 @@ namespace eKasaRestV20
                     continue;
                 }
                 // Doubling single quotes keeps each value a single SQL string literal.
-                cNAZ = "'" + cPole[1 - 1].Trim().Replace("'", "''") + "'";
-                cPT = "'" + cPole[2 - 1].Trim().Replace("'", "''") + "'";
-                cTS = "'" + cPole[3 - 1].Trim().Replace("'", "''") + "'";
+                cNAZ = "'" + cPole[0].Trim().Replace("'", "''") + "'";
+                cPT = "'" + cPole[1].Trim().Replace("'", "''") + "'";
+                cTS = "'" + cPole[2].Trim().Replace("'", "''") + "'";
 
                 cPtSql = "INSERT INTO DTSETUP (NAZOV,PORT,TLTOSK) VALUES (" + cNAZ + "," + cPT + "," + cTS + ")";
                 Functions.gSQL.MSQ(cPtSql);
