@@ -42,10 +42,10 @@ namespace eKasaRestV20
         private void PBOT_Click(object sender,RoutedEventArgs e)
         {
             var cfiles=FileName.Text.Trim();
-            char sep=Convert.ToChar('\t');
+            char sep='\t';
             // The second separator item is " ; ", so it is compared after trimming.
             if (CBSEP.SelectedValue.ToString().Trim()==";") {
-                sep=Convert.ToChar(";");
+                sep=';';
             }
             if (cfiles==string.Empty) {
                 MessageBox.Show("Zle meno suboru.");
@@ -75,30 +75,30 @@ namespace eKasaRestV20
             PB1.Value=0;
             var myFile=new StreamReader(cfiles,Encoding.Default);
             while (myFile.Peek()>-1) {
-                var nline=myFile.ReadLine();
-                if (nline!=null) {
-                    var asep=nline.Split(sep);
+                var cRiadok=myFile.ReadLine();
+                if (cRiadok!=null) {
+                    var aPole=cRiadok.Split(sep);
                     // Lines with fewer than eight fields (up to VYSKA) are skipped.
-                    if (asep.Length>7) {
+                    if (aPole.Length>7) {
                         // Single quotes are doubled so the text stays a valid SQL literal.
-                        var q_1="'"+asep[ArrayHelper.FirstIndex(asep)-1].Trim().Replace("'","''")+"'";
-                        var q_2="'"+asep[(ArrayHelper.FirstIndex(asep)+1)-1].Trim().Replace("'","''")+"'";
-                        var q_3="'"+asep[(ArrayHelper.FirstIndex(asep)+2)-1].Trim().Replace("'","''")+"'";
-                        var q_4=Cislo(asep[(ArrayHelper.FirstIndex(asep)+3)-1].Trim());
-                        var q_5=Cislo(asep[(ArrayHelper.FirstIndex(asep)+4)-1].Trim());
-                        var q_6=Cislo(asep[(ArrayHelper.FirstIndex(asep)+5)-1].Trim());
-                        var q_7=Cislo(asep[(ArrayHelper.FirstIndex(asep)+6)-1].Trim());
-                        var q_8=Cislo(asep[(ArrayHelper.FirstIndex(asep)+7)-1].Trim());
+                        var q_1="'"+aPole[0].Trim().Replace("'","''")+"'";
+                        var q_2="'"+aPole[1].Trim().Replace("'","''")+"'";
+                        var q_3="'"+aPole[2].Trim().Replace("'","''")+"'";
+                        var q_4=Cislo(aPole[3].Trim());
+                        var q_5=Cislo(aPole[4].Trim());
+                        var q_6=Cislo(aPole[5].Trim());
+                        var q_7=Cislo(aPole[6].Trim());
+                        var q_8=Cislo(aPole[7].Trim());
                         string q_9;
                         // A missing ninth field (POPIS) is stored as an empty string.
                         try {
-                            q_9="'"+asep[(ArrayHelper.FirstIndex(asep)+8)-1].Trim().Replace("'","''")+"'";
+                            q_9="'"+aPole[8].Trim().Replace("'","''")+"'";
                         }
                         catch {
                             q_9="''";
                         }
-                        var cqw="INSERT INTO ZOZGS (NAZITEM,DRUH,NAZCHAR,NAZNUM,POZX,POZY,SIRKA,VYSKA,POPIS) "+"VALUES ("+q_1+","+q_2+","+q_3+","+q_4+","+q_5+","+q_6+","+q_7+","+q_8+","+q_9+")";
-                        Functions.gSQL.MSQ(cqw);
+                        var cPRIKAZ="INSERT INTO ZOZGS (NAZITEM,DRUH,NAZCHAR,NAZNUM,POZX,POZY,SIRKA,VYSKA,POPIS) VALUES ("+q_1+","+q_2+","+q_3+","+q_4+","+q_5+","+q_6+","+q_7+","+q_8+","+q_9+")";
+                        Functions.gSQL.MSQ(cPRIKAZ);
                     }
                 }
                 PB1.Value=PB1.Value+1;
