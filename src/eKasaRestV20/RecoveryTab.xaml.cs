@@ -55,11 +55,11 @@ namespace eKasaRestV20
             tsum = 0;
             // Consecutive rows with the same IDTRANSAC are summed into one bill row. For example,
             // T1 2×1.50 and T1 1×3.00, then T2 4×0.50, give T1 6.00 and T2 2.00.
-            foreach (DataRow d1 in tab.Rows)
+            foreach (DataRow ri in tab.Rows)
             {
-                if (d1["IDTRANSAC"].ToString().Trim()==tid)
+                if (ri["IDTRANSAC"].ToString().Trim()==tid)
                 {
-                    tsum = tsum + Convert.ToDecimal(d1["MNOZ"]) * Convert.ToDecimal(d1["PREDAJ"]);
+                    tsum = tsum + Convert.ToDecimal(ri["MNOZ"]) * Convert.ToDecimal(ri["PREDAJ"]);
                 }
                 else
                 {
@@ -69,10 +69,10 @@ namespace eKasaRestV20
                     rd["STOL"] = tst;
                     rd["SUMA"] = tsum;
                     pda.Rows.Add(rd);
-                    tid = d1["IDTRANSAC"].ToString().Trim();
-                    tcas = d1["CAS"].ToString().Trim();
-                    tst = d1["STOL"].ToString().Trim();
-                    tsum = Convert.ToDecimal(d1["MNOZ"]) * Convert.ToDecimal(d1["PREDAJ"]);
+                    tid = ri["IDTRANSAC"].ToString().Trim();
+                    tcas = ri["CAS"].ToString().Trim();
+                    tst = ri["STOL"].ToString().Trim();
+                    tsum = Convert.ToDecimal(ri["MNOZ"]) * Convert.ToDecimal(ri["PREDAJ"]);
                 }
             }
             // The last bill is only flushed here, after the loop.
@@ -92,7 +92,7 @@ namespace eKasaRestV20
         private void PBRE_Click(object sender, RoutedEventArgs e)
         {
             string st = "";
-            string d = "";
+            string cIDTRANSAC = "";
             string ts = "";
             if (D1.SelectedDate == null)
             {
@@ -100,8 +100,8 @@ namespace eKasaRestV20
                 return;
             }
             string r = D1.SelectedDate.Value.Year.ToString();
-            d = Functions.BXSW(B1, "IDTRANSAC");
-            if (d== string.Empty)
+            cIDTRANSAC = Functions.BXSW(B1, "IDTRANSAC");
+            if (cIDTRANSAC== string.Empty)
             {
                 return;
             }
@@ -122,9 +122,9 @@ namespace eKasaRestV20
             Functions.ZalPRedaj(ts);
             // The INSERT has no column list: Access matches the selected columns to the table's
             // own columns by name.
-            string aQuery = "INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM " +
-                "UPATAB" + r + " WHERE IDTRANSAC='" + d.Replace("'", "''") + "'";
-            Functions.gSQL.MSQ(aQuery);
+            string cPRIKAZ = "INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM " +
+                "UPATAB" + r + " WHERE IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'";
+            Functions.gSQL.MSQ(cPRIKAZ);
             MessageBox.Show("Obnovenie ukoncene.");
         }
         private DataTable InitVTab()
@@ -142,18 +142,18 @@ namespace eKasaRestV20
             // Falls back to today's year when no date is picked, so the year table can still be
             // named.
             string r = (D1.SelectedDate.HasValue ? D1.SelectedDate.Value : System.DateTime.Today).Year.ToString();
-            string iss = "";
+            string cIDTRANSAC = "";
             if (B1.SelectedIndex<0)
             {
                 return;
             }
-            iss = Functions.BXSW(B1, "IDTRANSAC");
-            if (iss.Trim().Length == 0)
+            cIDTRANSAC = Functions.BXSW(B1, "IDTRANSAC");
+            if (cIDTRANSAC.Trim().Length == 0)
             {
                 return;
             }
             B2.ItemsSource = Functions.gSQL.MSD("SELECT NAZOV,MNOZ,PREDAJ,DAKO FROM " +
-                "UPATAB" + r + " WHERE IDTRANSAC='" + iss.Replace("'", "''") + "'").DefaultView;
+                "UPATAB" + r + " WHERE IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'").DefaultView;
         }
 
         private void B1_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
