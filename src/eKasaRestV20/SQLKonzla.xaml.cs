@@ -15,9 +15,9 @@ namespace eKasaRestV20
                 return;
             }
             // Runs whatever is typed; the grid is replaced only when a table comes back.
-            var tReader=Functions.gSQL.MSX(CSTM.Text.Trim());
-            if (tReader!=null) {
-                B1.ItemsSource=tReader.DefaultView;
+            var oDt=Functions.gSQL.MSX(CSTM.Text.Trim());
+            if (oDt!=null) {
+                B1.ItemsSource=oDt.DefaultView;
             }
         }
         private void DoTab(object sender,RoutedEventArgs e) { KGetTables(); }
@@ -30,11 +30,11 @@ namespace eKasaRestV20
             var tab=Functions.gSQL.GetTables();
             var newTab=new DataTable();
             newTab.Columns.Add(new DataColumn("TABLENAME",typeof(string)));
-            DataRow weer;
+            DataRow oRi;
             foreach (DataRow row in tab.Rows) {
-                weer=newTab.NewRow();
-                weer["TABLENAME"]=row["TABLE_NAME"].ToString();
-                newTab.Rows.Add(weer);
+                oRi=newTab.NewRow();
+                oRi["TABLENAME"]=row["TABLE_NAME"].ToString();
+                newTab.Rows.Add(oRi);
             }
             B1.ItemsSource=newTab.DefaultView;
         }
@@ -44,9 +44,9 @@ namespace eKasaRestV20
             // query into the text box for editing.
             if (B1.Columns[0].Header.ToString()=="TABLENAME"&&B1.Items.Count>0) {
                 var cTab=Functions.BXSW(B1,"TABLENAME").Trim();
-                var tReader=Functions.gSQL.MSD("SELECT * FROM "+cTab);
+                var oDt=Functions.gSQL.MSD("SELECT * FROM "+cTab);
                 CSTM.Text="SELECT * FROM "+cTab;
-                B1.ItemsSource=tReader.DefaultView;
+                B1.ItemsSource=oDt.DefaultView;
             }
         }
     }
