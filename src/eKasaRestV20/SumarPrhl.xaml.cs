@@ -69,7 +69,7 @@ namespace eKasaRestV20
             string cDatOd = Functions.DTOCW(D1.SelectedDate.Value);
             string cDatDo = Functions.DTOCW(D2.SelectedDate.Value);
 
-            DateTime dDNES = DateTime.Today;
+            DateTime dDenPoD2 = DateTime.Today;
             string cDATUM = "";
             string cWHERE = "";
             string cRok = D1.SelectedDate.Value.Year.ToString().Trim();
@@ -78,12 +78,12 @@ namespace eKasaRestV20
 
             // A day runs from 06:00 to 06:00 of the next day. For D1 = D2 = 10th, this covers the
             // 10th after 06:00 and the 11th before 06:00.
-            dDNES = D2.SelectedDate.Value.AddDays(1);
-            cDATUM = Functions.DTOCW(dDNES);
+            dDenPoD2 = D2.SelectedDate.Value.AddDays(1);
+            cDATUM = Functions.DTOCW(dDenPoD2);
             // A range reaching into a later year (D2 on 31 December too) also reads that year's
             // tables, joined to D1's year tables.
             string cZOBJ = "ZOBJ" + cRok, cZUCT = "ZUCT" + cRok;
-            for (int nRok = D1.SelectedDate.Value.Year + 1; nRok <= dDNES.Year; nRok++)
+            for (int nRok = D1.SelectedDate.Value.Year + 1; nRok <= dDenPoD2.Year; nRok++)
             {
                 if (Functions.gSQL.IsTable("ZOBJ" + nRok)) cZOBJ = cZOBJ + " UNION ALL SELECT * FROM ZOBJ" + nRok;
                 if (Functions.gSQL.IsTable("ZUCT" + nRok)) cZUCT = cZUCT + " UNION ALL SELECT * FROM ZUCT" + nRok;
@@ -112,8 +112,8 @@ namespace eKasaRestV20
 
                 //suma objednavok za den
                 DataTable ds;
-                string oSumTable = "SELECT SUM(MNOZ*PREDAJ) FROM " + cZOBJ + cWHERE;
-                ds = Functions.gSQL.MSD(oSumTable);
+                string cPRIKAZSUM = "SELECT SUM(MNOZ*PREDAJ) FROM " + cZOBJ + cWHERE;
+                ds = Functions.gSQL.MSD(cPRIKAZSUM);
                 SUMOBJ.Text = decimal.Zero.ToString("F2");
                 if (ds != null && ds.Rows.Count > 0)
                 {
@@ -125,9 +125,9 @@ namespace eKasaRestV20
                     }
                 }
 
-                string oDistinctTable = "SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,STOL FROM " + cZUCT + cWHERE;
-                oSumTable = "SELECT SUM(MNOZ*PREDAJ) FROM " + cZUCT + cWHERE;
-                ds = Functions.gSQL.MSD(oSumTable);
+                string cPRIKAZPRE = "SELECT DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,STOL FROM " + cZUCT + cWHERE;
+                cPRIKAZSUM = "SELECT SUM(MNOZ*PREDAJ) FROM " + cZUCT + cWHERE;
+                ds = Functions.gSQL.MSD(cPRIKAZSUM);
                 SUMPRE.Text = decimal.Zero.ToString("F2");
                 if (ds != null && ds.Rows.Count > 0)
                 {
@@ -137,7 +137,7 @@ namespace eKasaRestV20
                     }
                 }
 
-                B2.ItemsSource = Functions.gSQL.MSD(oDistinctTable)?.DefaultView;
+                B2.ItemsSource = Functions.gSQL.MSD(cPRIKAZPRE)?.DefaultView;
             }
             else
             {
