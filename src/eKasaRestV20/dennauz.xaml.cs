@@ -46,7 +46,7 @@ namespace eKasaRestV20
             string sSql;
             DataTable xdt;
             string wq;
-            decimal vCelkVyn, vCelkHot, vCelkKar, vCelkSto, vCelkVyny;
+            decimal vCelkVyn, vCelkHot, vCelkKar, vCelkSto, vCelkOsUc;
 
             d1 = (DateTime)DAT.SelectedDate;
             // The business day runs from 06:00 on the chosen date to 06:00 on the next. Picking
@@ -92,7 +92,7 @@ namespace eKasaRestV20
             {
                 wq = " ( ( DATUM=DateValue('" + sd1 + "') AND CAS>'06:00:00' ) OR ( DATUM=DateValue('" + sd2 + "') AND CAS<'06:00:00' )  ) AND Trim(SPUHR)<>'X'";
             }
-            vCelkVyny = 0;
+            vCelkOsUc = 0;
             vCelkVyn = 0;
             sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE " + wq;
             xdt = Functions.gSQL.MSD(sSql);
@@ -181,7 +181,7 @@ namespace eKasaRestV20
             UKAR.Text = vCelkKar.ToString("F2");
             USTO.Text = vCelkSto.ToString("F2");
 
-            vCelkVyny = 0;
+            vCelkOsUc = 0;
             vCelkVyn = 0;
             // The item total leaves out lines on table OU, which are shown separately in POSUC.
             // For example, 500 sold with 80 of it on OU gives 420 and 80.
@@ -202,25 +202,25 @@ namespace eKasaRestV20
             {
                 vCelkVyn = 0;
             }
-            vCelkVyny = 0;
+            vCelkOsUc = 0;
             sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + wq + ") AND TRIM(PSTOL)='OU'";
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
                 if (xdt.Rows[0][0].ToString() != string.Empty)
                 {
-                    vCelkVyny = Convert.ToDecimal(xdt.Rows[0][0]);
+                    vCelkOsUc = Convert.ToDecimal(xdt.Rows[0][0]);
                 }
                 else
                 {
-                    vCelkVyny = 0;
+                    vCelkOsUc = 0;
                 }
             }
             else
             {
-                vCelkVyny = 0;
+                vCelkOsUc = 0;
             }
-            vCelkVyn = vCelkVyn - vCelkVyny;
+            vCelkVyn = vCelkVyn - vCelkOsUc;
 
             // The cash, card and storno item sums still include OU lines. Only the total has them
             // removed.
@@ -290,7 +290,7 @@ namespace eKasaRestV20
             PHOT.Text = vCelkHot.ToString("F2");
             PKAR.Text = vCelkKar.ToString("F2");
             PSTO.Text = vCelkSto.ToString("F2");
-            POSUC.Text = vCelkVyny.ToString("F2");
+            POSUC.Text = vCelkOsUc.ToString("F2");
 
         }
 
