@@ -9,7 +9,7 @@ using System.Windows.Input;
 namespace eKasaRestV20
 {
     /// <summary>
-    /// Interaction logic for Ucty.xaml
+    /// Interaction logic for Ucty1.xaml
     /// </summary>
     public partial class Ucty1 : Window
     {
@@ -200,7 +200,7 @@ namespace eKasaRestV20
             string sDATD;       // DatDokladu
             string sFTRAN;      // IDTRANSAC
 
-            DataTable sSTRUC;
+            DataTable oSTRUC;
             string strSQL;
 
             sRok = System.DateTime.Today.Year.ToString();
@@ -222,8 +222,8 @@ namespace eKasaRestV20
             // Dropped and recreated so STORNO holds only this void's rows, which is why the UPDATE
             // has no WHERE.
             if (Functions.gSQL.IsTable("STORNO")) Functions.gSQL.MSQ("DROP TABLE STORNO");
-            sSTRUC = Functions.StructPredaj();
-            Functions.gSQL.ZalTab("STORNO", sSTRUC, true);
+            oSTRUC = Functions.StructPredaj();
+            Functions.gSQL.ZalTab("STORNO", oSTRUC, true);
 
             Functions.gSQL.MSQ("INSERT INTO STORNO " + strSQL);
 
