@@ -233,8 +233,8 @@ namespace eKasaRestV20
                     oRi["TOSK"] = sTOSK;
                     oRi["KOD"] = sKOD;
                     oRi["NAZOV"] = sNAZOV;
-                    oRi["MNOZ"] = fMNOZ; ;
-                    oRi["PREDAJ"] = fPREDAJ; ;
+                    oRi["MNOZ"] = fMNOZ;
+                    oRi["PREDAJ"] = fPREDAJ;
                     oRi["SPOLU"] = fSPOLU;
                     oRi["ZLAVA"] = fZLAVA;
                     oRi["OSUCTY"] = fOSUCTY;
@@ -281,8 +281,8 @@ namespace eKasaRestV20
             oRi["TOSK"] = sTOSK;
             oRi["KOD"] = sKOD;
             oRi["NAZOV"] = sNAZOV;
-            oRi["MNOZ"] = fMNOZ; ;
-            oRi["PREDAJ"] = fPREDAJ; ;
+            oRi["MNOZ"] = fMNOZ;
+            oRi["PREDAJ"] = fPREDAJ;
             oRi["SPOLU"] = fSPOLU;
             oRi["ZLAVA"] = fZLAVA;
             oRi["OSUCTY"] = fOSUCTY;
