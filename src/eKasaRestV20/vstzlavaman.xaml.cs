@@ -38,15 +38,15 @@ namespace eKasaRestV20
 
         private void ZLAVA_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            bool xCheck = false;
+            bool lBodka = false;
             if (e.Text == ".")
             {
                 if (!((TextBox)sender).Text.Contains("."))
-                    xCheck = true;
+                    lBodka = true;
             }
             // Accepts digits and at most one decimal point. Only the last character of the input
             // text is checked.
-            if (!(Char.IsDigit(e.Text, e.Text.Length-1) || xCheck))
+            if (!(Char.IsDigit(e.Text, e.Text.Length-1) || lBodka))
                 e.Handled = true;
 
         }
