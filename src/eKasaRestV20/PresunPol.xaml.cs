@@ -44,13 +44,13 @@ namespace eKasaRestV20
           {
             NVybStol wVybStol = new NVybStol();
             wVybStol.ShowDialog();
-            VSTOL = wVybStol.Title.ToString();
+            VSTOL = wVybStol.Title;
           }
           else
           {
             WVybStol wVybStol = new WVybStol();
             wVybStol.ShowDialog();
-            VSTOL = wVybStol.Title.ToString();
+            VSTOL = wVybStol.Title;
           }
           return VSTOL;
         }
@@ -61,13 +61,13 @@ namespace eKasaRestV20
           // VSTOL1 keeps its old value.
           if (VSTOL.Length > 0)
           {
-            String nNazSt = Functions.GetNazST(VSTOL);
-            if (!Functions.gSQL.IsTable(nNazSt))
+            String cNazSt = Functions.GetNazST(VSTOL);
+            if (!Functions.gSQL.IsTable(cNazSt))
             {
                 return;
             }
             DataTable dataTable;
-            dataTable = Functions.gSQL.MSD("SELECT ID FROM "+ nNazSt + " ORDER BY ID");
+            dataTable = Functions.gSQL.MSD("SELECT ID FROM "+ cNazSt + " ORDER BY ID");
             if(dataTable.Rows.Count == 0)
             {
                 return;
@@ -81,7 +81,7 @@ namespace eKasaRestV20
             }
             ZalPresun("PRESUN00");
             string fields = "ID,NAZOV,PREDAJ,MNOZ,TOSK,KOD,DAKO";
-            Functions.gSQL.MSQ("INSERT INTO PRESUN00 (" + fields + ") SELECT " + fields + " FROM " + nNazSt +" ORDER BY ID");
+            Functions.gSQL.MSQ("INSERT INTO PRESUN00 (" + fields + ") SELECT " + fields + " FROM " + cNazSt +" ORDER BY ID");
             // Starts every row at zero to move, so PBOK moves nothing until a quantity is written
             // or "Cely stol" is pressed.
             Functions.gSQL.MSQ( "UPDATE PRESUN00 SET PRMNOZ=0");
@@ -90,10 +90,10 @@ namespace eKasaRestV20
         }
         private void PBVY_Click(object sender, RoutedEventArgs e)
         {
-            String nID = "";
+            String cIdPr = "";
             // IDPR identifies the row in PRESUN00. ID is the row's key in the source table.
-            nID = Functions.BXSW(B1, "IDPR");
-            if (nID.Length ==0)
+            cIdPr = Functions.BXSW(B1, "IDPR");
+            if (cIdPr.Length ==0)
             {
                 return;
             }
@@ -112,7 +112,7 @@ namespace eKasaRestV20
             {
                 MNOZ.Text = nMNOZ.ToString().Replace(",", ".");
             }
-            ID.Text = nID;
+            ID.Text = cIdPr;
             ENAZ.Text = Functions.BXSW(B1, "NAZOV").Trim();
             lPresunAll = false;
         }
@@ -120,18 +120,18 @@ namespace eKasaRestV20
         {
           // The dot is turned back into a comma for Convert.ToDecimal, which parses with the
           // current culture.
-          decimal VALUE = Convert.ToDecimal(MNOZ.Text.Replace(".", ","));
-          if (VALUE < nMaxMnoz)
+          decimal nMnoz = Convert.ToDecimal(MNOZ.Text.Replace(".", ","));
+          if (nMnoz < nMaxMnoz)
           {
-            MNOZ.Text = (VALUE+1).ToString().Replace(",", ".");
+            MNOZ.Text = (nMnoz+1).ToString().Replace(",", ".");
           }
         }
         private void MINUS_Click(object sender, RoutedEventArgs e)
         {
-          decimal VALUE = Convert.ToDecimal(MNOZ.Text.Replace(".", ","));
-          if (VALUE > 0)
+          decimal nMnoz = Convert.ToDecimal(MNOZ.Text.Replace(".", ","));
+          if (nMnoz > 0)
           {
-            MNOZ.Text = (VALUE-1).ToString().Replace(",", ".");
+            MNOZ.Text = (nMnoz-1).ToString().Replace(",", ".");
           }
         }
         private void PBCS_Click(object sender, RoutedEventArgs e)
@@ -206,15 +206,15 @@ namespace eKasaRestV20
         /// </summary>
         private void PresunAll()
         {
-          String cMsg="";
+          String cSQL="";
           DataTable dataTable=new DataTable();
           decimal nSumaPredat=0;
           decimal nSumaPredatDS=0;
           decimal nSumaPredatAS=0;
           Boolean lOk=true;
-          string ORIGINAL="";
-          string LABEL="";
-          int nu = 0;
+          string cNazChar="";
+          string cNazNum="";
+          int nNazNum = 0;
           string cStol2=Functions.GetNazST(VSTOL2.Text.Trim());
           string cStol1 = Functions.GetNazST(VSTOL1.Text.Trim());
           // SUM over an empty table returns DBNull, and converting that throws. The catch turns it
@@ -253,7 +253,7 @@ namespace eKasaRestV20
             Functions.gSQL.MSQ("SELECT * INTO PRESUNTMP FROM " + cStol2); 
             // The column list leaves out ID, so the destination assigns its own keys to the
             // appended rows.
-            cMsg = "INSERT INTO " + cStol2 + " SELECT  DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,DAKO,PREDAJ,STOL,PSTOL,CPRESUN,KODKL,MENO FROM " + cStol1;
+            cSQL = "INSERT INTO " + cStol2 + " SELECT  DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,DAKO,PREDAJ,STOL,PSTOL,CPRESUN,KODKL,MENO FROM " + cStol1;
           }
           else
           {
@@ -263,9 +263,9 @@ namespace eKasaRestV20
             {
               Functions.gSQL.MSQ("DROP TABLE PRESUNTMP");
             }
-            cMsg = "SELECT * INTO " + cStol2 + " FROM " + cStol1;
+            cSQL = "SELECT * INTO " + cStol2 + " FROM " + cStol1;
           }
-          Functions.gSQL.MSQ(cMsg);
+          Functions.gSQL.MSQ(cSQL);
           dataTable = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM " + cStol2);
           try
           {
@@ -287,16 +287,16 @@ namespace eKasaRestV20
               // there.
               Functions.gSQL.MSQ("UPDATE " + cStol2 + " SET STOL='" + VSTOL2.Text.Trim() + "',PSTOL='" + VSTOL1.Text.Trim() + "',CPRESUN='" + Functions.Time() + "'");
               // Example: code "A05" gives NAZCHAR 'A' and NAZNUM 5 in ZOZGS.
-              ORIGINAL = VSTOL2.Text.Trim().Substring(0,1);
-              LABEL = VSTOL2.Text.Trim().Substring(1,2);
-              nu = Convert.ToInt16(LABEL);
+              cNazChar = VSTOL2.Text.Trim().Substring(0,1);
+              cNazNum = VSTOL2.Text.Trim().Substring(1,2);
+              nNazNum = Convert.ToInt16(cNazNum);
               // The destination's total in ZOZGS becomes its old total plus the moved amount. The
               // source total is set to 0.
-              Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + (nSumaPredatAS + nSumaPredatDS).ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + ORIGINAL + "' AND NAZNUM=" + nu.ToString().Trim());
-              ORIGINAL = VSTOL1.Text.Trim().Substring(0,1);
-              LABEL = VSTOL1.Text.Trim().Substring(1,2);
-              nu = Convert.ToInt16(LABEL);
-              Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=0 WHERE NAZCHAR='" + ORIGINAL + "' AND NAZNUM=" + nu.ToString().Trim());
+              Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + (nSumaPredatAS + nSumaPredatDS).ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + cNazChar + "' AND NAZNUM=" + nNazNum.ToString().Trim());
+              cNazChar = VSTOL1.Text.Trim().Substring(0,1);
+              cNazNum = VSTOL1.Text.Trim().Substring(1,2);
+              nNazNum = Convert.ToInt16(cNazNum);
+              Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=0 WHERE NAZCHAR='" + cNazChar + "' AND NAZNUM=" + nNazNum.ToString().Trim());
               MessageBox.Show("Stol presunuty.");
               Close();
             }
@@ -369,8 +369,8 @@ namespace eKasaRestV20
                              "'" + VSTOL2.Text.Trim().Replace("'", "''") + "'," +
                              "'" + VSTOL1.Text.Trim().Replace("'", "''") + "'," +
                              CASS + "," +
-                             "'" + Convert.ToString(Functions.gCPC).Replace("'", "''") + "'," +
-                             "'" + Convert.ToString(Functions.gMenoC).Replace("'", "''") + "'" +
+                             "'" + Functions.gCPC.Replace("'", "''") + "'," +
+                             "'" + Functions.gMenoC.Replace("'", "''") + "'" +
                              ")");
               var cID = row["ID"].ToString().Trim();
               // Moving the full quantity deletes the source row. A partial move leaves the
@@ -391,18 +391,18 @@ namespace eKasaRestV20
           string cNazStol=cStol2;
           nSumaS = Functions.SumaStolu(cNazStol);
           // Takes the table code from the sixth character of the name returned by GetNazST.
-          string ORIGINAL = cNazStol.Substring(5).Trim();
-          string ch = ORIGINAL.Substring(0,1);
-          string LABEL = ORIGINAL.Substring(1,2);
-          int nu = Convert.ToInt16(LABEL);
-          Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nSumaS.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + ch + "' AND NAZNUM=" + nu.ToString().Trim());
+          string cKod = cNazStol.Substring(5).Trim();
+          string cNazChar = cKod.Substring(0,1);
+          string cNazNum = cKod.Substring(1,2);
+          int nNazNum = Convert.ToInt16(cNazNum);
+          Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nSumaS.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + cNazChar + "' AND NAZNUM=" + nNazNum.ToString().Trim());
           cNazStol=cStol1;
           nSumaS = Functions.SumaStolu(cNazStol);
-          ORIGINAL = cNazStol.Substring(5).Trim();
-          ch = ORIGINAL.Substring(0, 1);
-          LABEL = ORIGINAL.Substring(1,2);
-          nu = Convert.ToInt16(LABEL);
-          Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nSumaS.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + ch + "' AND NAZNUM=" + nu.ToString().Trim());
+          cKod = cNazStol.Substring(5).Trim();
+          cNazChar = cKod.Substring(0, 1);
+          cNazNum = cKod.Substring(1,2);
+          nNazNum = Convert.ToInt16(cNazNum);
+          Functions.gSQL.MSQ("UPDATE ZOZGS SET SUMA=" + nSumaS.ToString("F2").Replace(",", ".") + " WHERE NAZCHAR='" + cNazChar + "' AND NAZNUM=" + nNazNum.ToString().Trim());
           Functions.InfoBox("Presun..", "Presun ukonceny.");
           Close();
         }
