@@ -14,12 +14,12 @@ namespace eKasaRestV20
 {
     public partial class UkazUcet : Window
     {
+        protected string cNazTab;
+        protected string xSPUHR;
         /// <summary>
         /// xBarCode keeps the discount card code, which is archived with the sale. It is empty when
         /// no card was accepted.
         /// </summary>
-        protected string cNazTab;
-        protected string xSPUHR;
         protected string xBarCode;
         protected string xStol;
 
@@ -442,8 +442,7 @@ namespace eKasaRestV20
         //********************************************************************
         private void PBOS_Click(object sender, RoutedEventArgs e)
         {
-            string xZlav = Title;
-            Functions.Uloz2OsUc(xZlav);
+            Functions.Uloz2OsUc(Title);
             Close();
         }
 
@@ -456,7 +455,7 @@ namespace eKasaRestV20
             decimal csuma = 0M;
             string PoR = "         ";
             string rtn = Environment.NewLine;
-            string InfoText = Environment.NewLine;
+            string cCRLF = Environment.NewLine;
 
             if (Functions.oIni.GetString("ZLAVA", "NAUCET", "N") != "A")
             {
@@ -482,10 +481,10 @@ namespace eKasaRestV20
                 {
                     if (csuma > 0 && xZlava > 0)
                     {
-                        string c1 = PoR + "**********************" + InfoText;
-                        string c2 = PoR + "Zľava na  účet - " + xZlava.ToString().Trim() + "%" + InfoText;
-                        string c3 = PoR + "v hodnote " + csuma.ToString("F2") + " Eur" + InfoText;
-                        string c4 = PoR + "**********************" + InfoText + InfoText;
+                        string c1 = PoR + "**********************" + cCRLF;
+                        string c2 = PoR + "Zľava na  účet - " + xZlava.ToString().Trim() + "%" + cCRLF;
+                        string c3 = PoR + "v hodnote " + csuma.ToString("F2") + " Eur" + cCRLF;
+                        string c4 = PoR + "**********************" + cCRLF + cCRLF;
                         rtn = Functions.UniTo852(c1+c2+c3+c4);
                     }
                 }
@@ -595,8 +594,8 @@ namespace eKasaRestV20
                     string tsuma = "0000000000" + zsuma.ToString("F2");
                     string datak = cdate + ctime.Substring(5);
                     string dokk = Functions.Right(tsuma, 10) + "InfDoklad";
-                    string poru = cdate + ctime;
-                    Functions.PrintQRC(datak + dokk, "OKP-98745566322", poru);
+                    string cDatCas = cdate + ctime;
+                    Functions.PrintQRC(datak + dokk, "OKP-98745566322", cDatCas);
                     if (Functions.gTL.Count > 0)
                     {
                         n = 0;
