@@ -168,8 +168,7 @@ namespace eKasaRestV20
                         // For captions, VYSKA is used as the font size, not the height.
                         z.FontSize = h;
                         z.FontWeight = FontWeights.Bold;
-                        string s1 = rd["NAZITEM"].ToString().Replace(" ", "");
-                        z.Name = s1;
+                        z.Name = rd["NAZITEM"].ToString().Replace(" ", "");
                         Vybs.Children.Add(z);
                     }
                     Functions.DoEvents();
@@ -186,19 +185,19 @@ namespace eKasaRestV20
         {
             decimal suma = 0;
             Button s;
-            string n;
+            string cNazST;
             foreach (object o in Vybs.Children)
             {
                 // Exact type-name match, so only plain Button children count, not subclasses.
                 if (o.GetType().ToString() == "System.Windows.Controls.Button")
                 {
                     s = (Button)o;
-                    n = Functions.GetNazST(s.Name.ToString().Trim());
+                    cNazST = Functions.GetNazST(s.Name.Trim());
                     try
                     {
-                        if (Functions.gSQL.IsTable(n))
+                        if (Functions.gSQL.IsTable(cNazST))
                         {
-                            DataTable tab = Functions.gSQL.MSX("SELECT SUM(MNOZ*PREDAJ) FROM " + n);
+                            DataTable tab = Functions.gSQL.MSX("SELECT SUM(MNOZ*PREDAJ) FROM " + cNazST);
                             if (tab.Rows[0][0].ToString().Length > 0)
                             {
                                 suma = Convert.ToDecimal(tab.Rows[0][0]);
@@ -216,7 +215,7 @@ namespace eKasaRestV20
                         {
                             s.Background = System.Windows.Media.Brushes.Blue;
                             s.Foreground = System.Windows.Media.Brushes.White;
-                            s.Content = s.Name.ToString().Trim() + " " + suma.ToString("N2");
+                            s.Content = s.Name.Trim() + " " + suma.ToString("N2");
                             s.FontSize = 10;
                         }
                         else
@@ -225,7 +224,7 @@ namespace eKasaRestV20
                             // plan is first built. The caption drops the old sum and turns black.
                             s.Background = System.Windows.Media.Brushes.White;
                             s.Foreground = System.Windows.Media.Brushes.Black;
-                            s.Content = s.Name.ToString().Trim();
+                            s.Content = s.Name.Trim();
                         }
                     }
                     catch
