@@ -20,9 +20,9 @@ namespace eKasaRestV20
 
             // A stored value that is not a whole number in Int16 range, such as 412.5, throws, so
             // 400 is used. A zero or negative value keeps the XAML height.
-            int vw = 400;
-            try { vw = Convert.ToInt16(Functions.oIni.GetString("NVYBSTOL", "HEIGHT", "385")); } catch { };
-            if (vw > 0) { this.Height = vw; }
+            int nVyska = 400;
+            try { nVyska = Convert.ToInt16(Functions.oIni.GetString("NVYBSTOL", "HEIGHT", "385")); } catch { };
+            if (nVyska > 0) { this.Height = nVyska; }
 
         }
 
@@ -62,10 +62,7 @@ namespace eKasaRestV20
 
             // The caption is the trimmed POPIS, which matches ZOZGS.POPIS because generation wrote
             // both from the same trimmed name.
-            string X = S.Content.ToString();
-            string P = X.Trim();
-
-            NacitajStoly(P);
+            NacitajStoly(S.Content.ToString().Trim());
         }
 
         private void STOLY_Click(object sender, RoutedEventArgs e)
@@ -83,7 +80,7 @@ namespace eKasaRestV20
 
         private void NacitajStoly(string xPop)
         {
-            decimal xS;
+            decimal nSuma;
 
             DataTable DA = Functions.gSQL.MSD("SELECT NAZCHAR,NAZNUM,SUMA FROM ZOZGS WHERE POPIS='" + (xPop == null ? "" : xPop.Replace("'", "''")) + "' ORDER BY NAZNUM");
 
@@ -100,13 +97,13 @@ namespace eKasaRestV20
                 S.HorizontalContentAlignment = HorizontalAlignment.Left;
                 S.BorderThickness = new Thickness(2);
 
-                string xNum = Functions.StrZero(Convert.ToInt32(R1["NAZNUM"]), 2);
-                xS = Convert.ToDecimal(R1["SUMA"]);
+                string cNum = Functions.StrZero(Convert.ToInt32(R1["NAZNUM"]), 2);
+                nSuma = Convert.ToDecimal(R1["SUMA"]);
 
-                S.Content = R1["NAZCHAR"].ToString().Trim() + xNum +  "      Suma: " + xS.ToString("F2");
+                S.Content = R1["NAZCHAR"].ToString().Trim() + cNum +  "      Suma: " + nSuma.ToString("F2");
                 S.FontSize = 20;
                 // Tables with an open amount are highlighted.
-                if (xS > 0) { S.Background = Brushes.SandyBrown; }
+                if (nSuma > 0) { S.Background = Brushes.SandyBrown; }
                 S.FontWeight = FontWeights.Bold;
                 S.Click += STOLY_Click;
                 STOLY.Children.Add(S);
