@@ -34,9 +34,9 @@ namespace eKasaRestV20
 
         private void PBDE_Click(object sender, RoutedEventArgs e)
         {
-            string cPLU = Functions.BXSW(B1, "ID");
+            string cID = Functions.BXSW(B1, "ID");
             // An empty ID ends the handler before any confirmation is shown.
-            if (cPLU==string.Empty)
+            if (cID==string.Empty)
             {
                 return;
             }
@@ -44,7 +44,7 @@ namespace eKasaRestV20
             {
                 string cKod = Functions.GetNazST(VSTOL1.Text);
                 // The row is matched by its ID, which is the first column NacitajST loads.
-                Functions.gSQL.MSQ("DELETE FROM "+cKod+" WHERE ID=" + cPLU);
+                Functions.gSQL.MSQ("DELETE FROM "+cKod+" WHERE ID=" + cID);
                 NacitajST();
             }
         }
@@ -97,13 +97,13 @@ namespace eKasaRestV20
             {
                 NVybStol wVT = new NVybStol();
                 wVT.ShowDialog();
-                cStol = wVT.Title.ToString();
+                cStol = wVT.Title;
             }
             else
             {
                 WVybStol wVT = new WVybStol();
                 wVT.ShowDialog();
-                cStol = wVT.Title.ToString();
+                cStol = wVT.Title;
             }
             return cStol;
         }
