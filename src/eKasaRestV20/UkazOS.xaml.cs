@@ -22,7 +22,7 @@ namespace eKasaRestV20
         {
           // The first eight characters of Title are the table name. A Title shorter than eight
           // characters throws here.
-          String NA = Title.ToString().Trim().Substring(0,8);
+          String NA = Title.Trim().Substring(0,8);
           if (Functions.gPrihlas=="A")
           {
             // Cleared first so a name left from an earlier login is not shown. A name is shown
@@ -73,7 +73,7 @@ namespace eKasaRestV20
         {
           // Uses the whole Title, not only the first eight characters. A blank Title leaves the
           // window open.
-          String NA = Title.ToString().Trim();
+          String NA = Title.Trim();
           if (NA.Length > 0)
           {
               cUloz = "A";
