@@ -52,7 +52,7 @@ namespace eKasaRestV20
             {
                 // The maximum counts every row, and the value also advances for rows that are not
                 // tables ("ST"), so the bar always ends full.
-                PB1.Maximum = Convert.ToDouble(DTZO.Rows.Count);
+                PB1.Maximum = DTZO.Rows.Count;
                 foreach (DataRow DRX in DTZO.Rows)
                 {
                     if (DRX["DRUH"].ToString().Trim() == "ST")
