@@ -409,8 +409,8 @@ namespace eKasaRestV20
         }
         private void DoImpStoly(object sender, RoutedEventArgs e)
         {
-            ImportZOZGS frmImpood = new ImportZOZGS();
-            frmImpood.ShowDialog();
+            ImportZOZGS frmImpZOZGS = new ImportZOZGS();
+            frmImpZOZGS.ShowDialog();
         }
         private void DoImpOU(object sender, RoutedEventArgs e)
         {
