@@ -585,7 +585,7 @@ namespace eKasaRestV20
                 if (Functions.gPBDUcetK == "A")
                 {
                     // The files are copied to the printer port in this order: NORMAL, Latin2, the
-                    // bill, the QR code, the discount lines, and STRIH last. STRIH goes last so
+                    // bill, the QR code, the gTL footer lines, and STRIH last. STRIH goes last so
                     // that it follows all the printed content.
                     File.Copy(Functions.gWD + "NORMAL.TXT", cPRN);
                     File.Copy(Functions.gWD + "Latin2.TXT", cPRN);
