@@ -657,7 +657,7 @@ namespace eKasaRestV20
         }
 
         // denne sumy eKasy
-        public static GalteDorDataInfo galteDorGetDataInfo(int nHan)
+        public static GalteDorDataInfo GalteDorGetDataInfo(int nHan)
         {
             return new GalteDorDataInfo(GalteDorGetData(nHan, "01"), GalteDorNum(GalteDorGetData(nHan, "02")),
                 GalteDorNum(GalteDorGetData(nHan, "04")), GalteDorNum(GalteDorGetData(nHan, "05")),
@@ -712,7 +712,7 @@ namespace eKasaRestV20
             return GalteDorDoklad(2, oItems, "H", cOrigUID, -1);
         }
 
-        public static int GalteDorRefundIndoice(string cText, decimal nSuma, string cOrigUID)
+        public static int GalteDorRefundInvoice(string cText, decimal nSuma, string cOrigUID)
         {
             DataTable oItems = InitMDUITEMS();
             oItems.Rows.Add("", cText, nSuma, 1, 0, "");
@@ -736,7 +736,7 @@ namespace eKasaRestV20
             }
             if (oVRList.Count == 0)
             {
-                galteDorTLInit(false);
+                GalteDorTLInit(false);
             }
             gTID = GetCTID();
             decimal nSuma = 0;
@@ -805,7 +805,7 @@ namespace eKasaRestV20
         {
             if (oVRList.Count == 0)
             {
-                galteDorTLInit(false);
+                GalteDorTLInit(false);
             }
             GalteDorVR oVR = oVRList.Find(x => x.FLAG.Trim() == "N");
             return oVR == null ? 0 : oVR.ID;
@@ -863,13 +863,13 @@ namespace eKasaRestV20
             return GalteDorPrikaz(0, "printZReport", "");
         }
 
-        public static int GaltedorOpenDrawer(int nDrawer)
+        public static int GalteDorOpenDrawer(int nDrawer)
         {
             return GalteDorPrikaz(0, "openDrawer", nDrawer.ToString());
         }
 
         // nazvy platidiel eKasy (nepouzite su NIL)
-        public static List<string> GaltedorGetPaymentsList()
+        public static List<string> GalteDorGetPaymentsList()
         {
             List<string> aList = new List<string>();
             int nHan = GalteDorInitPort();
@@ -916,7 +916,7 @@ namespace eKasaRestV20
         }
 
         // hladiny DPH eKasy do oVRList; lInit aj texty paticky do gTL
-        public static void galteDorTLInit(bool lInit)
+        public static void GalteDorTLInit(bool lInit)
         {
             int nHan = GalteDorInitPort();
             if (nHan < 1)

@@ -51,7 +51,7 @@ namespace OBTATRA
                 this.Close();
                 return;
             }
-            oData = Functions.galteDorGetDataInfo(iPort);
+            oData = Functions.GalteDorGetDataInfo(iPort);
             // Cash on hand is PaymentTotal1 + CashInTotal - CashOutTotal - RefundTotal. For
             // example, 100 + 20 - 30 - 5 gives "85.00", written with a dot to match the input
             // filter.

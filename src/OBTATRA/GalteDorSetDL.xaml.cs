@@ -321,7 +321,7 @@ namespace OBTATRA
                      }
                      else
                      {
-                         Functions.galteDorTLInit(true);
+                         Functions.GalteDorTLInit(true);
                          GalteDor.Abort(nHan);
                          Functions.GalteDorDisconnect(nHan);
                          this.Close();

@@ -306,7 +306,7 @@ namespace OBTATRA
 
     private void DoPlList(object sender, RoutedEventArgs e)
     {
-      List<string> AList = Functions.GaltedorGetPaymentsList();
+      List<string> AList = Functions.GalteDorGetPaymentsList();
       // With one entry or none, only the fixed cash line is shown. With more than one, entries
       // starting with "NIL" are left out, so the message can end up empty.
       int i = AList.Count;

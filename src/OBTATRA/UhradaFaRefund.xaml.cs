@@ -56,7 +56,7 @@ namespace OBTATRA
                 return;
             }
             var xTaxID = Functions.GalteDorGetInvoiceID();
-            var ret = Functions.GalteDorRefundIndoice(POPIS.Text.Trim(), nSuma, XUID.Text.Trim());
+            var ret = Functions.GalteDorRefundInvoice(POPIS.Text.Trim(), nSuma, XUID.Text.Trim());
             // A negative result stops here, before any log line is written.
             if (ret < 0)
                 return;

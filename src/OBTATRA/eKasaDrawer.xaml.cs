@@ -23,7 +23,7 @@ namespace OBTATRA
             }
             else
             {
-                GalteDorDataInfo fDataInfo = Functions.galteDorGetDataInfo(nHan);
+                GalteDorDataInfo fDataInfo = Functions.GalteDorGetDataInfo(nHan);
                 CELKOM.Text = fDataInfo.DailyTotal.ToString("F2");
                 VKLAD.Text = fDataInfo.CashInTotal.ToString("F2");
                 VYBER.Text = fDataInfo.CashOutTotal.ToString("F2");

@@ -126,7 +126,7 @@ namespace eKasaRestV20
                                 this.Title = this.Title + "      " + Functions.gMessage;
                             }
 
-                            Functions.galteDorTLInit(true);
+                            Functions.GalteDorTLInit(true);
                         }
                     }
                     else

@@ -847,7 +847,7 @@ namespace eKasaRestV20
         /// </summary>
         private  void DoOZ(object sender, RoutedEventArgs e)
         {
-           Functions.GaltedorOpenDrawer(nDrawNum);
+           Functions.GalteDorOpenDrawer(nDrawNum);
           
         }
 

@@ -739,7 +739,7 @@ namespace eKasaRestV20
         }
         private void DoOZ(object sender, RoutedEventArgs e)
         {
-            Functions.GaltedorOpenDrawer(nDrawNum);
+            Functions.GalteDorOpenDrawer(nDrawNum);
         }
     }
 }

@@ -48,7 +48,7 @@ public class GalteDorTests
     public void CashAndCardReceiptsRegisterAndRaiseDailyTotals()
     {
         int nHan = Pripoj();
-        GalteDorDataInfo oPred = Functions.galteDorGetDataInfo(nHan);
+        GalteDorDataInfo oPred = Functions.GalteDorGetDataInfo(nHan);
 
         int nDok = Functions.GalteDorReceipt(Polozky("Pivo", 2m, 1.80m, 1.2m, "Polievka", 1.5m, 2.10m, 1.1m), "H");
         GalteDorLRInfo oHot = Functions.gEKInfo;
@@ -66,7 +66,7 @@ public class GalteDorTests
         Assert.NotEqual(oHot.RECUID, Functions.gEKInfo.RECUID);
         Assert.NotEqual(oHot.OKP, Functions.gEKInfo.OKP);
 
-        GalteDorDataInfo oPo = Functions.galteDorGetDataInfo(nHan);
+        GalteDorDataInfo oPo = Functions.GalteDorGetDataInfo(nHan);
         Assert.Equal(oPred.DailyTotal + 8.55m, oPo.DailyTotal);
         Assert.Equal(oPred.PaymentTotal1 + 6.75m, oPo.PaymentTotal1);
         Assert.Equal(oPred.PaymentTotal2 + 1.80m, oPo.PaymentTotal2);
@@ -77,7 +77,7 @@ public class GalteDorTests
     public void DepositWithdrawalAndRefundChangeDrawerCash()
     {
         int nHan = Pripoj();
-        GalteDorDataInfo oPred = Functions.galteDorGetDataInfo(nHan);
+        GalteDorDataInfo oPred = Functions.GalteDorGetDataInfo(nHan);
         VkladVyber(nHan, 3, "50");
         VkladVyber(nHan, 4, "20.5");
         Functions.GalteDorReceipt(Polozky("Kava", 1m, 1.50m, 1.2m), "H");
@@ -85,7 +85,7 @@ public class GalteDorTests
         Assert.True(Functions.GalteDorRefund(Polozky("Kava", 1m, 1.50m, 1.2m), Functions.gEKInfo.RECUID) > 0);
         Assert.Equal(1, Functions.gEKInfo.REGSTATUS);
 
-        GalteDorDataInfo oPo = Functions.galteDorGetDataInfo(nHan);
+        GalteDorDataInfo oPo = Functions.GalteDorGetDataInfo(nHan);
         Assert.Equal(oPred.RefundTotal + 1.50m, oPo.RefundTotal);
         Assert.Equal(Zasuvka(oPred) + 50m - 20.5m, Zasuvka(oPo));
     }
@@ -111,7 +111,7 @@ public class GalteDorTests
         VkladVyber(nHan, 3, "10");
 
         Assert.Equal(0, Functions.GalteDorZReport());
-        GalteDorDataInfo o = Functions.galteDorGetDataInfo(nHan);
+        GalteDorDataInfo o = Functions.GalteDorGetDataInfo(nHan);
         Assert.All(new[] { o.DailyTotal, o.CashInTotal, o.CashOutTotal, o.PaymentTotal1, o.PaymentTotal2, o.RefundTotal },
             n => Assert.Equal(0m, n));
     }

@@ -33,7 +33,7 @@ public class PredajTests
         Stol();
         Functions.glLicOK = true;
         Functions._nHan = OBTATRA.GalteDor.ConnectUSB("COM1");
-        Functions.galteDorTLInit(true);
+        Functions.GalteDorTLInit(true);
         Functions.PripravUcet(Functions.GetNazST("A05"));
         Assert.True(Functions.GalteDorReceipt(Sql("SELECT NAZOV,MNOZ,PREDAJ,DAKO,MJ FROM PUCET"), "K") > 0);
         OBTATRA.GalteDorLRInfo o = Functions.gEKInfo;
