@@ -319,7 +319,7 @@ namespace eKasaRestV20
             return oTab;
         }
 
-        public static void ZalPRedaj(string cTab)
+        public static void ZalPredaj(string cTab)
         {
             DataTable oTab = StructPredaj();
             Faadd(oTab, "GCPC", "C", 4, 0);
@@ -1004,7 +1004,7 @@ namespace eKasaRestV20
             {
                 gSQL.MSQ("DROP TABLE PUCET");
             }
-            ZalPRedaj("PUCET");
+            ZalPredaj("PUCET");
             if (gSQL.IsTable(cTab))
             {
                 gSQL.MSQ("INSERT INTO PUCET (" + cStlpPU + ") SELECT " + cStlpPU + " FROM " + cTab + " ORDER BY ID");
@@ -1137,7 +1137,7 @@ namespace eKasaRestV20
             string cNazTab = aVyber[1].Trim();
             if (!gSQL.IsTable(cNazTab))
             {
-                ZalPRedaj(cNazTab);
+                ZalPredaj(cNazTab);
             }
             DateTime dDnes = ToDay();
             string cCas = Time();
@@ -1341,7 +1341,7 @@ namespace eKasaRestV20
             }
             if (!gSQL.IsTable(cTab))
             {
-                ZalPRedaj(cTab);
+                ZalPredaj(cTab);
             }
             foreach (DataRow dr in oOrder.Rows)
             {

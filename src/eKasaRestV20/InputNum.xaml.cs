@@ -401,7 +401,7 @@ namespace eKasaRestV20
             {
                 Functions.gSQL.MSQ("DROP TABLE PUCET");
             }
-            Functions.ZalPRedaj("PUCET");
+            Functions.ZalPredaj("PUCET");
             Functions.gSQL.MSQ("INSERT INTO PUCET SELECT TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO FROM PREDAJ"+Functions.gCPC);
             UkazUcet u;
             string cDat = Functions.DTOCW(DateTime.Today);
@@ -525,7 +525,7 @@ namespace eKasaRestV20
             {
                 Functions.gSQL.MSQ("DROP TABLE PUCET");
             }
-            Functions.ZalPRedaj("PUCET");
+            Functions.ZalPredaj("PUCET");
             Functions.gSQL.MSQ("INSERT INTO PUCET SELECT TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO FROM PREDAJ" + Functions.gCPC);
         }
 

@@ -115,11 +115,11 @@ namespace eKasaRestV20
                     MessageBox.Show("Stol " + st + " je obsadeny. ");
                     return;
                 }
-                // An existing but empty table is dropped before ZalPRedaj and the INSERT refill
+                // An existing but empty table is dropped before ZalPredaj and the INSERT refill
                 // it.
                 Functions.gSQL.MSQ("DROP TABLE " + ts);
             }
-            Functions.ZalPRedaj(ts);
+            Functions.ZalPredaj(ts);
             // The INSERT has no column list: Access matches the selected columns to the table's
             // own columns by name.
             string cPRIKAZ = "INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM " +

@@ -156,7 +156,7 @@ namespace eKasaRestV20
             if (sNaztab.Trim().Length == 0) return;
             if (!Functions.gSQL.IsTable(sNaztab))
             {/// zalozenie tabulky pre odberatela, nakolko neexistuje
-                Functions.ZalPRedaj(sNaztab);
+                Functions.ZalPredaj(sNaztab);
             }
             B2.ItemsSource = Functions.gSQL.MSD("SELECT ID,DATUM,CAS,NAZOV,MNOZ,PREDAJ,TOSK,KOD,DAKO FROM " + sNaztab).DefaultView;
             UprCol(B2);

@@ -23,10 +23,10 @@ namespace eKasaRestV20
 
             if (Functions.TextBoxAN("", "Skutočne chcete vymazať všetky položky?")=="Ano")
             {
-                // The table is dropped before ZalPRedaj runs, and NacitajST then selects from the
+                // The table is dropped before ZalPredaj runs, and NacitajST then selects from the
                 // same name, so a table called cKod must exist again by the time the grid reloads.
                 Functions.gSQL.MSQ("DROP TABLE " + cKod);
-                Functions.ZalPRedaj(cKod);
+                Functions.ZalPredaj(cKod);
                 NacitajST();
             }
 

@@ -548,7 +548,7 @@ namespace eKasaRestV20
                     // Uloz na stol
                     if (!Functions.gSQL.IsTable(cNazST))
                     {
-                        Functions.ZalPRedaj(cNazST);
+                        Functions.ZalPredaj(cNazST);
                     }
                     try
                     {
@@ -640,7 +640,7 @@ namespace eKasaRestV20
                 }
             }
 
-            Functions.ZalPRedaj("PUCET");
+            Functions.ZalPredaj("PUCET");
             Functions.gSQL.MSQ("INSERT INTO PUCET SELECT TOSK,KOD,NAZOV,MNOZ,PREDAj,DAKO FROM PREDAJ" + Functions.gCPC);
 
             xDTOC = Functions.DTOCW(System.DateTime.Today);
@@ -660,7 +660,7 @@ namespace eKasaRestV20
                 if (Functions.gSaleOK)
                 {
                     Functions.gSQL.MSQ("DROP TABLE PREDAJ" + Functions.gCPC);
-                    Functions.ZalPRedaj("PREDAJ" + Functions.gCPC);
+                    Functions.ZalPredaj("PREDAJ" + Functions.gCPC);
                     NacitajPredaj();
                 }
             }

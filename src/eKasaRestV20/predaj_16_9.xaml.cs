@@ -461,7 +461,7 @@ namespace eKasaRestV20
                     Functions.gSQL.MSQ("UPDATE PREDAJ" + Functions.gCPC + " SET STOL='" + xnst.Substring(0, 3) + "',GCPC='" + Functions.gCPC + "',DATUM='" + xdatum + "',CAS='" + xcas + "',MENO='" + xMeno.Replace("'", "''") + "'");
                     if (!Functions.gSQL.IsTable(xStol))
                     {
-                        Functions.ZalPRedaj(xStol);
+                        Functions.ZalPredaj(xStol);
                     }
                     xusk = "SELECT ID FROM PREDAJ" + Functions.gCPC + " WHERE KOD='00'";
                     xdata = Functions.gSQL.MSD(xusk);
@@ -571,7 +571,7 @@ namespace eKasaRestV20
             {
                 Functions.gSQL.MSQ("DROP TABLE PUCET");
             }
-            Functions.ZalPRedaj("PUCET");
+            Functions.ZalPredaj("PUCET");
             string xdatum;
             string xcas;
             Functions.gSQL.MSQ("INSERT INTO PUCET SELECT TOSK,KOD,NAZOV,MNOZ,PREDAj,DAKO FROM PREDAJ" + Functions.gCPC);
@@ -587,7 +587,7 @@ namespace eKasaRestV20
                 if (Functions.gSaleOK)
                 {
                     Functions.gSQL.MSQ("DROP TABLE PREDAJ" + Functions.gCPC);
-                    Functions.ZalPRedaj("PREDAJ" + Functions.gCPC);
+                    Functions.ZalPredaj("PREDAJ" + Functions.gCPC);
                     NacitajPredaj();
                 }
             }

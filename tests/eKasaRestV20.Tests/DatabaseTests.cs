@@ -10,7 +10,7 @@ public class DatabaseTests
     private static void Stol()
     {
         TestDb.Nova();
-        Functions.ZalPRedaj(Functions.GetNazST("A05"));
+        Functions.ZalPredaj(Functions.GetNazST("A05"));
         Functions.gSQL.MSQ("INSERT INTO STOL_A05 (DATUM,CAS,NAZOV,MNOZ,PREDAJ) VALUES ('2026-12-14','10:00:00','Čaj',2,1.5)");
         Functions.gSQL.ExecuteP("INSERT INTO STOL_A05 (DATUM,NAZOV,MNOZ,PREDAJ) VALUES (?,?,?,?)", new DateTime(2026, 12, 15), "Káva?", 1, 2.25m);
     }
@@ -30,7 +30,7 @@ public class DatabaseTests
     public void InsertSelectMatchesColumnsByName()
     {
         Stol();
-        Functions.ZalPRedaj("PUCET");
+        Functions.ZalPredaj("PUCET");
         Functions.gSQL.MSQ("INSERT INTO PUCET SELECT NAZOV,MNOZ,PREDAJ,DATUM,'01' AS KODKL FROM STOL_A05 ORDER BY ID");
         DataTable dt = Functions.gSQL.MSD("SELECT MNOZ,PREDAJ,KODKL,DATUM FROM PUCET ORDER BY ID");
         Assert.Equal(new object[] { 2.0, 1.5, "01", new DateTime(2026, 12, 14) }, dt.Rows[0].ItemArray);
@@ -54,7 +54,7 @@ public class DatabaseTests
     public void SumSTWritesTableTotals()
     {
         Stol();
-        Functions.ZalPRedaj(Functions.GetNazST("A06"));
+        Functions.ZalPredaj(Functions.GetNazST("A06"));
         Functions.gSQL.ZalTab("ZOZGS", Functions.StructZozGS(), true);
         Functions.gSQL.MSQ("INSERT INTO ZOZGS (DRUH,NAZCHAR,NAZNUM,SUMA) VALUES ('ST','A',5,0)");
         Functions.gSQL.MSQ("INSERT INTO ZOZGS (DRUH,NAZCHAR,NAZNUM,SUMA) VALUES ('ST','A',6,9)");

@@ -18,7 +18,7 @@ public class PredajTests
         Functions.gSQL.MSQ("INSERT INTO TOVAR (TOSK,KOD,NAZOV,PREDAJ,DAKO,ZLAVA) VALUES ('01','1','Polievka',2.5,1.1,''),('02','1','Pivo',1.8,1.2,'N')");
         Functions.gSQL.ZalTab("ZOZGS", Functions.StructZozGS(), true);
         Functions.gSQL.MSQ("INSERT INTO ZOZGS (DRUH,NAZCHAR,NAZNUM,SUMA) VALUES ('ST','A',5,8.6)");
-        Functions.ZalPRedaj("STOL_A05");
+        Functions.ZalPredaj("STOL_A05");
         Functions.gSQL.MSQ("INSERT INTO STOL_A05 (DATUM,CAS,TOSK,KOD,NAZOV,MNOZ,PREDAJ,DAKO,STOL,MENO) VALUES ('2026-12-14','12:00:00','01','1','Polievka',2,2.5,1.1,'A05','Jana'),('2026-12-14','12:00:00','02','1','Pivo',2,1.8,1.2,'A05','Jana')");
     }
 
@@ -112,7 +112,7 @@ public class PredajTests
         // RecoveryTab: the day's bills from UPATAB, then the chosen one back onto its table
         DataRow dr = Sql("SELECT * FROM UPATAB<R> WHERE DATUM=DateValue('" + Functions.DTOCW(DateTime.Today) + "') ORDER BY DATUM,IDTRANSAC").Rows[0];
         string ts = Functions.GetNazST(dr["STOL"].ToString().Trim());
-        Functions.ZalPRedaj(ts);
+        Functions.ZalPredaj(ts);
         Functions.gSQL.MSQ("INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM UPATAB" + Functions.gRok + " WHERE IDTRANSAC='" + dr["IDTRANSAC"] + "'");
         Assert.Equal("STOL_A05", ts);
         Assert.Equal(8.6m, Functions.SumaStolu(ts));
