@@ -754,7 +754,7 @@ namespace eKasaRestV20
                     nRC = GalteDor.SaleItemTxt(nHan, nTyp == 2 ? 3 : 1, oRow["NAZOV"].ToString().Trim(), GalteDorTxt(nCena),
                         GalteDorTxt(nMnoz), nVat, 0, GalteDorTxt(nCena), cMJ, cOrigUID, "", "");
                 }
-                // polozka pre log eKasy (ePrehlady): IDTRANSAC, prikaz, NAZOV, PREDAJ, MNOZ, hladina DPH, DAKO
+                // polozka pre log eKasy (eKasaRestV20.eKasaLog): IDTRANSAC, prikaz, NAZOV, PREDAJ, MNOZ, hladina DPH, DAKO
                 sbPRI.Append(string.Join("\t", gTID, nTyp == 2 ? "3" : "1", oRow["NAZOV"].ToString().Trim(), GalteDorTxt(nCena), GalteDorTxt(nMnoz),
                     nVat.ToString(), Convert.ToDecimal(oRow["DAKO"]).ToString(CultureInfo.InvariantCulture)) + Environment.NewLine);
             }
@@ -943,7 +943,7 @@ namespace eKasaRestV20
             }
         }
 
-        // gEKInfo do eKasaLRI<yyyyMM>.LOG v poradi, ktore cita ePrehlady
+        // gEKInfo do eKasaLRI<yyyyMM>.LOG v poradi, ktore cita eKasaRestV20.eKasaLog
         public static void GalteDorSaveLRI2Log()
         {
             string cSuma = gEKInfo.SUMA.ToString("F2", CultureInfo.InvariantCulture);

@@ -142,7 +142,7 @@ public class GalteDorTests
         Functions.GalteDorSaveLRI2Log();
 
         string[] aPole = File.ReadAllLines(Functions.gWD + "eKasaLRI" + DateTime.Today.ToString("yyyyMM") + ".LOG")[0].Split('\t');
-        // ako ePrehlady.NacitajMDUREC: bodka -> ciarka, slovenske cisla
+        // ako eKasaRestV20.eKasaLog.NacitajMDUREC: bodka -> ciarka, slovenske cisla
         NumberFormatInfo oSk = new NumberFormatInfo { NumberDecimalSeparator = "," };
         DataRow oRow = Functions.InitMDUREC().NewRow();
         oRow["DATUM"] = Convert.ToDateTime(aPole[0]);
@@ -164,7 +164,7 @@ public class GalteDorTests
         string[] aRiadky = File.ReadAllLines(Functions.gWD + "eKasaPRI" + DateTime.Today.ToString("yyyyMM") + ".RENVIREL");
         Assert.Equal(2, aRiadky.Length);
         string[] aPole = aRiadky[1].Split('\t');
-        // ako ePrehlady.NacitajItems: IDTRANSAC, prikaz, NAZOV, PREDAJ, MNOZ, (preskoceny), DAKO
+        // ako eKasaRestV20.eKasaLog.NacitajItems: IDTRANSAC, prikaz, NAZOV, PREDAJ, MNOZ, (preskoceny), DAKO
         Assert.Equal(new[] { Functions.gTID, "Polievka", "2.1", "1.5", "1.1" }, new[] { aPole[0], aPole[2], aPole[3], aPole[4], aPole[6] });
         Assert.Equal(Functions.gEKInfo.IDTRANSAC, aPole[0]);
     }
