@@ -1,14 +1,10 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Data;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 
 namespace OBTATRA
 {
@@ -26,11 +22,11 @@ namespace OBTATRA
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			int nMes = DateTime.Today.Month;
-			int rok = DateTime.Today.Year;
+			int nRok = DateTime.Today.Year;
 			this.InitMonth();
 			// InitMonth must run first because it fills both lists. Year 2019 is index 0, so 2024
 			// selects index 5, and a month index is month − 1.
-			this.CBROK.SelectedIndex = rok - 2019;
+			this.CBROK.SelectedIndex = nRok - 2019;
 			this.CBMES.SelectedIndex = nMes - 1;
 			this.xPOPIS = "";
 		}
@@ -54,45 +50,42 @@ namespace OBTATRA
 
 		private void NacitajMDUREC(string cPath)
 		{
-			string text = "";
-			checked
+			string cRiadok = "";
+			DataTable oRec = Functions.InitMDUREC();
+			using (StreamReader oRdr = new StreamReader(cPath))
 			{
-				DataTable dataTable = Functions.InitMDUREC();
-				using (StreamReader cFile = new StreamReader(cPath))
+				// Peek returns −1 at end of file, which ends the loop.
+				while (oRdr.Peek() > 0)
 				{
-					// Peek returns −1 at end of file, which ends the loop.
-					while (cFile.Peek() > 0)
-					{
-						DataRow dataRow = dataTable.NewRow();
-						text = cFile.ReadLine();
-						// Fields are tab-separated, in the order UhradaFa.Save2RENVIREL writes them. A
-						// line with too few fields, or an unparsable date or amount, throws and
-						// stops the whole load.
-						string[] array = text.Split('\t');
-						int num = ArrayHelper.FirstIndex(array);
-						dataRow["DATUM"] = Convert.ToDateTime(array[num - 1]);
-						dataRow["CAS"] = array[num + 1 - 1];
-						dataRow["IDTRANSAC"] = array[num + 2 - 1];
-						// Amounts are stored with a dot (item lines may hold a comma) and are
-						// parsed with the invariant culture.
-						dataRow["SUMA"] = Convert.ToDecimal(array[num + 3 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-						dataRow["HOTOVOST"] = Convert.ToDecimal(array[num + 4 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-						dataRow["KREDIT"] = Convert.ToDecimal(array[num + 5 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-						dataRow["SEK"] = Convert.ToDecimal(array[num + 6 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-						dataRow["FISUID"] = array[num + 7 - 1];
-						dataRow["PKP"] = array[num + 8 - 1];
-						dataRow["FISOKP"] = array[num + 9 - 1];
-						dataRow["FISDAT"] = array[num + 10 - 1];
-						dataRow["REGSTATUS"] = array[num + 11 - 1];
-						dataRow["FISDOK"] = array[num + 12 - 1];
-						dataTable.Rows.Add(dataRow);
-					}
+					DataRow oRi = oRec.NewRow();
+					cRiadok = oRdr.ReadLine();
+					// Fields are tab-separated, in the order UhradaFa.Save2RENVIREL writes them. A
+					// line with too few fields, or an unparsable date or amount, throws and
+					// stops the whole load.
+					string[] aPole = cRiadok.Split('\t');
+					int nPole = ArrayHelper.FirstIndex(aPole);
+					oRi["DATUM"] = Convert.ToDateTime(aPole[nPole - 1]);
+					oRi["CAS"] = aPole[nPole + 1 - 1];
+					oRi["IDTRANSAC"] = aPole[nPole + 2 - 1];
+					// Amounts are stored with a dot (item lines may hold a comma) and are
+					// parsed with the invariant culture.
+					oRi["SUMA"] = Convert.ToDecimal(aPole[nPole + 3 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+					oRi["HOTOVOST"] = Convert.ToDecimal(aPole[nPole + 4 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+					oRi["KREDIT"] = Convert.ToDecimal(aPole[nPole + 5 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+					oRi["SEK"] = Convert.ToDecimal(aPole[nPole + 6 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+					oRi["FISUID"] = aPole[nPole + 7 - 1];
+					oRi["PKP"] = aPole[nPole + 8 - 1];
+					oRi["FISOKP"] = aPole[nPole + 9 - 1];
+					oRi["FISDAT"] = aPole[nPole + 10 - 1];
+					oRi["REGSTATUS"] = aPole[nPole + 11 - 1];
+					oRi["FISDOK"] = aPole[nPole + 12 - 1];
+					oRec.Rows.Add(oRi);
 				}
-				// oItems is refilled before the grid is rebound because BREC_SelectionChanged
-				// reads it on every selection.
-				this.NacitajItems();
-				this.BREC.ItemsSource = dataTable.DefaultView;
 			}
+			// oItems is refilled before the grid is rebound because BREC_SelectionChanged
+			// reads it on every selection.
+			this.NacitajItems();
+			this.BREC.ItemsSource = oRec.DefaultView;
 		}
 
 		private void NacitajItems()
@@ -105,30 +98,27 @@ namespace OBTATRA
 			// shows no items.
 			if (File.Exists(cPath))
 			{
-				using (StreamReader streamReader = new StreamReader(Directory.GetCurrentDirectory() + "\\MDUITEMS" + cRok + cMes + ".RENVIREL"))
+				using (StreamReader oRdr = new StreamReader(cPath))
 				{
-					checked
+					while (oRdr.Peek() > 0)
 					{
-						while (streamReader.Peek() > 0)
-						{
-							DataRow dataRow = this.oItems.NewRow();
-							string text3 = streamReader.ReadLine();
-							string[] array = text3.Split('\t');
-							int num = ArrayHelper.FirstIndex(array);
-							// Fields follow the ITEMS line in Save2RENVIREL: ID, name, price, quantity,
-							// tax id, unit, UID, OKP, date, status.
-							dataRow["IDTRANSAC"] = array[num - 1];
-							dataRow["NAZOV"] = array[num + 1 - 1];
-							dataRow["PREDAJ"] = Convert.ToDecimal(array[num + 2 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-							dataRow["MNOZ"] = Convert.ToDecimal(array[num + 3 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-							dataRow["DAKO"] = Convert.ToDecimal(array[num + 4 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
-							dataRow["MJ"] = array[num + 5 - 1];
-							dataRow["FISUID"] = array[num + 6 - 1];
-							dataRow["FISOKP"] = array[num + 7 - 1];
-							dataRow["FISDAT"] = array[num + 8 - 1];
-							dataRow["REGSTATUS"] = array[num + 9 - 1];
-							this.oItems.Rows.Add(dataRow);
-						}
+						DataRow oRi = this.oItems.NewRow();
+						string cRiadok = oRdr.ReadLine();
+						string[] aPole = cRiadok.Split('\t');
+						int nPole = ArrayHelper.FirstIndex(aPole);
+						// Fields follow the ITEMS line in Save2RENVIREL: ID, name, price, quantity,
+						// tax id, unit, UID, OKP, date, status.
+						oRi["IDTRANSAC"] = aPole[nPole - 1];
+						oRi["NAZOV"] = aPole[nPole + 1 - 1];
+						oRi["PREDAJ"] = Convert.ToDecimal(aPole[nPole + 2 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+						oRi["MNOZ"] = Convert.ToDecimal(aPole[nPole + 3 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+						oRi["DAKO"] = Convert.ToDecimal(aPole[nPole + 4 - 1].Replace(",", "."), CultureInfo.InvariantCulture);
+						oRi["MJ"] = aPole[nPole + 5 - 1];
+						oRi["FISUID"] = aPole[nPole + 6 - 1];
+						oRi["FISOKP"] = aPole[nPole + 7 - 1];
+						oRi["FISDAT"] = aPole[nPole + 8 - 1];
+						oRi["REGSTATUS"] = aPole[nPole + 9 - 1];
+						this.oItems.Rows.Add(oRi);
 					}
 				}
 			}
@@ -139,11 +129,11 @@ namespace OBTATRA
 		/// </summary>
 		private void InitMonth()
 		{
-			int num = 2019;
-			while (num <= 2030)
+			int nRok = 2019;
+			while (nRok <= 2030)
 			{
-				this.CBROK.Items.Add(num.ToString());
-				num++;
+				this.CBROK.Items.Add(nRok.ToString());
+				nRok++;
 			}
 			this.CBMES.Items.Add("Január");
 			this.CBMES.Items.Add("Február");
@@ -162,47 +152,47 @@ namespace OBTATRA
 		private string GetNumMonth(string xMonth)
 		{
 			// Any name not listed falls back to "01".
-			string result = "01";
+			string cMes = "01";
 			switch (xMonth)
 			{
 			case "Január":
-				result = "01";
+				cMes = "01";
 				break;
 			case "Február":
-				result = "02";
+				cMes = "02";
 				break;
 			case "Marec":
-				result = "03";
+				cMes = "03";
 				break;
 			case "Apríl":
-				result = "04";
+				cMes = "04";
 				break;
 			case "Máj":
-				result = "05";
+				cMes = "05";
 				break;
 			case "Jun":
-				result = "06";
+				cMes = "06";
 				break;
 			case "Jul":
-				result = "07";
+				cMes = "07";
 				break;
 			case "August":
-				result = "08";
+				cMes = "08";
 				break;
 			case "September":
-				result = "09";
+				cMes = "09";
 				break;
 			case "Oktober":
-				result = "10";
+				cMes = "10";
 				break;
 			case "November":
-				result = "11";
+				cMes = "11";
 				break;
 			case "December":
-				result = "12";
+				cMes = "12";
 				break;
 			}
-			return result;
+			return cMes;
 		}
 
 		private void BREC_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
@@ -228,7 +218,7 @@ namespace OBTATRA
 		{
 			if (this.BREC.Items.Count > 0)
 			{
-				string text = Functions.BXSW(this.BREC, "IDTRANSAC");
+				string cIDTRANSAC = Functions.BXSW(this.BREC, "IDTRANSAC");
 				// A FISUID longer than 20 characters is shown. Otherwise the document number
 				// FISDOK is shown.
 				if (Functions.BXSW(this.BREC, "FISUID").Trim().Length > 20)
@@ -240,14 +230,14 @@ namespace OBTATRA
 					this.XUID.Text = Functions.BXSW(this.BREC, "FISDOK").Trim();
 				}
 				// Quotes are doubled so an ID containing ' still forms a valid filter expression.
-				DataRow[] array = this.oItems.Select("IDTRANSAC='" + text.Replace("'", "''") + "'");
+				DataRow[] aRows = this.oItems.Select("IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'");
 				// With no matching items, BITEMS and xPOPIS are cleared, so nothing of the previous
 				// receipt is carried over.
-				if (array.Length != 0)
+				if (aRows.Length != 0)
 				{
-					DataTable dataTable = array.CopyToDataTable();
-					this.xPOPIS = dataTable.Rows[0]["NAZOV"].ToString();
-					this.BITEMS.ItemsSource = dataTable.DefaultView;
+					DataTable oTab = aRows.CopyToDataTable();
+					this.xPOPIS = oTab.Rows[0]["NAZOV"].ToString();
+					this.BITEMS.ItemsSource = oTab.DefaultView;
 				}
 				else
 				{
@@ -263,19 +253,19 @@ namespace OBTATRA
 
 		private void PBPR_Click(object sender, RoutedEventArgs e)
 		{
-			string text = "";
+			string cIDTRANSAC = "";
 			string xDel = "\t";
-			string text2 = "";
+			string cPrazdne = "";
 			if (this.BREC.Items.Count > 0)
 			{
-				text = Functions.BXSW(this.BREC, "IDTRANSAC");
-				if (text != string.Empty)
+				cIDTRANSAC = Functions.BXSW(this.BREC, "IDTRANSAC");
+				if (cIDTRANSAC != string.Empty)
 				{
 					// gMessage is SUMA, FISUID and the first item's name, tab-separated, plus a
 					// trailing tab and an always-empty field.
 					Functions.gMessage = Functions.BXSW(this.BREC, "SUMA") + xDel + Functions.BXSW(this.BREC, "FISUID") + xDel + this.xPOPIS.Trim();
 				}
-				Functions.gMessage = Functions.gMessage + xDel + text2;
+				Functions.gMessage = Functions.gMessage + xDel + cPrazdne;
 			}
 			else
 			{
@@ -286,34 +276,31 @@ namespace OBTATRA
 			DataView itemsView = this.BITEMS.ItemsSource as DataView;
 			// Before any receipt is chosen, BITEMS has no source, so an empty table skips the XML
 			// export.
-			DataTable dataTable = itemsView != null ? itemsView.ToTable() : new DataTable();
-			checked
+			DataTable oTab = itemsView != null ? itemsView.ToTable() : new DataTable();
+			if (oTab.Rows.Count > 0)
 			{
-				if (dataTable.Rows.Count > 0)
+				DataTable oRec = this.InitoRec();
+				foreach (DataRow row in oTab.Rows)
 				{
-					DataTable dataTable2 = this.InitoRec();
-					foreach (DataRow row in dataTable.Rows)
-					{
-						DataRow dataRow = dataTable2.NewRow();
-						dataRow["NAZOV"] = row["NAZOV"].ToString().Trim();
-						dataRow["MNOZ"] = Convert.ToDecimal(row["MNOZ"]);
-						dataRow["PREDAJ"] = Convert.ToDecimal(row["PREDAJ"]);
-						dataRow["DAKO"] = Convert.ToDecimal(row["DAKO"]);
-						dataRow["MJ"] = row["MJ"].ToString().Trim();
-						// Banker's rounding to 2 places, e.g. 3 × 1.335 = 4.005 → 4.00.
-						dataRow["SPOLU"] = Math.Round(Convert.ToDecimal(row["MNOZ"]) * Convert.ToDecimal(row["PREDAJ"]), 2);
-						dataTable2.Rows.Add(dataRow);
-					}
-					if (File.Exists(Functions.gWD + "GalteDorSR.XML"))
-					{
-						File.Delete(Functions.gWD + "GalteDorSR.XML");
-					}
-					dataTable2.TableName = "ITEMS";
-					dataTable2.WriteXml(Functions.gWD + "GalteDorSR.XML");
+					DataRow oRi = oRec.NewRow();
+					oRi["NAZOV"] = row["NAZOV"].ToString().Trim();
+					oRi["MNOZ"] = Convert.ToDecimal(row["MNOZ"]);
+					oRi["PREDAJ"] = Convert.ToDecimal(row["PREDAJ"]);
+					oRi["DAKO"] = Convert.ToDecimal(row["DAKO"]);
+					oRi["MJ"] = row["MJ"].ToString().Trim();
+					// Banker's rounding to 2 places, e.g. 3 × 1.335 = 4.005 → 4.00.
+					oRi["SPOLU"] = Math.Round(Convert.ToDecimal(row["MNOZ"]) * Convert.ToDecimal(row["PREDAJ"]), 2);
+					oRec.Rows.Add(oRi);
 				}
-				// The window closes whether or not GalteDorSR.XML was written.
-				this.Close();
+				if (File.Exists(Functions.gWD + "GalteDorSR.XML"))
+				{
+					File.Delete(Functions.gWD + "GalteDorSR.XML");
+				}
+				oRec.TableName = "ITEMS";
+				oRec.WriteXml(Functions.gWD + "GalteDorSR.XML");
 			}
+			// The window closes whether or not GalteDorSR.XML was written.
+			this.Close();
 		}
 
 		public DataTable InitDT()
