@@ -1,13 +1,10 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 
 namespace OBTATRA
 {
@@ -29,7 +26,7 @@ namespace OBTATRA
 		private void PBOK_Click(object sender, RoutedEventArgs e)
 		{
 			int nHan = 0;
-			int nRetVal2 = 0;
+			int nRetVal = 0;
 			string cLog = "";
 			int nTaxID = 0;
 			string cCRLF = Environment.NewLine;
@@ -116,11 +113,11 @@ namespace OBTATRA
 			Functions.gTID = Functions.GetCTID();
 			// If the receipt cannot be opened, the log is written, the device is repaired, aborted
 			// and disconnected, and nothing goes to the monthly files.
-			nRetVal2 = GalteDor.BeginReceipt(nHan, 5, 1, Functions.gTID);
-			if (nRetVal2 != 0)
+			nRetVal = GalteDor.BeginReceipt(nHan, 5, 1, Functions.gTID);
+			if (nRetVal != 0)
 			{
-				Functions.GalteDorErrorBox(nRetVal2, "");
-				cLog += "beginFiskalReceipt\t" + nRetVal2 + cCRLF;
+				Functions.GalteDorErrorBox(nRetVal, "");
+				cLog += "beginFiskalReceipt\t" + nRetVal + cCRLF;
 				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", cLog);
 				Functions.GalteDorRepair(nHan);
 				GalteDor.Abort(nHan);
@@ -134,21 +131,21 @@ namespace OBTATRA
 			string pcDepNmb = nTaxID.ToString().Trim();
 			// Item, subtotal and payment errors are only logged. The receipt still proceeds, and
 			// REGSTATUS decides the outcome.
-			nRetVal2 = GalteDor.SaleItemTxt(nHan, 1, cText, cSuma, cMnoz, nTaxID, -1, "", "", "", "", "");
-			if (nRetVal2 != 0)
+			nRetVal = GalteDor.SaleItemTxt(nHan, 1, cText, cSuma, cMnoz, nTaxID, -1, "", "", "", "", "");
+			if (nRetVal != 0)
 			{
-				cLog = cLog + "printRecItem\tERROR " + nRetVal2 + " " + cText + "," + cSuma + "," + cMnoz + "," + pcDepNmb + ",, " + cCRLF;
-				Functions.GalteDorErrorBox(nRetVal2, "printRecItem");
+				cLog = cLog + "printRecItem\tERROR " + nRetVal + " " + cText + "," + cSuma + "," + cMnoz + "," + pcDepNmb + ",, " + cCRLF;
+				Functions.GalteDorErrorBox(nRetVal, "printRecItem");
 			}
 			else
 			{
 				cLog += "printRecItem\tOK" + cCRLF;
 			}
-			nRetVal2 = GalteDor.PrintSubtotalTxt(nHan, cSuma, "");
-			if (nRetVal2 != 0)
+			nRetVal = GalteDor.PrintSubtotalTxt(nHan, cSuma, "");
+			if (nRetVal != 0)
 			{
-				Functions.GalteDorErrorBox(nRetVal2, "printSubtotal");
-				cLog = cLog + "printSubtotal\tERROR " + nRetVal2 + "\t" + cSuma + cCRLF;
+				Functions.GalteDorErrorBox(nRetVal, "printSubtotal");
+				cLog = cLog + "printSubtotal\tERROR " + nRetVal + "\t" + cSuma + cCRLF;
 			}
 			else
 			{
@@ -160,16 +157,16 @@ namespace OBTATRA
 				cPlatba = this.HOT.Text.Replace(",", ".");
 				if (cFiscalTxt == "1")
 				{
-					nRetVal2 = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "1" + xDel + xDel);
+					nRetVal = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "1" + xDel + xDel);
 				}
 				else
 				{
-					nRetVal2 = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "Hotovosť" + xDel + xDel);
+					nRetVal = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "Hotovosť" + xDel + xDel);
 				}
-				if (nRetVal2 != 0)
+				if (nRetVal != 0)
 				{
-					cLog = cLog + "pritRecTotal\tERROR " + nRetVal2 + " 1" + cCRLF;
-					Functions.GalteDorErrorBox(nRetVal2, "PrintRecTotal");
+					cLog = cLog + "pritRecTotal\tERROR " + nRetVal + " 1" + cCRLF;
+					Functions.GalteDorErrorBox(nRetVal, "PrintRecTotal");
 				}
 				else
 				{
@@ -179,21 +176,21 @@ namespace OBTATRA
 			if (Convert.ToDecimal(this.KAR.Text.Replace(".", ",")) > decimal.Zero)
 			{
 				cPlatba = this.KAR.Text.Replace(",", ".");
-				nRetVal2 = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "3" + xDel + xDel);
-				if (nRetVal2 != 0)
+				nRetVal = Functions.SendCommand(nHan, "pRT", cSuma + xDel + cPlatba + xDel + "3" + xDel + xDel);
+				if (nRetVal != 0)
 				{
-					cLog = cLog + "pritRecTotal\tERROR " + nRetVal2 + " 1" + cCRLF;
-					Functions.GalteDorErrorBox(nRetVal2, "PrintRecTotal");
+					cLog = cLog + "pritRecTotal\tERROR " + nRetVal + " 1" + cCRLF;
+					Functions.GalteDorErrorBox(nRetVal, "PrintRecTotal");
 				}
 				else
 				{
 					cLog = cLog + "pritRecTotal\tOK\t1\t" + cPlatba + cCRLF;
 				}
 			}
-			nRetVal2 = GalteDor.EndFiscalReceipt(nHan, true);
-			if (nRetVal2 != 0)
+			nRetVal = GalteDor.EndFiscalReceipt(nHan, true);
+			if (nRetVal != 0)
 			{
-				cLog = cLog + "endFiscalReceipt\tERROR " + nRetVal2 + cCRLF;
+				cLog = cLog + "endFiscalReceipt\tERROR " + nRetVal + cCRLF;
 				File.WriteAllText(Directory.GetCurrentDirectory() + "\\RESPONSE.TXT", cLog);
 			}
 			else
@@ -234,14 +231,14 @@ namespace OBTATRA
 
 		private void SUMA_PreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
-			bool flag = false;
+			bool lBodka = false;
 			if (e.Text == "." && !((TextBox)sender).Text.Contains("."))
 			{
-				flag = true;
+				lBodka = true;
 			}
 			// Only the last typed character is checked. A comma is rejected, so amounts are
 			// entered with a dot.
-			if (!(char.IsDigit(e.Text, e.Text.Length - 1) | flag))
+			if (!(char.IsDigit(e.Text, e.Text.Length - 1) | lBodka))
 			{
 				e.Handled = true;
 			}
@@ -251,10 +248,10 @@ namespace OBTATRA
 		{
 			string cIDTRANSAC = Functions.gEKInfo.IDTRANSAC;
 			string cDoklad = Functions.gEKInfo.DOKLAD.ToString();
-			string cRecUID = Functions.gEKInfo.RECUID.ToString().Trim();
-			string cPKP = Functions.gEKInfo.PKP.ToString().Trim();
-			string cOKP = Functions.gEKInfo.OKP.ToString().Trim();
-			string cFisDatum = Functions.gEKInfo.DATUM.ToString().Trim();
+			string cRecUID = Functions.gEKInfo.RECUID.Trim();
+			string cPKP = Functions.gEKInfo.PKP.Trim();
+			string cOKP = Functions.gEKInfo.OKP.Trim();
+			string cFisDatum = Functions.gEKInfo.DATUM.Trim();
 			string cRegStatus = Functions.gEKInfo.REGSTATUS.ToString();
 			string cDatum = Functions.DTOCW(DateTime.Today);
 			string cCas = Functions.Time();
@@ -270,12 +267,9 @@ namespace OBTATRA
 			{
 				string[] aPay = cPay.Split('\t');
 				cHotovost = aPay[ArrayHelper.FirstIndex(aPay) - 1];
-				checked
+				if (aPay.Length > 1)
 				{
-					if (aPay.Length > 1)
-					{
-						cKredit = aPay[ArrayHelper.FirstIndex(aPay) + 1 - 1];
-					}
+					cKredit = aPay[ArrayHelper.FirstIndex(aPay) + 1 - 1];
 				}
 			}
 			else

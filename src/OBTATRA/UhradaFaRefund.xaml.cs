@@ -84,10 +84,10 @@ namespace OBTATRA
             var xIDTRANSAC = Functions.gEKInfo.IDTRANSAC;
             var xDOKLAD = Functions.gEKInfo.DOKLAD.ToString();
 
-            var xRECUID = Functions.gEKInfo.RECUID.ToString().Trim();
-            var xPKP = Functions.gEKInfo.PKP.ToString().Trim();
-            var xOKP = Functions.gEKInfo.OKP.ToString().Trim();
-            var xFISDAT = Functions.gEKInfo.DATUM.ToString().Trim();
+            var xRECUID = Functions.gEKInfo.RECUID.Trim();
+            var xPKP = Functions.gEKInfo.PKP.Trim();
+            var xOKP = Functions.gEKInfo.OKP.Trim();
+            var xFISDAT = Functions.gEKInfo.DATUM.Trim();
             var xRegStatus = Functions.gEKInfo.REGSTATUS.ToString();
 
 

@@ -213,8 +213,8 @@ namespace eKasaRestV20
 
             sFDOK  = Functions.gEKInfo.DOKLAD.ToString().Trim();
             sRDI   = SQLStr(Functions.gEKInfo.RECUID.Trim());
-            sOKP   = SQLStr(Functions.gEKInfo.OKP.ToString().Trim());
-            sDATD  = Functions.gEKInfo.DATUM.ToString().Trim();
+            sOKP   = SQLStr(Functions.gEKInfo.OKP.Trim());
+            sDATD  = Functions.gEKInfo.DATUM.Trim();
             sFTRAN = SQLStr(Functions.gEKInfo.IDTRANSAC.Trim());
 
             strSQL = "SELECT TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO FROM ZUCT" + sRok + " WHERE " + (Functions.BXSW(B1, "FISUID").Length < 30 ? "IDTRANSAC" : "FISUID") + "='" + SQLStr(CUID.Text.Trim()) +  "'";
