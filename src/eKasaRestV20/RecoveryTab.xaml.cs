@@ -29,23 +29,23 @@ namespace eKasaRestV20
                 MessageBox.Show("Zle zadaný dátum.");
                 return;
             }
-            string d = Functions.DTOCW(D1.SelectedDate.Value);
-            string r = D1.SelectedDate.Value.Year.ToString();
+            string cDatum = Functions.DTOCW(D1.SelectedDate.Value);
+            string cRok = D1.SelectedDate.Value.Year.ToString();
             // Bills are stored in one table per year. Ordering by IDTRANSAC keeps all rows of one
             // bill together, which the grouping below relies on.
-            DataTable tab= Functions.gSQL.MSD("SELECT * FROM UPATAB" + r +
-                " WHERE DATUM=DateValue('" + d + "') ORDER BY DATUM,IDTRANSAC");
+            DataTable tab= Functions.gSQL.MSD("SELECT * FROM UPATAB" + cRok +
+                " WHERE DATUM=DateValue('" + cDatum + "') ORDER BY DATUM,IDTRANSAC");
             string tid;
             string tcas;
             string tst;
             decimal tsum;
-            DataTable pda=InitVTab();
+            DataTable tUcty=InitVTab();
             DataRow rd;
             if (tab == null || tab.Rows.Count==0)
             {
                 // With no rows for the day, both grids are emptied, so no bill of an earlier date
                 // is shown or restored under this date's year.
-                B1.ItemsSource = pda.DefaultView;
+                B1.ItemsSource = tUcty.DefaultView;
                 B2.ItemsSource = null;
                 return;
             }
@@ -63,12 +63,12 @@ namespace eKasaRestV20
                 }
                 else
                 {
-                    rd = pda.NewRow();
+                    rd = tUcty.NewRow();
                     rd["IDTRANSAC"] = tid;
                     rd["CAS"] = tcas;
                     rd["STOL"] = tst;
                     rd["SUMA"] = tsum;
-                    pda.Rows.Add(rd);
+                    tUcty.Rows.Add(rd);
                     tid = ri["IDTRANSAC"].ToString().Trim();
                     tcas = ri["CAS"].ToString().Trim();
                     tst = ri["STOL"].ToString().Trim();
@@ -76,13 +76,13 @@ namespace eKasaRestV20
                 }
             }
             // The last bill is only flushed here, after the loop.
-            rd = pda.NewRow();
+            rd = tUcty.NewRow();
             rd["IDTRANSAC"] = tid;
             rd["CAS"] = tcas;
             rd["STOL"] = tst;
             rd["SUMA"] = tsum;
-            pda.Rows.Add(rd);
-            B1.ItemsSource=pda.DefaultView;
+            tUcty.Rows.Add(rd);
+            B1.ItemsSource=tUcty.DefaultView;
         }
 
         /// <summary>
@@ -91,39 +91,39 @@ namespace eKasaRestV20
         /// </summary>
         private void PBRE_Click(object sender, RoutedEventArgs e)
         {
-            string st = "";
+            string cStol = "";
             string cIDTRANSAC = "";
-            string ts = "";
+            string cNazST = "";
             if (D1.SelectedDate == null)
             {
                 MessageBox.Show("Zle zadaný dátum.");
                 return;
             }
-            string r = D1.SelectedDate.Value.Year.ToString();
+            string cRok = D1.SelectedDate.Value.Year.ToString();
             cIDTRANSAC = Functions.BXSW(B1, "IDTRANSAC");
             if (cIDTRANSAC== string.Empty)
             {
                 return;
             }
-            st = Functions.BXSW(B1, "STOL");
-            ts = Functions.GetNazST(st);
-            if (Functions.gSQL.IsTable(ts))
+            cStol = Functions.BXSW(B1, "STOL");
+            cNazST = Functions.GetNazST(cStol);
+            if (Functions.gSQL.IsTable(cNazST))
             {
-                DataTable pda = Functions.gSQL.MSD("SELECT ID FROM " + ts);
-                if (pda.Rows.Count>0)
+                DataTable tStol = Functions.gSQL.MSD("SELECT ID FROM " + cNazST);
+                if (tStol.Rows.Count>0)
                 {
-                    MessageBox.Show("Stol " + st + " je obsadeny. ");
+                    MessageBox.Show("Stol " + cStol + " je obsadeny. ");
                     return;
                 }
                 // An existing but empty table is dropped before ZalPredaj and the INSERT refill
                 // it.
-                Functions.gSQL.MSQ("DROP TABLE " + ts);
+                Functions.gSQL.MSQ("DROP TABLE " + cNazST);
             }
-            Functions.ZalPredaj(ts);
+            Functions.ZalPredaj(cNazST);
             // The INSERT has no column list: Access matches the selected columns to the table's
             // own columns by name.
-            string cPRIKAZ = "INSERT INTO " + ts + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM " +
-                "UPATAB" + r + " WHERE IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'";
+            string cPRIKAZ = "INSERT INTO " + cNazST + " SELECT DATUM,CAS,TOSK,KOD,NAZOV,PREDAJ,MNOZ,DAKO,STOL FROM " +
+                "UPATAB" + cRok + " WHERE IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'";
             Functions.gSQL.MSQ(cPRIKAZ);
             MessageBox.Show("Obnovenie ukoncene.");
         }
@@ -141,7 +141,7 @@ namespace eKasaRestV20
         {
             // Falls back to today's year when no date is picked, so the year table can still be
             // named.
-            string r = (D1.SelectedDate.HasValue ? D1.SelectedDate.Value : System.DateTime.Today).Year.ToString();
+            string cRok = (D1.SelectedDate.HasValue ? D1.SelectedDate.Value : System.DateTime.Today).Year.ToString();
             string cIDTRANSAC = "";
             if (B1.SelectedIndex<0)
             {
@@ -153,7 +153,7 @@ namespace eKasaRestV20
                 return;
             }
             B2.ItemsSource = Functions.gSQL.MSD("SELECT NAZOV,MNOZ,PREDAJ,DAKO FROM " +
-                "UPATAB" + r + " WHERE IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'").DefaultView;
+                "UPATAB" + cRok + " WHERE IDTRANSAC='" + cIDTRANSAC.Replace("'", "''") + "'").DefaultView;
         }
 
         private void B1_AutoGeneratingColumn(object sender, DataGridAutoGeneratingColumnEventArgs e)
