@@ -88,8 +88,8 @@ namespace eKasaRestV20
                         // literal.
                         string ls_KOD = "'" + la_line[0].Trim().Replace("'", "''") + "'";
                         string ls_NAZOV = "'" + la_line[1].Trim().Replace("'", "''") + "'";
-                        string ls_info = "INSERT INTO TSK (KOD,NAZOV,NADISP) VALUES (" + ls_KOD + "," + ls_NAZOV + ",'A')";
-                        Functions.gSQL.MSQ(ls_info);
+                        string ls_sql = "INSERT INTO TSK (KOD,NAZOV,NADISP) VALUES (" + ls_KOD + "," + ls_NAZOV + ",'A')";
+                        Functions.gSQL.MSQ(ls_sql);
                     }
                 }
             }
@@ -160,9 +160,9 @@ namespace eKasaRestV20
                         // Every product gets the coefficient 1.2, and the file's rate field is not
                         // read.
                         string ls_DPH = "1.2";
-                        string ls_info = "INSERT INTO TTMP (TOSK,KOD,NAZOV,PREDAJ,DAKO,NADISP) VALUES ("
+                        string ls_sql = "INSERT INTO TTMP (TOSK,KOD,NAZOV,PREDAJ,DAKO,NADISP) VALUES ("
                                     + ls_TOSK + "," + ls_KOD + "," + ls_NAZOV + "," + ls_PRED + ","+ ls_DPH+",'A')";
-                        Functions.gSQL.MSQ(ls_info);
+                        Functions.gSQL.MSQ(ls_sql);
                     }
                     
                 }

@@ -41,21 +41,21 @@ namespace eKasaRestV20
         }
         private void PBOT_Click(object sender,RoutedEventArgs e)
         {
-            var cfiles=FileName.Text.Trim();
+            var cSubor=FileName.Text.Trim();
             char sep='\t';
             // The second separator item is " ; ", so it is compared after trimming.
             if (CBSEP.SelectedValue.ToString().Trim()==";") {
                 sep=';';
             }
-            if (cfiles==string.Empty) {
+            if (cSubor==string.Empty) {
                 MessageBox.Show("Zle meno suboru.");
                 return;
             }
-            if (!File.Exists(cfiles)) {
+            if (!File.Exists(cSubor)) {
                 MessageBox.Show("Subor sa nenasiel");
                 return;
             }
-            if (Functions.AT("ZOZGS",cfiles.ToUpper())==0) {
+            if (Functions.AT("ZOZGS",cSubor.ToUpper())==0) {
                 MessageBox.Show("Nespravny subor.");
                 return;
             }
@@ -70,10 +70,10 @@ namespace eKasaRestV20
             Functions.gSQL.ZalTab("ZOZGS",Functions.StructZozGS(),true);
             // The file is read twice: once here only to count lines for the progress bar, which
             // advances on every line, skipped ones included.
-            var num=File.ReadAllLines(cfiles).Length;
-            PB1.Maximum=num;
+            var nPocet=File.ReadAllLines(cSubor).Length;
+            PB1.Maximum=nPocet;
             PB1.Value=0;
-            var myFile=new StreamReader(cfiles,Encoding.Default);
+            var myFile=new StreamReader(cSubor,Encoding.Default);
             while (myFile.Peek()>-1) {
                 var cRiadok=myFile.ReadLine();
                 if (cRiadok!=null) {

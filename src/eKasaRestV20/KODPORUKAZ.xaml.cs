@@ -23,7 +23,7 @@ namespace eKasaRestV20
         private void Window_Loaded(object sender,RoutedEventArgs e) { InitTov(xTsk); }
         private void InitTov(string cTsk)
         {
-            var cButton=new Button();
+            var oButton=new Button();
             // Unordered products are stored as "99" first so they follow the numbered ones in the
             // sort below.
             Functions.gSQL.MSQ("UPDATE TOVAR SET POZ2='99' WHERE POZ2='00' AND TOSK='"+cTsk+"'");
@@ -34,9 +34,9 @@ namespace eKasaRestV20
                 // Only products with a name and a price above zero get a button; PREDAJ must parse
                 // as a decimal.
                 if (row["NAZOV"].ToString().Trim().Length>0&&Convert.ToDecimal(row["PREDAJ"].ToString())>0) {
-                    cButton=new Button();
-                    cButton.Height=60;
-                    cButton.Width=380;
+                    oButton=new Button();
+                    oButton.Height=60;
+                    oButton.Width=380;
                     // Colour names must match those offered in KODPOR. Original, an unknown colour
                     // or no colour gives LightSeaGreen with default text; the other colours use
                     // white text.
@@ -44,39 +44,39 @@ namespace eKasaRestV20
                         var ccol=row["POZ2"].ToString().Substring(3).Trim();
                         switch (ccol) {
                         case "Original": {
-                            cButton.Background=Brushes.LightSeaGreen;
+                            oButton.Background=Brushes.LightSeaGreen;
                             break;
                         }
                         case "Cervena": {
-                            cButton.Background=Brushes.Red;
-                            cButton.Foreground=Brushes.White;
+                            oButton.Background=Brushes.Red;
+                            oButton.Foreground=Brushes.White;
                             break;
                         }
                         case "Modra": {
-                            cButton.Background=Brushes.Blue;
-                            cButton.Foreground=Brushes.White;
+                            oButton.Background=Brushes.Blue;
+                            oButton.Foreground=Brushes.White;
                             break;
                         }
                         case "Zelena": {
-                            cButton.Background=Brushes.Green;
-                            cButton.Foreground=Brushes.White;
+                            oButton.Background=Brushes.Green;
+                            oButton.Foreground=Brushes.White;
                             break;
                         }
                         case "Hneda": {
-                            cButton.Background=Brushes.Brown;
-                            cButton.Foreground=Brushes.White;
+                            oButton.Background=Brushes.Brown;
+                            oButton.Foreground=Brushes.White;
                             break;
                         }
                         default: {
-                            cButton.Background=Brushes.LightSeaGreen;
+                            oButton.Background=Brushes.LightSeaGreen;
                             break;
                         }
                         }
                     }
                     else {
-                        cButton.Background=Brushes.LightSeaGreen;
+                        oButton.Background=Brushes.LightSeaGreen;
                     }
-                    cButton.BorderThickness=new Thickness(2);
+                    oButton.BorderThickness=new Thickness(2);
                     textBlock=new TextBlock();
                     textBlock.TextWrapping=TextWrapping.Wrap;
                     textBlock.TextAlignment=TextAlignment.Left;
@@ -87,8 +87,8 @@ namespace eKasaRestV20
                     // Padding the price part to 65 characters moves DaKo toward the right of the
                     // button.
                     textBlock.Inlines.Add(("Cena: "+Convert.ToDecimal(row["PREDAJ"].ToString()).ToString("N2")).PadRight(65)+"DaKo:  "+row["DAKO"].ToString().Trim());
-                    cButton.Content=textBlock;
-                    TOV.Children.Add(cButton);
+                    oButton.Content=textBlock;
+                    TOV.Children.Add(oButton);
                 }
             }
         }

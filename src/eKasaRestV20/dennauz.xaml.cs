@@ -45,7 +45,7 @@ namespace eKasaRestV20
             string sd2;
             string sSql;
             DataTable xdt;
-            string wq;
+            string sWhere;
             decimal vCelkVyn, vCelkHot, vCelkKar, vCelkSto, vCelkOsUc;
 
             d1 = (DateTime)DAT.SelectedDate;
@@ -86,15 +86,15 @@ namespace eKasaRestV20
             // totals.
             if (NDD.Content.ToString().Trim() == "*")
             {
-                wq = " ( DATUM=DateValue('" + sd1 + "') AND CAS>'06:00:00' ) OR ( DATUM=DateValue('" + sd2 + "') AND CAS<'06:00:00' ) ";
+                sWhere = " ( DATUM=DateValue('" + sd1 + "') AND CAS>'06:00:00' ) OR ( DATUM=DateValue('" + sd2 + "') AND CAS<'06:00:00' ) ";
             }
             else
             {
-                wq = " ( ( DATUM=DateValue('" + sd1 + "') AND CAS>'06:00:00' ) OR ( DATUM=DateValue('" + sd2 + "') AND CAS<'06:00:00' )  ) AND Trim(SPUHR)<>'X'";
+                sWhere = " ( ( DATUM=DateValue('" + sd1 + "') AND CAS>'06:00:00' ) OR ( DATUM=DateValue('" + sd2 + "') AND CAS<'06:00:00' )  ) AND Trim(SPUHR)<>'X'";
             }
             vCelkOsUc = 0;
             vCelkVyn = 0;
-            sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE " + wq;
+            sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE " + sWhere;
             xdt = Functions.gSQL.MSD(sSql);
             // SUM over no rows yields a single NULL, which prints as empty. Both that case and an
             // empty table fall back to 0, and every query below repeats this.
@@ -117,11 +117,11 @@ namespace eKasaRestV20
             // In "*" mode, X bills also count as cash.
             if (NDD.Content.ToString().Trim() == "*")
             {
-                sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE  (" + wq + " ) AND ( SPUHR='H' OR SPUHR='X') ";
+                sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE  (" + sWhere + " ) AND ( SPUHR='H' OR SPUHR='X') ";
             }
             else
             {
-                sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE  (" + wq + " ) AND SPUHR='H'";
+                sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE  (" + sWhere + " ) AND SPUHR='H'";
             }
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
@@ -140,7 +140,7 @@ namespace eKasaRestV20
                 vCelkHot = 0;
             }
             vCelkKar = 0;
-            sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE (" + wq + ") AND SPUHR='K'";
+            sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE (" + sWhere + ") AND SPUHR='K'";
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
@@ -158,7 +158,7 @@ namespace eKasaRestV20
                 vCelkKar = 0;
             }
             vCelkSto = 0;
-            sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE (" + wq + ")  AND SPUHR='S'";
+            sSql = "SELECT SUM(SUMA) FROM UCTY" + Functions.gRok + " WHERE (" + sWhere + ")  AND SPUHR='S'";
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
@@ -185,7 +185,7 @@ namespace eKasaRestV20
             vCelkVyn = 0;
             // The item total leaves out lines on table OU, which are shown separately in POSUC.
             // For example, 500 sold with 80 of it on OU gives 420 and 80.
-            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE " + wq;
+            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE " + sWhere;
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
@@ -203,7 +203,7 @@ namespace eKasaRestV20
                 vCelkVyn = 0;
             }
             vCelkOsUc = 0;
-            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + wq + ") AND TRIM(PSTOL)='OU'";
+            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + sWhere + ") AND TRIM(PSTOL)='OU'";
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
@@ -227,11 +227,11 @@ namespace eKasaRestV20
             vCelkHot = 0;
             if (NDD.Content.ToString().Trim() == "*")
             {
-                sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE  (" + wq + " ) AND ( SPUHR='H' OR SPUHR='X') ";
+                sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE  (" + sWhere + " ) AND ( SPUHR='H' OR SPUHR='X') ";
             }
             else
             {
-                sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE  (" + wq + " ) AND SPUHR='H'";
+                sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE  (" + sWhere + " ) AND SPUHR='H'";
             }
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
@@ -250,7 +250,7 @@ namespace eKasaRestV20
                 vCelkHot = 0;
             }
             vCelkKar = 0;
-            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + wq + ") AND SPUHR='K'";
+            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + sWhere + ") AND SPUHR='K'";
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
@@ -268,7 +268,7 @@ namespace eKasaRestV20
                 vCelkKar = 0;
             }
             vCelkSto = 0;
-            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + wq + ")  AND SPUHR='S'";
+            sSql = "SELECT SUM(MNOZ*PREDAJ) FROM ZOPR" + Functions.gRok + " WHERE (" + sWhere + ")  AND SPUHR='S'";
             xdt = Functions.gSQL.MSD(sSql);
             if (xdt.Rows.Count > 0)
             {
