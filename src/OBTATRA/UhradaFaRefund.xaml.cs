@@ -125,12 +125,12 @@ namespace OBTATRA
             var NAZ = "Uhrada fak. " + xVS;
             var cPredaj = xSUMAVat;
             var POC = "1"; 
-            var vPR = xTaxID.ToString();
-            var BAR = "";
+            var cDako = xTaxID.ToString();
+            var cMJ = "";
             
-            // This is 10 tab-separated columns. Quantity is always 1, and vPR carries the invoice
+            // This is 10 tab-separated columns. Quantity is always 1, and cDako carries the invoice
             // ID fetched before the refund.
-            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + cPredaj + xEND + POC + xEND + vPR + xEND + BAR + xEND + xRECUID + xEND + xOKP + xEND + xFISDAT + xEND + xRegStatus
+            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + cPredaj + xEND + POC + xEND + cDako + xEND + cMJ + xEND + xRECUID + xEND + xOKP + xEND + xFISDAT + xEND + xRegStatus
                                                                                                                                               + Environment.NewLine;
             
             Write2RENVIREL("ITEMS", xCHEQU);
