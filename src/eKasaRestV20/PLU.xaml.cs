@@ -74,7 +74,7 @@ namespace eKasaRestV20
         private DataTable SelectData()
         {
             string sSQLFiltr,strDOD,strDOD2,strDODP;
-            double dDni,dd;
+            double dDni;
             String sKEY;
 
             sSQLFiltr = "";
@@ -99,8 +99,7 @@ namespace eKasaRestV20
             }
             if (sZOPR != "ZOPR" + sKEY) sZOPR = "(SELECT * FROM " + sZOPR + ") AS Z";
 
-            dd = dDni;
-            switch (dd)
+            switch (dDni)
             {
                 case 0:
                     sSQLFiltr = "SELECT DATUCT,CASUCT,TOSK,KOD,NAZOV,PREDAJ,MNOZ,STOL,EAN,PPREDAJ,OSUCET," +

@@ -274,8 +274,8 @@ namespace eKasaRestV20
 
         private void PBIM_Click(object sender, RoutedEventArgs e)
         {
-            ImportDT tImp = new ImportDT();
-            tImp.ShowDialog();
+            ImportDT oImportDT = new ImportDT();
+            oImportDT.ShowDialog();
         }
     }
 }

@@ -61,7 +61,7 @@ namespace eKasaRestV20
                     {
                         int nRet;
                         nRet = ArrayHelper.FirstIndex(cRETDAT);
-                    ////read status
+                    // read status
                         td["STATUS"]=GetStatus(Convert.ToInt16(cRETDAT[nRet]));
                     }
                 }

@@ -37,9 +37,7 @@ namespace eKasaRestV20
             
             if ( e.Key == Key.Return )
             {
-                double tt;
-                tt = DateTime.Now.TimeOfDay.TotalMilliseconds;
-                nTime = Convert.ToInt32(tt - nStart);
+                nTime = Convert.ToInt32(DateTime.Now.TimeOfDay.TotalMilliseconds - nStart);
                 // Input finishing within 200 ms is taken as a scan. Slower input is treated as
                 // typed by hand and yields an empty barcode, but Return closes the window either
                 // way.
