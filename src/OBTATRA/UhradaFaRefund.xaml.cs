@@ -123,14 +123,14 @@ namespace OBTATRA
             xCHEQU = "";
 
             var NAZ = "Uhrada fak. " + xVS;
-            var cPredaj = xSUMAVat;
+            var xPREDAJ = xSUMAVat;
             var POC = "1"; 
-            var cDako = xTaxID.ToString();
-            var cMJ = "";
+            var xDAKO = xTaxID.ToString();
+            var xMJ = "";
             
-            // This is 10 tab-separated columns. Quantity is always 1, and cDako carries the invoice
+            // This is 10 tab-separated columns. Quantity is always 1, and xDAKO carries the invoice
             // ID fetched before the refund.
-            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + cPredaj + xEND + POC + xEND + cDako + xEND + cMJ + xEND + xRECUID + xEND + xOKP + xEND + xFISDAT + xEND + xRegStatus
+            xCHEQU = xCHEQU + xIDTRANSAC + xEND + NAZ + xEND + xPREDAJ + xEND + POC + xEND + xDAKO + xEND + xMJ + xEND + xRECUID + xEND + xOKP + xEND + xFISDAT + xEND + xRegStatus
                                                                                                                                               + Environment.NewLine;
             
             Write2RENVIREL("ITEMS", xCHEQU);
