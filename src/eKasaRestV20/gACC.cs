@@ -376,14 +376,14 @@ public class ACCK
     public void ZalTab(string cNazTab, DataTable aStru, bool lAutoIncrement)
     {
         string cSql;
-        int nID;
+        int nPocetID;
         string cField;
         string cTyp;
         string cTmp;
 
         cSql = "";
         cTyp = "";
-        nID = 0;
+        nPocetID = 0;
         foreach (DataRow dr in aStru.Rows)
         {
             cField = dr["NAZOV"].ToString().Trim();
@@ -392,9 +392,9 @@ public class ACCK
                 cField = "TEXT_";
             }
             cTmp = "";
-            if (nID == 0 && dr["TYP"].ToString().Trim() == "N" && Convert.ToInt16(dr["DEC"]) == 0)
+            if (nPocetID == 0 && dr["TYP"].ToString().Trim() == "N" && Convert.ToInt16(dr["DEC"]) == 0)
             {
-                nID++;
+                nPocetID++;
                 if (lAutoIncrement)
                 {
                     cTyp = "COUNTER PRIMARY KEY";

@@ -176,13 +176,13 @@ namespace eKasaRestV20
         }
         private void SpocitajO()
         {
-            DataTable pSuma;
+            DataTable pTabSuma;
             decimal nsuma;
-            pSuma = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM PREDAJ" + Functions.gCPC );
+            pTabSuma = Functions.gSQL.MSD("SELECT SUM(MNOZ*PREDAJ) FROM PREDAJ" + Functions.gCPC );
             nsuma = 0;
             try
             {
-                nsuma = Convert.ToDecimal(pSuma.Rows[0][0]);
+                nsuma = Convert.ToDecimal(pTabSuma.Rows[0][0]);
             }
             catch
             {

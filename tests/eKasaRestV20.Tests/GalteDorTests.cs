@@ -135,21 +135,20 @@ public class GalteDorTests
     }
 
     [Fact]
-    public void ReceiptLogLineReadsInEPrehladyLayout()
+    public void ReceiptLogLineReadsInEKasaLogLayout()
     {
         Pripoj();
         Functions.GalteDorReceipt(Polozky("Pivo", 3m, 1.80m, 1.2m), "K");
         Functions.GalteDorSaveLRI2Log();
 
         string[] aPole = File.ReadAllLines(Functions.gWD + "eKasaLRI" + DateTime.Today.ToString("yyyyMM") + ".LOG")[0].Split('\t');
-        // ako eKasaRestV20.eKasaLog.NacitajMDUREC: bodka -> ciarka, slovenske cisla
-        NumberFormatInfo oSk = new NumberFormatInfo { NumberDecimalSeparator = "," };
+        // ako eKasaRestV20.eKasaLog.NacitajMDUREC: ciarka -> bodka, invariantna kultura
         DataRow oRow = Functions.InitMDUREC().NewRow();
         oRow["DATUM"] = Convert.ToDateTime(aPole[0]);
-        oRow["SUMA"] = Convert.ToDecimal(aPole[3].Replace(".", ","), oSk);
-        oRow["HOTOVOST"] = Convert.ToDecimal(aPole[4].Replace(".", ","), oSk);
-        oRow["KREDIT"] = Convert.ToDecimal(aPole[5].Replace(".", ","), oSk);
-        oRow["SEK"] = Convert.ToDecimal(aPole[6].Replace(".", ","), oSk);
+        oRow["SUMA"] = Convert.ToDecimal(aPole[3].Replace(",", "."), CultureInfo.InvariantCulture);
+        oRow["HOTOVOST"] = Convert.ToDecimal(aPole[4].Replace(",", "."), CultureInfo.InvariantCulture);
+        oRow["KREDIT"] = Convert.ToDecimal(aPole[5].Replace(",", "."), CultureInfo.InvariantCulture);
+        oRow["SEK"] = Convert.ToDecimal(aPole[6].Replace(",", "."), CultureInfo.InvariantCulture);
         Assert.Equal(DateTime.Today, oRow["DATUM"]);
         Assert.Equal(new object[] { 5.40m, 0m, 5.40m }, new[] { oRow["SUMA"], oRow["HOTOVOST"], oRow["KREDIT"] });
         Assert.Equal(new[] { Functions.gEKInfo.RECUID, Functions.gEKInfo.PKP, Functions.gEKInfo.OKP, "1" },
@@ -157,7 +156,7 @@ public class GalteDorTests
     }
 
     [Fact]
-    public void ReceiptItemsAreLoggedInEPrehladyItemLayout()
+    public void ReceiptItemsAreLoggedInEKasaLogItemLayout()
     {
         Pripoj();
         Functions.GalteDorReceipt(Polozky("Pivo", 2m, 1.80m, 1.2m, "Polievka", 1.5m, 2.10m, 1.1m), "H");
